@@ -1,7 +1,6 @@
 using Firebase;
 using Firebase.Auth;
 using Firebase.Analytics;
-using Firebase.Messaging;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Spine.Unity;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;

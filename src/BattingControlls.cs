@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SpineTest1;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

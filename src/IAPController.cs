@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.Networking;
 using DG.Tweening;
-using Spine.Unity;
 using System.Text;
 
 /// <summary>

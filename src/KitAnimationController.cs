@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Spine.Unity;
 using DG.Tweening;
 using Coffee.UIExtensions;
 using System.Collections;

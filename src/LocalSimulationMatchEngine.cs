@@ -1,4 +1,3 @@
-using Cricket_War_2023_Mobile;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
-using Spine.Unity;
 using System.Collections.Generic;
 
 /* Controller for the Match UI i.e. the cricket ground and the player interactions*/

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Facebook.MiniJSON;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;

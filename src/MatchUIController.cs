@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using LionFramework.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using LionFramework.UI;
 using DG.Tweening;
-using Spine.Unity;
-using FontAwesome;
 using UnityEngine.SceneManagement;
 
 
@@ -133,7 +129,6 @@ public partial class MatchUIController : ActiveAbilityController {
 
     #endregion STEAL BATSMAN
 
-    public int ftue_step;
 
     // Start the match
     void Start() {

@@ -13,9 +13,6 @@ using Newtonsoft.Json.Linq;
 using Facebook.Unity;
 using Firebase.Auth;
 using Firebase.Analytics;
-#if PLATFORM_ANDROID
-using UnityEngine.Android;
-#endif
 
 public class OrthoLayoutController : BaseController
 {

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UI.Button;
 using Coffee.UIExtensions;
 using Newtonsoft.Json.Linq;
-using Padoru.Diegetic;
-using Shared;
 
 public class OrthoMapController : BaseController
 {

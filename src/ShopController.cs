@@ -14,11 +14,9 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine.Networking;
 using UnityEngine.Purchasing.Security;
-using UnityEngine.Purchasing.Extension;
 
 using Firebase.Analytics;
 using Newtonsoft.Json.Serialization;
-using Spine.Unity;
 
 
 public class ShopController : IAPController

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using Spine.Unity;
-using Spine;
 
 /// <summary>
 /// Slot component with an id and its SlotsData.

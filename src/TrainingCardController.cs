@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 using Coffee.UIExtensions;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using Spine.Unity;
 using Coffee.UIExtensions;
 
 /// <summary>
