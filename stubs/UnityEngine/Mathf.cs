@@ -9,5 +9,10 @@ namespace UnityEngine
         {
             return (float)Math.Floor(f);
         }
+
+        public static int Min(int a, int b)
+        {
+            return Math.Min(a, b);
+        }
     }
 }
