@@ -1,0 +1,248 @@
+// Plain stand-in for Unity IAP (UnityEngine.Purchasing, UnityEngine.Purchasing.Extension): there is no
+// store here, so on the frame after UnityPurchasing.Initialize the listener hears
+// OnInitializeFailed(PurchasingUnavailable), as on a device without one, and nothing can be bought.
+// Only a test may set UnityPurchasing.test_store (nothing in the game sets it); the listener then gets
+// OnInitialized with that controller. Host.onReset clears the hook and any answer not yet given.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Purchasing.Extension;
+
+namespace UnityEngine.Purchasing.Extension
+{
+    public interface IPurchasingModule
+    {
+    }
+}
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending
+    }
+
+    public enum InitializationFailureReason
+    {
+        PurchasingUnavailable,
+        NoProductsAvailable,
+        AppNotKnown
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+
+        void OnInitializeFailed(InitializationFailureReason error);
+
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs purchaseEvent);
+
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+
+        void InitiatePurchase(Product product);
+
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreExtension
+    {
+    }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        {
+            this.id = id;
+            this.storeSpecificId = storeSpecificId;
+        }
+
+        public string id { get; private set; }
+
+        public string storeSpecificId { get; private set; }
+    }
+
+    public class ProductMetadata
+    {
+        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        {
+            localizedPriceString = priceString;
+            isoCurrencyCode = currencyCode;
+            this.localizedPrice = localizedPrice;
+        }
+
+        public string localizedPriceString { get; private set; }
+
+        public string isoCurrencyCode { get; private set; }
+
+        public decimal localizedPrice { get; private set; }
+    }
+
+    public class Product
+    {
+        /// For a test's own store; Unity IAP makes products itself.
+        public Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase, string receipt)
+        {
+            this.definition = definition;
+            this.metadata = metadata;
+            this.availableToPurchase = availableToPurchase;
+            this.receipt = receipt;
+        }
+
+        public ProductDefinition definition { get; private set; }
+
+        public ProductMetadata metadata { get; private set; }
+
+        public bool availableToPurchase { get; private set; }
+
+        public string receipt { get; private set; }
+    }
+
+    public class ProductCollection
+    {
+        /// For a test's own store.
+        public ProductCollection(Product[] products)
+        {
+            all = products;
+        }
+
+        public Product[] all { get; private set; }
+
+        /// Null when no product has that id.
+        public Product WithID(string id)
+        {
+            foreach (Product product in all)
+            {
+                if (product.definition.id == id)
+                {
+                    return product;
+                }
+            }
+            return null;
+        }
+    }
+
+    public class PurchaseEventArgs
+    {
+        /// For a test's own store.
+        public PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        public static StandardPurchasingModule Instance()
+        {
+            return new StandardPurchasingModule();
+        }
+    }
+
+    public class ConfigurationBuilder
+    {
+        public HashSet<ProductDefinition> products = new HashSet<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            products.Add(new ProductDefinition(id, id, type));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        /// Test-only: the store a test provides. Nothing in the game sets it.
+        public static IStoreController test_store;
+
+        static List<Action> answers = new List<Action>();
+
+        static UnityPurchasing()
+        {
+            Host.onFrame += answer;
+            Host.onReset += () => {
+                test_store = null;
+                answers.Clear();
+            };
+        }
+
+        /// Answers on the next frame, as the store answers later on a device.
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            answers.Add(() => {
+                if (test_store != null)
+                {
+                    listener.OnInitialized(test_store, new StoreExtensions());
+                }
+                else
+                {
+                    listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+                }
+            });
+        }
+
+        static void answer()
+        {
+            Action[] now = answers.ToArray();
+            answers.Clear();
+            foreach (Action a in now)
+            {
+                a();
+            }
+        }
+
+        /// The store's own extensions: an Apple restore finds nothing to restore.
+        class StoreExtensions : IExtensionProvider, IAppleExtensions
+        {
+            public T GetExtension<T>() where T : IStoreExtension
+            {
+                return (T)(object)this;
+            }
+
+            public void RestoreTransactions(Action<bool> callback)
+            {
+                callback(false);
+            }
+        }
+    }
+}
