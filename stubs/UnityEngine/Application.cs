@@ -28,6 +28,12 @@ namespace UnityEngine
 
         public static string identifier { get { return "com.example.game"; } }
 
+        /// A folder of this machine's temporary space that stands for the app's private storage.
+        public static string persistentDataPath
+        {
+            get { return System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-persistent-data")).FullName; }
+        }
+
         /// The last URL given to OpenURL, null before any.
         public static string last_opened_url { get; private set; }
 

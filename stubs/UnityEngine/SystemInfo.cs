@@ -8,5 +8,8 @@ namespace UnityEngine
         public static string deviceModel { get { return "PC"; } }
 
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+
+        /// The machine's name stands for the device's hardware id: stable on one machine.
+        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
     }
 }
