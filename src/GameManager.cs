@@ -294,6 +294,12 @@ public partial class GameManager : BaseController
 
     void onSceneLoaded(Scene scene, LoadSceneMode mode)
     {
+        // MatchScene's MatchClient plays the match that loadMatchScene was given.
+        if (scene.name == "MatchScene")
+        {
+            FindObjectOfType<MatchClient>().setBundle(bundle);
+            return;
+        }
         if (scene.name != "MainScene" || !main_scene_requested)
         {
             return;

@@ -417,22 +417,22 @@ public partial class MatchUIController : ActiveAbilityController
 				toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "YOU WON THE TOSS AND CHOSE TO BAT";
 				home_team_bat_first = true;
 				battingOrBowlingIconsAndTeamPower(team1, team2);
-                initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
+                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
 			} else {
                 toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "YOU WON THE TOSS AND CHOSE TO BOWL";
 				battingOrBowlingIconsAndTeamPower(team2, team1);
-                initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
+                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
 			}
 		} else {
 			if (match_event.toss_winner_selection == ((int)CricketEnums.TossSelection.Bat).ToString()) {
 				toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "OPPONENT WON THE TOSS AND CHOSE TO BAT";
 				battingOrBowlingIconsAndTeamPower(team2, team1);
-                initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
+                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
 			} else {
                 toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "OPPONENT WON THE TOSS AND CHOSE TO BOWL";
 				home_team_bat_first = true;
 				battingOrBowlingIconsAndTeamPower(team1, team2);
-                initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
+                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
 			}
 		}
 
@@ -536,9 +536,9 @@ public partial class MatchUIController : ActiveAbilityController
 			// initializeMatch gets false when the home team batted first, and true otherwise. This
 			// compares against the home team, not the user's team.
 			if (match_client_helper.league_match_data.match_data.first_innings.batting_team_id == match_client_helper.league_match_data.match_data.home_team_id) {
-				initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
+				match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
 			} else {
-				initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
+				match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
 			}
 
 			// The number is raised on the innings object that getCurrentInnings returned.

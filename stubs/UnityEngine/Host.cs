@@ -14,6 +14,9 @@ namespace UnityEngine
         public static event Action onFrame;
         /// Raised by Reset so other stand-ins can clear their state.
         public static event Action onReset;
+        /// The host's part in a scene load: builds the named scene's objects once the old scene is
+        /// unloaded, before sceneLoaded is raised (scenes themselves are not written). Reset clears it.
+        public static Action<string> buildScene;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -109,6 +112,7 @@ namespace UnityEngine
             Time.reset();
             PlayerPrefs.DeleteAll();
             SceneManagement.SceneManager.reset();
+            buildScene = null;
             if (onReset != null) onReset();
         }
 

@@ -95,6 +95,16 @@ namespace UnityEngine
         }
 
         /// Keeps the object's GameObject (when it is a root) when another scene loads.
+        /// The first live behaviour of type T on an active object, as Unity finds it.
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (MonoBehaviour mb in Host.behaviours.ToArray())
+            {
+                if (mb is T && mb && mb.gameObject.activeInHierarchy) return (T)(object)mb;
+            }
+            return null;
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;

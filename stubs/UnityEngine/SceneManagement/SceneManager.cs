@@ -70,6 +70,7 @@ namespace UnityEngine.SceneManagement
                 loads.Remove(load);
                 Host.unload_scene();
                 active_scene = load.Key;
+                if (Host.buildScene != null) Host.buildScene(load.Key);
                 operation.progress_value = 1f;
                 operation.done = true;
                 if (sceneLoaded != null) sceneLoaded(GetActiveScene(), LoadSceneMode.Single);
