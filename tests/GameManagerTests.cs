@@ -1,110 +1,11 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Coffee.UIExtensions;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [Collection("engine")]
 public class GameManagerTests
 {
-    /// <summary>
-    /// The object at path under parent, made (with its missing parents) when absent.
-    /// </summary>
-    static Transform node(Transform parent, string path)
-    {
-        Transform current = parent;
-        foreach (string part in path.Split('/'))
-        {
-            Transform child = current.Find(part);
-            if (child == null)
-            {
-                child = new GameObject(part).transform;
-                child.SetParent(current, false);
-            }
-            current = child;
-        }
-        return current;
-    }
-
-    static T add<T>(Transform parent, string path) where T : Component
-    {
-        return node(parent, path).gameObject.AddComponent<T>();
-    }
-
-    /// <summary>
-    /// MainScene as far as GameManager's start on the offline token reaches: the HUD layout, the
-    /// dashboard map with its buildings, the tutorial overlay and the blockers.
-    /// </summary>
-    static GameManager buildMainScene()
-    {
-        GameObject root = new GameObject("GameManager");
-        Transform scene = root.transform;
-
-        Transform page_layout_prefab = new GameObject("PageLayout").transform;
-
-        Transform page_layout = node(scene, "UICanvas/PageLayout");
-        add<Animator>(page_layout, "TopHUD");
-        add<Animator>(page_layout, "HUDTop");
-        node(page_layout, "BottomMenu");
-        OrthoLayoutController ortho_layout = page_layout.gameObject.AddComponent<OrthoLayoutController>();
-        ortho_layout.chat_button = node(page_layout, "BottomMenu/Chat");
-
-        Transform ortho_map = node(scene, "MapCanvas/OrthoScroll");
-        ortho_map.gameObject.AddComponent<AudioSource>();
-        ortho_map.gameObject.AddComponent<ScrollRect>();
-        OrthoMapController ortho_map_controller = ortho_map.gameObject.AddComponent<OrthoMapController>();
-        Transform content = node(ortho_map, "Viewport/Content");
-        ortho_map_controller.content = content;
-        add<Button>(content, "Map");
-        foreach (string building in new string[] { "Scout", "Stadium", "CityHQ", "TrainingCenter", "WorldTour", "Alliance", "Tournament" })
-        {
-            add<Button>(content, "Map/" + building);
-        }
-        Transform training_center = content.Find("Map/TrainingCenter");
-        foreach (string part in new string[] { "Bar", "PlayerImage", "Timer", "TimerBg", "CollectPlayer" })
-        {
-            node(training_center, part);
-        }
-        Transform stadium = content.Find("Map/Stadium");
-        stadium.gameObject.AddComponent<Image>();
-        stadium.gameObject.AddComponent<UIEffect>();
-        foreach (string part in new string[] { "Construction1", "Construction2", "Construction3", "Greenary", "Greenary2", "Lock", "Image", "Build" })
-        {
-            node(stadium, part);
-        }
-        add<Text>(stadium, "Timer/Text");
-        add<CountDownTimer>(stadium, "Timer/Text");
-
-        Transform tutorial_canvas = node(scene, "TutorialCanvas");
-        add<Button>(tutorial_canvas, "ClickPanel");
-        add<Image>(tutorial_canvas, "HighLightPanel");
-        add<Button>(tutorial_canvas, "CharacterTutorial");
-        add<Text>(tutorial_canvas, "CharacterTutorial/CharacterName/Text");
-        node(tutorial_canvas, "CharacterTutorial/CharacterName2");
-        node(tutorial_canvas, "CharacterTutorial/CharacterMask2/Character");
-        node(tutorial_canvas, "CharacterTutorial/TextBox2");
-        add<Image>(tutorial_canvas, "CharacterTutorial/CharacterMask/Character");
-        node(tutorial_canvas, "CharacterTutorial/CharacterMask/OriginalPos");
-        add<Text>(tutorial_canvas, "CharacterTutorial/TextBox/Text");
-        TutorialController tutorial = tutorial_canvas.gameObject.AddComponent<TutorialController>();
-        tutorial.character_type_list = new List<Sprite> { null, null };
-        tutorial_canvas.gameObject.SetActive(false);
-
-        GameManager game_manager = root.AddComponent<GameManager>();
-        game_manager.parent_panel = node(scene, "UICanvas");
-        game_manager.page_layout_prefab = page_layout_prefab;
-        game_manager.page_layout = page_layout;
-        game_manager.main_container = node(scene, "UICanvas/MainContainer");
-        game_manager.popup_canvas = node(scene, "PopupCanvas");
-        game_manager.tutorial_canvas = tutorial_canvas;
-        game_manager.ortho_map = ortho_map;
-        game_manager.app_blocker = node(scene, "UICanvas/AppBlocker");
-        game_manager.map_blocker = node(scene, "MapCanvas/MapBlocker");
-        game_manager.hud_blocker = node(scene, "UICanvas/HUDBlocker");
-        return game_manager;
-    }
-
     [Fact]
     public void MainSceneStartsTheOfflineTokenAtTutorialDashboardStep1()
     {
@@ -113,7 +14,7 @@ public class GameManagerTests
         PlayerPrefs.SetString("auth_token", "offline");
         Application.internetReachability = NetworkReachability.NotReachable;
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
-        GameManager game_manager = buildMainScene();
+        GameManager game_manager = Scenes.buildMainScene();
 
         Host.RunFrames(2);
 
@@ -136,7 +37,7 @@ public class GameManagerTests
         PlayerPrefs.SetString("auth_token", "offline");
         Application.internetReachability = NetworkReachability.NotReachable;
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
-        GameManager game_manager = buildMainScene();
+        GameManager game_manager = Scenes.buildMainScene();
         Host.RunFrames(2);
 
         Bundle match_data = new Bundle();
