@@ -140,6 +140,7 @@ public static class Scenes
         tutorial_canvas.gameObject.SetActive(false);
 
         GameManager game_manager = root.AddComponent<GameManager>();
+        root.AddComponent<ExecuteOnMainThread>();
         game_manager.parent_panel = node(scene, "UICanvas");
         game_manager.page_layout_prefab = page_layout_prefab;
         game_manager.page_layout = page_layout;

@@ -92,47 +92,12 @@ public partial class GameManager
         StartCoroutine(coroutine);
     }
 
+    /// <summary>
+    /// OnBoardingController, kept from the splash, schedules the notification and tells the server.
+    /// </summary>
     public IEnumerator scheduleLocalNotificationAndSendToServer(string type, long delayMs, string title, string message)
     {
-        string notification_ref;
-        UnityWebRequest request;
-        // With no stored reference, a new reference is built from the Unix time in seconds plus
-        // the auth token and sent with POST; otherwise the stored reference is rescheduled with
-        // PUT.
-        if (!PlayerPrefs.HasKey(LocalNotificationHelper.getLocalPnPrefKeyFromType(type)))
-        {
-            DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-            long cur_time = (long)(System.DateTime.UtcNow - epochStart).TotalSeconds;
-            notification_ref = cur_time.ToString() + "-" + getExistingAuthToken();
-            RequestDataModel requestDataModel = new RequestDataModel();
-            requestDataModel.addField("delayMs", delayMs.ToString());
-            requestDataModel.addField("type", type);
-            requestDataModel.addField("notification_ref", notification_ref);
-            requestDataModel.addField("device_type", AppHelper.getDeviceType());
-            request = new UnityWebRequest(ApiHelper.scheduleLocalPn(), "POST");
-            byte[] bytesToSend = new System.Text.UTF8Encoding().GetBytes(requestDataModel.getRequestData());
-            request.uploadHandler = new UploadHandlerRaw(bytesToSend);
-            request.downloadHandler = new DownloadHandlerBuffer();
-            request.SetRequestHeader("x-auth-token", getExistingAuthToken());
-            request.SetRequestHeader("Content-Type", "application/json");
-            yield return request.SendWebRequest();
-        }
-        else
-        {
-            notification_ref = PlayerPrefs.GetString(LocalNotificationHelper.getLocalPnPrefKeyFromType(type));
-            RequestDataModel requestDataModel = new RequestDataModel();
-            requestDataModel.addField("type", type);
-            requestDataModel.addField("notification_ref", notification_ref);
-            requestDataModel.addField("delayMs", delayMs);
-            request = UnityWebRequest.Put(ApiHelper.rescheduleLocalPn(), requestDataModel.getRequestData());
-            request.SetRequestHeader("x-auth-token", getExistingAuthToken());
-            request.SetRequestHeader("Content-Type", "application/json");
-            yield return request.SendWebRequest();
-        }
-        // Saved after the request whatever its result; the key's presence later makes the next
-        // call take the reschedule branch and lets startup cancel it.
-        PlayerPrefs.SetString(LocalNotificationHelper.getLocalPnPrefKeyFromType(type), notification_ref);
-        LocalNotificationHelper.scheduleNotification(type, delayMs, title, message, notification_ref);
+        return OnBoardingController.instance.scheduleLocalNotificationAndSendToServer(type, delayMs, title, message);
     }
 
     /// <summary>

@@ -122,6 +122,10 @@ public partial class GameManager : BaseController
         else if (getExistingAuthToken() == "offline")
         {
             is_offline_ftue = true;
+            // The first-time player's team is the one of OfflineServer's replies, and starts with
+            // 50k finance (the tutorial's training spends 4k of it).
+            current_user_data.team_id = "ftue_home_team";
+            current_user_data.finance = 50000;
             ortho_map.GetComponent<OrthoMapController>().dashboard_data = getOfflineDashboardData();
             Bundle dashboard_step_data = new Bundle();
             dashboard_step_data.setInt("dashboard_step", 1);

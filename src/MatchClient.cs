@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Drives a match in MatchScene. MatchUIController starts it after the toss
@@ -11,6 +12,8 @@ using DG.Tweening;
 /// hands it to MatchUIController to show. The first innings is simulated, so its events follow one
 /// another frame by frame; later events come every WAIT_FOR_EVENT seconds while generation runs.
 /// Without a MatchUIController (match_panel not set) the match still runs, nothing is shown.
+/// The result of a quick or world tour match, which only the client played, goes to the server at
+/// its end (matches/endQuickMatch).
 /// </summary>
 public class MatchClient : ActiveAbilityController
 {
@@ -77,9 +80,9 @@ public class MatchClient : ActiveAbilityController
     /// <summary>
     /// Opened through GameManager.loadMatchScene, the client is handed its bundle (setBundle): the
     /// match id, the match type and, for a tutorial match, ftue_match_step. It then loads the match
-    /// (matches/quickMatchData) and shows the match panel, inactive until then, whose
-    /// MatchUIController starts from that match. A client given no bundle plays the match_data it
-    /// holds.
+    /// (matches/quickMatchData, or OfflineServer in the offline tutorial) and shows the match
+    /// panel, inactive until then, whose MatchUIController starts from that match. A client given
+    /// no bundle plays the match_data it holds.
     /// </summary>
     void Start()
     {
@@ -95,19 +98,34 @@ public class MatchClient : ActiveAbilityController
 
     IEnumerator getMatchData()
     {
-        WWW www = new WWW(ApiHelper.getQuickMatchData(match_id), null, ApiHelper.getHeader());
-        yield return www;
-        if (checkServerResponseAndHandleErrors(www))
+        string match_json;
+        // The offline tutorial has no server account yet: its match comes from OfflineServer.
+        if (GameManager.instance.is_offline_ftue)
         {
-            match_data = MatchViewPage.createFromJSON(www.text);
-            getMatchUIController().match_data = match_data;
-            match_panel.gameObject.SetActive(true);
-            // Tutorial matches 1 and 2 show no toss: the opponent bats first, as tossResult has
-            // it for the tutorials, and the first innings is played at once.
-            if (ftue_match_step == 1 || ftue_match_step == 2)
+            match_json = OfflineServer.getMatchData(ftue_match_step);
+        }
+        else
+        {
+            WWW www = new WWW(ApiHelper.getQuickMatchData(match_id), null, ApiHelper.getHeader());
+            yield return www;
+            if (!checkServerResponseAndHandleErrors(www))
             {
-                startGeneratingMatchEvents("away", "BAT", null, false);
+                yield break;
             }
+            match_json = www.text;
+        }
+        match_data = MatchViewPage.createFromJSON(match_json);
+        MatchUIController match_ui_controller = getMatchUIController();
+        if (match_ui_controller != null)
+        {
+            match_ui_controller.match_data = match_data;
+            match_panel.gameObject.SetActive(true);
+        }
+        // Tutorial matches 1 and 2 show no toss: the opponent bats first, as tossResult has it
+        // for the tutorials, and the first innings is played at once.
+        if (ftue_match_step == 1 || ftue_match_step == 2)
+        {
+            startGeneratingMatchEvents("away", "BAT", null, false);
         }
     }
 
@@ -286,8 +304,44 @@ public class MatchClient : ActiveAbilityController
             case "END_MATCH_EVENT":
                 // The server has set match.winner_team_id.
                 startOrStopGeneratingMatchEvents(false);
+                // A quick or world tour match was played here only; the game server keeps its
+                // result (and the summary). Tutorial and league matches are not reported.
+                if (ftue_match_step >= 4 && match_type != "LEAGUE")
+                {
+                    StartCoroutine(callURL(ApiHelper.endQuickMatch(), getMatchResult(match)));
+                }
                 break;
         }
+    }
+
+    /// <summary>
+    /// What matches/endQuickMatch gets: the match, its winner and each innings' totals and
+    /// batting records.
+    /// </summary>
+    private RequestDataModel getMatchResult(Match match)
+    {
+        RequestDataModel request_data = new RequestDataModel();
+        request_data.addField("match_id", match.id);
+        request_data.addField("winner_team_id", match.winner_team_id);
+        request_data.addField("first_innings", getInningsResult(match.first_innings));
+        request_data.addField("second_innings", getInningsResult(match.second_innings));
+        return request_data;
+    }
+
+    private JObject getInningsResult(MatchInning innings)
+    {
+        List<SendMatchBattingRecordData> batting_score_card = new List<SendMatchBattingRecordData>();
+        foreach (MatchBattingRecord batting_record in innings.batting_score_card)
+        {
+            batting_score_card.Add(batting_record.toSendData());
+        }
+        JObject innings_result = new JObject();
+        innings_result["batting_team_id"] = innings.batting_team_id;
+        innings_result["total_runs"] = innings.total_runs;
+        innings_result["total_balls"] = innings.total_balls;
+        innings_result["total_wickets"] = innings.total_wickets;
+        innings_result["batting_score_card"] = JToken.FromObject(batting_score_card);
+        return innings_result;
     }
 
     private void applyRunBall(Match match, MatchInning innings, int runs)

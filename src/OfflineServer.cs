@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The replies of the offline first-time flow, in place of the server: the recruit and youth scout
-/// pages, the two star players' profiles and the World Tour, one reply per tutorial step. The two
-/// stars carry the names stored at the first launch (PlayerPrefs player_1_name and player_2_name).
+/// pages, the two star players' profiles, the World Tour and the first tutorial match, one reply per
+/// tutorial step. The two stars carry the names stored at the first launch (PlayerPrefs
+/// player_1_name and player_2_name).
 /// </summary>
 public class OfflineServer
 {
@@ -207,6 +208,81 @@ public class OfflineServer
                 { ""team"": { " + OPPONENT_4 + LOCKED + OPPONENT_4_PLAYERS + @", ""rewards"": " + NO_REWARDS + @" } ] } ] }"
     };
 
+    // What the match engine reads of a player in a tutorial match, the same for every player: the
+    // batting and bowling abilities; no traits.
+    const string MATCH_ABILITIES = @"""passive_abilities"": [], ""player_abilities"": {
+        ""batting"": { ""attack_vs_fast_bowlers"": 5000, ""attack_vs_spin_bowlers"": 5000, ""defence_vs_fast_bowlers"": 4600,
+            ""defence_vs_spin_bowlers"": 4600, ""pressure_threshold"": -3, ""confidence_start"": 100, ""confidence_rate_per_run"": 1,
+            ""confidence_rate_per_boundary"": 1, ""confidence_max"": 150 },
+        ""bowling"": { ""attack_vs_lhb"": 5000, ""attack_vs_rhb"": 5000, ""defence_vs_lhb"": 5000, ""defence_vs_rhb"": 5000, ""pressure_threshold"": -3 } } }";
+
+    // The special ability of a star batsman in the match (id 1, the six), whose meter the match
+    // screen fills.
+    const string SIX_HITTER = @"""active_abilities"": [ { ""id"": 1, ""title"": ""Six Hitter"", ""type"": ""six"", ""classification"": ""batting"",
+        ""fill_factor"": [ { ""value"": 1, ""fill"": 1 }, { ""value"": 2, ""fill"": 2 }, { ""value"": 3, ""fill"": 3 }, { ""value"": 4, ""fill"": 4 }, { ""value"": 6, ""fill"": 6 } ],
+        ""outcome"": [ { ""level"": 1, ""max_fill"": 12 }, { ""level"": 2, ""max_fill"": 24 } ] } ], ";
+
+    const string MATCH_LOCAL = @"""type"": ""LOCAL"", ""classification"": ""BOWLER"", ""batting_style"": ""RHB"", ""image_id"": 5, ""strength"": 120,
+        ""persona"": { ""name"": ""Balanced"" }, " + MATCH_ABILITIES;
+
+    /// <summary>
+    /// The tutorial match by tutorial match number (MatchClient.ftue_match_step), as
+    /// matches/quickMatchData sends a match: the player's team, its two stars and locals, against
+    /// the World Tour's current opponent, each side with its batting order and a bowler per over.
+    /// Only match 1 is played before the player has a server account.
+    /// </summary>
+    static string[] match_data = new string[]
+    {
+        @"{ ""match"": { ""id"": ""ftue_match_1"", ""match_type"": ""CAMPAIGN"",
+            ""home_team_id"": ""ftue_home_team"", ""home_team_name"": ""YOUR TEAM"", ""away_team_id"": ""ftue_team_1"", ""away_team_name"": ""Delhi Falcons"",
+            ""home_team_players"": [
+                { ""id"": ""ftue_player_1"", ""name"": ""#player_1_name#"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"",
+                  ""bowling_style"": ""SPIN"", ""image_id"": 1, ""strength"": 250, ""rarity_level"": 3, ""persona"": { ""name"": ""Powerful"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                { ""id"": ""ftue_player_2"", ""name"": ""#player_2_name#"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""LHB"",
+                  ""bowling_style"": ""SEAM"", ""image_id"": 2, ""strength"": 200, ""rarity_level"": 3, ""persona"": { ""name"": ""Balanced"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                { ""id"": ""ftue_local_1"", ""name"": ""Ravi Kumar"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_2"", ""name"": ""Sunil Yadav"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_3"", ""name"": ""Deepak Joshi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_4"", ""name"": ""Imran Qureshi"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_5"", ""name"": ""Nitin Patil"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_6"", ""name"": ""Vikas Rana"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_7"", ""name"": ""Arun Pillai"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_8"", ""name"": ""Harish Nair"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_9"", ""name"": ""Mohit Sharma"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @" ],
+            ""away_team_players"": [
+                { ""id"": ""ftue_opp_1_1"", ""name"": ""Manoj Tiwari"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"",
+                  ""bowling_style"": ""SPIN"", ""image_id"": 7, ""strength"": 220, ""rarity_level"": 2, ""persona"": { ""name"": ""Technical"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                { ""id"": ""ftue_opp_1_2"", ""name"": ""Pankaj Singh"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_3"", ""name"": ""Ajay Negi"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_4"", ""name"": ""Rahul Bisht"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_5"", ""name"": ""Sanjay Rawat"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_6"", ""name"": ""Aman Gill"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_7"", ""name"": ""Kunal Jain"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_8"", ""name"": ""Vivek Tyagi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_9"", ""name"": ""Rohit Chauhan"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_10"", ""name"": ""Gaurav Sethi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_11"", ""name"": ""Nikhil Kapoor"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @" ],
+            ""home_team_match_order"": {
+                ""batting_order"": [ { ""position"": 1, ""player_id"": ""ftue_player_1"" }, { ""position"": 2, ""player_id"": ""ftue_player_2"" },
+                    { ""position"": 3, ""player_id"": ""ftue_local_1"" }, { ""position"": 4, ""player_id"": ""ftue_local_2"" }, { ""position"": 5, ""player_id"": ""ftue_local_3"" },
+                    { ""position"": 6, ""player_id"": ""ftue_local_4"" }, { ""position"": 7, ""player_id"": ""ftue_local_5"" }, { ""position"": 8, ""player_id"": ""ftue_local_6"" },
+                    { ""position"": 9, ""player_id"": ""ftue_local_7"" }, { ""position"": 10, ""player_id"": ""ftue_local_8"" }, { ""position"": 11, ""player_id"": ""ftue_local_9"" } ],
+                ""bowling_order"": [ { ""over"": 1, ""player_id"": ""ftue_local_5"" }, { ""over"": 2, ""player_id"": ""ftue_local_6"" },
+                    { ""over"": 3, ""player_id"": ""ftue_local_7"" }, { ""over"": 4, ""player_id"": ""ftue_local_8"" }, { ""over"": 5, ""player_id"": ""ftue_local_9"" },
+                    { ""over"": 6, ""player_id"": ""ftue_local_5"" }, { ""over"": 7, ""player_id"": ""ftue_local_6"" }, { ""over"": 8, ""player_id"": ""ftue_local_7"" },
+                    { ""over"": 9, ""player_id"": ""ftue_local_8"" }, { ""over"": 10, ""player_id"": ""ftue_local_9"" } ] },
+            ""away_team_match_order"": {
+                ""batting_order"": [ { ""position"": 1, ""player_id"": ""ftue_opp_1_1"" }, { ""position"": 2, ""player_id"": ""ftue_opp_1_2"" },
+                    { ""position"": 3, ""player_id"": ""ftue_opp_1_3"" }, { ""position"": 4, ""player_id"": ""ftue_opp_1_4"" }, { ""position"": 5, ""player_id"": ""ftue_opp_1_5"" },
+                    { ""position"": 6, ""player_id"": ""ftue_opp_1_6"" }, { ""position"": 7, ""player_id"": ""ftue_opp_1_7"" }, { ""position"": 8, ""player_id"": ""ftue_opp_1_8"" },
+                    { ""position"": 9, ""player_id"": ""ftue_opp_1_9"" }, { ""position"": 10, ""player_id"": ""ftue_opp_1_10"" }, { ""position"": 11, ""player_id"": ""ftue_opp_1_11"" } ],
+                ""bowling_order"": [ { ""over"": 1, ""player_id"": ""ftue_opp_1_7"" }, { ""over"": 2, ""player_id"": ""ftue_opp_1_8"" },
+                    { ""over"": 3, ""player_id"": ""ftue_opp_1_9"" }, { ""over"": 4, ""player_id"": ""ftue_opp_1_10"" }, { ""over"": 5, ""player_id"": ""ftue_opp_1_11"" },
+                    { ""over"": 6, ""player_id"": ""ftue_opp_1_7"" }, { ""over"": 7, ""player_id"": ""ftue_opp_1_8"" }, { ""over"": 8, ""player_id"": ""ftue_opp_1_9"" },
+                    { ""over"": 9, ""player_id"": ""ftue_opp_1_10"" }, { ""over"": 10, ""player_id"": ""ftue_opp_1_11"" } ] },
+            ""first_innings"": { ""number"": 1 }, ""second_innings"": { ""number"": 2 } } }"
+    };
+
     public static string getScoutData(int ftue_step)
     {
         return withPlayerNames(scout_data[ftue_step]);
@@ -220,6 +296,11 @@ public class OfflineServer
     public static string getWorldTourData(int ftue_step)
     {
         return withPlayerNames(world_tour_data[ftue_step]);
+    }
+
+    public static string getMatchData(int ftue_match_step)
+    {
+        return withPlayerNames(match_data[ftue_match_step - 1]);
     }
 
     /// <summary>

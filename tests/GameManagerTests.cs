@@ -20,6 +20,7 @@ public class GameManagerTests
 
         Assert.Same(game_manager, GameManager.instance);
         Assert.True(game_manager.is_offline_ftue);
+        Assert.Equal(50000, game_manager.current_user_data.finance);
         Assert.True(game_manager.is_on_dashboard);
         OrthoMapController ortho_map = game_manager.ortho_map.GetComponent<OrthoMapController>();
         Assert.True(ortho_map.is_ftue);
@@ -35,18 +36,41 @@ public class GameManagerTests
     {
         Host.Reset();
         PlayerPrefs.SetString("auth_token", "offline");
+        PlayerPrefs.SetString("player_1_name", "Arjun Mehta");
         Application.internetReachability = NetworkReachability.NotReachable;
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
         GameManager game_manager = Scenes.buildMainScene();
+        // MatchScene as far as GameManager reaches it: the match client (no match screen).
+        MatchClient match_client = null;
+        Host.buildScene = name =>
+        {
+            if (name == "MatchScene")
+            {
+                match_client = new GameObject("match_client").AddComponent<MatchClient>();
+            }
+        };
         Host.RunFrames(2);
 
-        Bundle match_data = new Bundle();
-        match_data.setBool("is_ftue", true);
-        match_data.setInt("ftue_match_step", 1);
-        game_manager.loadMatchScene(match_data);
-        Host.RunFrames(1);
+        // Rivals VS at tutorial step 0, with the World Tour's teams: Play starts tutorial match 1.
+        Transform rivals_page_object = Scenes.node(game_manager.main_container, "RivalsVsPage");
+        rivals_page_object.gameObject.SetActive(false);
+        RivalsVsPageController rivals_page = rivals_page_object.gameObject.AddComponent<RivalsVsPageController>();
+        WorldTourData world_tour = WorldTourData.createFromJSON(OfflineServer.getWorldTourData(0));
+        rivals_page.self_wt_team = world_tour.home_team;
+        rivals_page.opp_wt_team = world_tour.campaigns[0].opponents[0];
+        game_manager.StartCoroutine(game_manager.getMatchIdForQuickMatch(rivals_page.opp_wt_team.team.id, "CAMPAIGN", null, true, 0));
+        Host.RunFrames(2);
+
         Assert.Equal("MatchScene", SceneManager.GetActiveScene().name);
         Assert.False(game_manager.ortho_map.gameObject.activeInHierarchy);
+        // The offline tutorial match, with no server: the player's team against the opponent,
+        // who bats first at once.
+        Assert.Equal(1, match_client.ftue_match_step);
+        Match match = match_client.match_data.match;
+        Assert.Equal("Arjun Mehta", match.home_team_players[0].name);
+        Assert.Equal(game_manager.current_user_data.team_id, match.home_team_id);
+        Assert.Equal(rivals_page.opp_wt_team.team.id, match.away_team_id);
+        Assert.Equal(match.away_team_id, match.first_innings.batting_team_id);
 
         // What MatchUIController sends at the end of tutorial match 1.
         game_manager.loadMainScene("", "", true, 1);

@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -166,6 +172,60 @@ public class MatchTests
         }
         finally
         {
+            GameManager.instance = null;
+        }
+    }
+
+    [Fact]
+    public void AtItsEndALocalMatchSendsItsResultToTheServer()
+    {
+        Host.Reset();
+        // A game server on this machine that takes one request.
+        TcpListener free_port = new TcpListener(IPAddress.Loopback, 0);
+        free_port.Start();
+        int port = ((IPEndPoint)free_port.LocalEndpoint).Port;
+        free_port.Stop();
+        HttpListener game_server = new HttpListener();
+        game_server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        game_server.Start();
+        string redirect = Environment.GetEnvironmentVariable("UNITY_WEB_REDIRECT");
+        Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "https://game-server.example=http://127.0.0.1:" + port);
+        try
+        {
+            Task<HttpListenerContext> request = game_server.GetContextAsync();
+            Match match = buildMatch();
+            MatchClient match_client = startMatch(match, "home", "BAT");
+
+            Assert.True(Host.RunUntil(() => request.IsCompleted, 100000, 0.05f));
+            Assert.True(matchEnded(match_client));
+            Assert.Equal("PUT", request.Result.Request.HttpMethod);
+            Assert.Equal("/api/matches/endQuickMatch", request.Result.Request.Url.AbsolutePath);
+            JObject result = JObject.Parse(new StreamReader(request.Result.Request.InputStream).ReadToEnd());
+            request.Result.Response.Close();
+
+            Assert.Equal(match.id, (string)result["match_id"]);
+            Assert.Equal(match.winner_team_id, (string)result["winner_team_id"]);
+            foreach (MatchInning innings in new[] { match.first_innings, match.second_innings })
+            {
+                JToken sent = result[innings.number == 1 ? "first_innings" : "second_innings"];
+                Assert.Equal(innings.batting_team_id, (string)sent["batting_team_id"]);
+                Assert.Equal(innings.total_runs, (int)sent["total_runs"]);
+                Assert.Equal(innings.total_balls, (int)sent["total_balls"]);
+                Assert.Equal(innings.total_wickets, (int)sent["total_wickets"]);
+                Assert.Equal(11, sent["batting_score_card"].Count());
+                MatchBattingRecord opener = innings.batting_score_card[0];
+                JToken sent_opener = sent["batting_score_card"][0];
+                Assert.Equal(opener.player_id, (string)sent_opener["player_id"]);
+                Assert.Equal(opener.runs_scored, (int)sent_opener["runs_scored"]);
+                Assert.Equal(opener.balls_faced, (int)sent_opener["balls_faced"]);
+                Assert.Equal(opener.fours, (int)sent_opener["fours_hit"]);
+                Assert.Equal(opener.sixes, (int)sent_opener["sixes_hit"]);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", redirect);
+            game_server.Close();
             GameManager.instance = null;
         }
     }
