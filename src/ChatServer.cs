@@ -38,8 +38,6 @@ public class ChatServer : MonoBehaviour
         // startServer returns.
         ws.Connect();
 
-        Console.ReadKey(true);
-
     }
     /// <summary>
     /// Join and chat frames share one shape. A join sets join, a chat message sets room, and both

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -118,16 +117,7 @@ public partial class GameManager
     /// </summary>
     public Color hexToColor(string hex)
     {
-        hex = hex.Replace("#", "");
-        float r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f;
-        float g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f;
-        float b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f;
-        float a = 1f;
-        if (hex.Length == 8)
-        {
-            a = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) / 255f;
-        }
-        return new Color(r, g, b, a);
+        return AppHelper.hexToColor(hex);
     }
 
     public AudioClip returnFourAudioClip()

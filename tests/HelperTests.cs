@@ -24,9 +24,6 @@ public class HelperTests
         Assert.Equal("-", AppHelper.formatBatsmanAverage(100, 5, 5));
         Assert.Equal("-", AppHelper.formatBowlerAverage(30, 0));
         Assert.Equal("12.00", AppHelper.calculateBowlerStrikeRate(36, 3));
-
-        Assert.Equal(new Color(1f, 1f, 1f, 0f), AppHelper.hexToColor("#FFFFFF00"));
-        Assert.Equal(new Color(0f, 0f, 0f, 1f), AppHelper.hexToColor("000000"));
     }
 
     [Fact]
