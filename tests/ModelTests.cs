@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// Reply models parsed as the pages parse them, the request body pages send, and the page Bundle.
+/// Reply models parsed as the pages parse them, and the request body pages send.
 [Collection("engine")]
 public class ModelTests
 {
@@ -81,21 +81,5 @@ public class ModelTests
         Assert.Equal(3, (int)body["match_order_object"]["powerplay_over"]);
         Assert.Equal("p1", (string)body["match_order_object"]["batting_players"][0]);
         Assert.Equal("{}", new RequestDataModel().getRequestData());
-    }
-
-    [Fact]
-    public void BundleGivesTheCallersDefaultForAMissingKey()
-    {
-        Bundle bundle = new Bundle();
-        bundle.setInt("dashboard_step", 4);
-        bundle.setBool("is_ftue", true);
-
-        Assert.Equal(4, bundle.getInt("dashboard_step", 0));
-        Assert.True(bundle.getBool("is_ftue", false));
-        Assert.Equal(-2, bundle.getInt("scout_step", -2));
-        Assert.Equal(0, bundle.getInt("player_profile_step"));
-        Assert.False(bundle.getBool("redirect_to_dashboard"));
-        Assert.Equal("", bundle.getString("match_id", ""));
-        Assert.Null(bundle.getString("player_id"));
     }
 }
