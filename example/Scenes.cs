@@ -141,6 +141,7 @@ public static class Scenes
 
         GameManager game_manager = root.AddComponent<GameManager>();
         root.AddComponent<ExecuteOnMainThread>();
+        root.AddComponent<NativeShare>();
         game_manager.parent_panel = node(scene, "UICanvas");
         game_manager.page_layout_prefab = page_layout_prefab;
         game_manager.page_layout = page_layout;
