@@ -1,8 +1,6 @@
 // Plain stand-in for the Facebook SDK for Unity (Facebook.Unity): FB.Init calls back at once; nobody
 // is logged in (AccessToken.CurrentAccessToken is null), so a login calls back cancelled with an error,
-// and FB.Canvas.Pay calls back unpaid with an error. Only a test may set
-// AccessToken.CurrentAccessToken (nothing in the game sets it); a login then calls back logged in.
-// Host.onReset clears the token and the initialised state.
+// and FB.Canvas.Pay calls back unpaid with an error. Host.onReset clears the initialised state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,10 +14,6 @@ namespace Facebook.Unity
 
     public interface IResult
     {
-        string Error { get; }
-
-        bool Cancelled { get; }
-
         string RawResult { get; }
     }
 
@@ -33,19 +27,8 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        static AccessToken()
-        {
-            Host.onReset += () => CurrentAccessToken = null;
-        }
-
-        /// For a test's own logged-in user; the SDK makes tokens itself.
-        public AccessToken(string tokenString)
-        {
-            TokenString = tokenString;
-        }
-
-        /// Test-only setter: nothing in the game sets it.
-        public static AccessToken CurrentAccessToken { get; set; }
+        /// Nobody is logged in here.
+        public static AccessToken CurrentAccessToken { get; private set; }
 
         public string TokenString { get; private set; }
     }
@@ -88,14 +71,7 @@ namespace Facebook.Unity
             {
                 return;
             }
-            if (IsLoggedIn)
-            {
-                callback(new Result(null, false, "{\"access_token\":\"" + AccessToken.CurrentAccessToken.TokenString + "\"}"));
-            }
-            else
-            {
-                callback(new Result("Facebook login is not available here", true, "{\"cancelled\":true}"));
-            }
+            callback(new Result("{\"cancelled\":true}"));
         }
 
         public sealed class Canvas
@@ -105,23 +81,17 @@ namespace Facebook.Unity
             {
                 if (callback != null)
                 {
-                    callback(new Result("Facebook payments are not available here", false, "{\"error_code\":1,\"error_message\":\"Facebook payments are not available here\"}"));
+                    callback(new Result("{\"error_code\":1,\"error_message\":\"Facebook payments are not available here\"}"));
                 }
             }
         }
 
         class Result : ILoginResult, IPayResult
         {
-            public Result(string error, bool cancelled, string raw_result)
+            public Result(string raw_result)
             {
-                Error = error;
-                Cancelled = cancelled;
                 RawResult = raw_result;
             }
-
-            public string Error { get; private set; }
-
-            public bool Cancelled { get; private set; }
 
             public string RawResult { get; private set; }
         }

@@ -1,8 +1,7 @@
 // Plain stand-in for the Firebase Unity SDK's sign-in (Firebase.Auth): no sign-in service is rebuilt.
 // Every sign-in returns a real Task that ends faulted with a FirebaseException ("sign-in is not
-// available here"), so the game's own error paths run, and nobody is signed in. Only a test may set
-// FirebaseAuth.test_user (nothing in the game sets it): the default auth's CurrentUser is then that
-// user and sign-ins complete with it. Host.onReset clears the hook and the auth objects.
+// available here"), so the game's own error paths run, and nobody is signed in. Host.onReset clears
+// the auth objects.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -27,17 +26,6 @@ namespace Firebase.Auth
 
     public sealed class FirebaseUser : UserInfoInterface
     {
-        string token;
-
-        /// For a test's own user; the SDK makes users itself.
-        public FirebaseUser(string user_id, string display_name, string email, string token)
-        {
-            UserId = user_id;
-            DisplayName = display_name;
-            Email = email;
-            this.token = token;
-        }
-
         public string DisplayName { get; private set; }
 
         public string Email { get; private set; }
@@ -46,7 +34,7 @@ namespace Firebase.Auth
 
         public Task<string> TokenAsync(bool forceRefresh)
         {
-            return Task.FromResult(token);
+            return Task.FromResult<string>(null);
         }
     }
 
@@ -115,15 +103,11 @@ namespace Firebase.Auth
 
     public sealed class FirebaseAuth
     {
-        /// Test-only: the user signed in on the default auth. Nothing in the game sets it.
-        public static FirebaseUser test_user;
-
         static Dictionary<string, FirebaseAuth> auths = new Dictionary<string, FirebaseAuth>();
 
         static FirebaseAuth()
         {
             Host.onReset += () => {
-                test_user = null;
                 lock (auths)
                 {
                     auths.Clear();
@@ -164,41 +148,34 @@ namespace Firebase.Auth
 
         public FirebaseUser CurrentUser
         {
-            get { return App == FirebaseApp.default_app ? test_user : null; }
+            get { return null; }
         }
 
         public Task<FirebaseUser> SignInAnonymouslyAsync()
         {
-            return signIn(CurrentUser);
+            return signIn<FirebaseUser>();
         }
 
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
         {
-            return signIn(CurrentUser);
+            return signIn<FirebaseUser>();
         }
 
         public Task<FirebaseUser> CreateUserWithEmailAndPasswordAsync(string email, string password)
         {
-            return signIn(CurrentUser);
+            return signIn<FirebaseUser>();
         }
 
         public Task<SignInResult> SignInAndRetrieveDataWithCredentialAsync(Credential credential)
         {
-            return signIn(new SignInResult());
+            return signIn<SignInResult>();
         }
 
-        /// Completes with the result when a test has signed a user in, otherwise faults.
-        Task<T> signIn<T>(T result)
+        /// Every sign-in faults: no sign-in service is here.
+        Task<T> signIn<T>()
         {
             TaskCompletionSource<T> source = new TaskCompletionSource<T>();
-            if (CurrentUser != null)
-            {
-                source.SetResult(result);
-            }
-            else
-            {
-                source.SetException(new FirebaseException((int)AuthError.Failure, "sign-in is not available here"));
-            }
+            source.SetException(new FirebaseException((int)AuthError.Failure, "sign-in is not available here"));
             return source.Task;
         }
     }

@@ -1,8 +1,7 @@
 // Plain stand-in for Unity IAP (UnityEngine.Purchasing, UnityEngine.Purchasing.Extension): there is no
 // store here, so on the frame after UnityPurchasing.Initialize the listener hears
 // OnInitializeFailed(PurchasingUnavailable), as on a device without one, and nothing can be bought.
-// Only a test may set UnityPurchasing.test_store (nothing in the game sets it); the listener then gets
-// OnInitialized with that controller. Host.onReset clears the hook and any answer not yet given.
+// Host.onReset clears any answer not yet given.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing.Extension;
@@ -97,13 +96,6 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        {
-            localizedPriceString = priceString;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
-        }
-
         public string localizedPriceString { get; private set; }
 
         public string isoCurrencyCode { get; private set; }
@@ -113,15 +105,6 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        /// For a test's own store; Unity IAP makes products itself.
-        public Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase, string receipt)
-        {
-            this.definition = definition;
-            this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
-            this.receipt = receipt;
-        }
-
         public ProductDefinition definition { get; private set; }
 
         public ProductMetadata metadata { get; private set; }
@@ -133,12 +116,6 @@ namespace UnityEngine.Purchasing
 
     public class ProductCollection
     {
-        /// For a test's own store.
-        public ProductCollection(Product[] products)
-        {
-            all = products;
-        }
-
         public Product[] all { get; private set; }
 
         /// Null when no product has that id.
@@ -157,12 +134,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        /// For a test's own store.
-        public PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
-
         public Product purchasedProduct { get; private set; }
     }
 
@@ -192,33 +163,18 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        /// Test-only: the store a test provides. Nothing in the game sets it.
-        public static IStoreController test_store;
-
         static List<Action> answers = new List<Action>();
 
         static UnityPurchasing()
         {
             Host.onFrame += answer;
-            Host.onReset += () => {
-                test_store = null;
-                answers.Clear();
-            };
+            Host.onReset += () => answers.Clear();
         }
 
         /// Answers on the next frame, as the store answers later on a device.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            answers.Add(() => {
-                if (test_store != null)
-                {
-                    listener.OnInitialized(test_store, new StoreExtensions());
-                }
-                else
-                {
-                    listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
-                }
-            });
+            answers.Add(() => listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable));
         }
 
         static void answer()
@@ -228,20 +184,6 @@ namespace UnityEngine.Purchasing
             foreach (Action a in now)
             {
                 a();
-            }
-        }
-
-        /// The store's own extensions: an Apple restore finds nothing to restore.
-        class StoreExtensions : IExtensionProvider, IAppleExtensions
-        {
-            public T GetExtension<T>() where T : IStoreExtension
-            {
-                return (T)(object)this;
-            }
-
-            public void RestoreTransactions(Action<bool> callback)
-            {
-                callback(false);
             }
         }
     }

@@ -33,11 +33,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)Host.call(this, methodName));
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (!ReferenceEquals(routine, null)) routine.stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in running.ToArray()) c.stop();

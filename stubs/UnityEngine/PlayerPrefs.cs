@@ -37,21 +37,6 @@ namespace UnityEngine
             set(key, value);
         }
 
-        public static float GetFloat(string key)
-        {
-            return get(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return get(key, defaultValue);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            set(key, value);
-        }
-
         public static string GetString(string key)
         {
             return get(key, "");

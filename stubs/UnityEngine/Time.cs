@@ -11,8 +11,6 @@ namespace UnityEngine
         /// Game time since the start (or the last Host.Reset).
         public static float time { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float timeScale
         {
             get { return time_scale; }
@@ -21,7 +19,6 @@ namespace UnityEngine
 
         internal static void advance(float delta)
         {
-            unscaledDeltaTime = delta;
             deltaTime = delta * time_scale;
             time += deltaTime;
         }
@@ -31,7 +28,6 @@ namespace UnityEngine
             time_scale = 1f;
             deltaTime = 0;
             time = 0;
-            unscaledDeltaTime = 0;
         }
     }
 }
