@@ -1,7 +1,9 @@
 // Plain stand-in for the Firebase Unity SDK's sign-in (Firebase.Auth): no sign-in service is rebuilt.
-// Every sign-in returns a real Task that ends faulted with a FirebaseException ("sign-in is not
-// available here"), so the game's own error paths run, and nobody is signed in. Host.onReset clears
-// the auth objects.
+// Anonymous sign-in and e-mail sign-up give a new user (a fresh user id, that e-mail or none, no
+// display name) who becomes CurrentUser; TokenAsync gives a fresh id token. Sign-ins with a provider's
+// credential (Facebook, Play Games, Google, phone) return a real Task that ends faulted with a
+// FirebaseException ("sign-in is not available here"), as nobody is logged in to those providers.
+// Host.onReset clears the auth objects and their users.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -15,17 +17,15 @@ namespace Firebase.Auth
         Failure = 1
     }
 
-    public interface UserInfoInterface
+    public sealed class FirebaseUser
     {
-        string DisplayName { get; }
+        internal FirebaseUser(string email)
+        {
+            DisplayName = "";
+            Email = email;
+            UserId = Guid.NewGuid().ToString("N");
+        }
 
-        string Email { get; }
-
-        string UserId { get; }
-    }
-
-    public sealed class FirebaseUser : UserInfoInterface
-    {
         public string DisplayName { get; private set; }
 
         public string Email { get; private set; }
@@ -34,7 +34,7 @@ namespace Firebase.Auth
 
         public Task<string> TokenAsync(bool forceRefresh)
         {
-            return Task.FromResult<string>(null);
+            return Task.FromResult(Guid.NewGuid().ToString("N"));
         }
     }
 
@@ -146,14 +146,12 @@ namespace Firebase.Auth
 
         public FirebaseApp App { get; private set; }
 
-        public FirebaseUser CurrentUser
-        {
-            get { return null; }
-        }
+        public FirebaseUser CurrentUser { get; private set; }
 
         public Task<FirebaseUser> SignInAnonymouslyAsync()
         {
-            return signIn<FirebaseUser>();
+            CurrentUser = new FirebaseUser("");
+            return Task.FromResult(CurrentUser);
         }
 
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
@@ -163,7 +161,8 @@ namespace Firebase.Auth
 
         public Task<FirebaseUser> CreateUserWithEmailAndPasswordAsync(string email, string password)
         {
-            return signIn<FirebaseUser>();
+            CurrentUser = new FirebaseUser(email);
+            return Task.FromResult(CurrentUser);
         }
 
         public Task<SignInResult> SignInAndRetrieveDataWithCredentialAsync(Credential credential)
@@ -171,7 +170,7 @@ namespace Firebase.Auth
             return signIn<SignInResult>();
         }
 
-        /// Every sign-in faults: no sign-in service is here.
+        /// A credential sign-in faults: nobody is logged in to the providers here.
         Task<T> signIn<T>()
         {
             TaskCompletionSource<T> source = new TaskCompletionSource<T>();

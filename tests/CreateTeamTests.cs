@@ -1,0 +1,96 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("engine")]
+public class CreateTeamTests
+{
+    [Fact]
+    public void TeamCreationSignsUpStoresTheServerTokenAndGoesOnAtDashboardStep5()
+    {
+        Host.Reset();
+        using (TestServer server = new TestServer())
+        {
+            server.replies["catalogues/initialize"] = "{\"status\":\"success\",\"team_names\":{\"prefix\":[\"Royal\"],\"suffix\":[\"Strikers\"]},"
+                + "\"cities\":[{\"id\":1,\"name\":\"Mumbai\"},{\"id\":2,\"name\":\"Delhi\"},{\"id\":3,\"name\":\"Chennai\"},{\"id\":4,\"name\":\"Kolkata\"}]}";
+            server.replies["site/signup"] = "{\"status\":\"success\",\"token\":\"server-token\",\"is_registered_user\":false}";
+            server.replies["users/updateName"] = "{\"status\":\"success\"}";
+            Transform page = null;
+            Host.buildScene = name =>
+            {
+                if (name == "MainScene")
+                {
+                    page = buildCreateTeamPage(Scenes.buildMainScene());
+                }
+            };
+            // A first launch: the splash stores the "offline" token and loads MainScene.
+            Scenes.buildSplash();
+            Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 60 * 20));
+            GameManager game_manager = GameManager.instance;
+
+            // Natasha's "lets give it a nice name" at dashboard step 4 opens the page; it suggests a
+            // name from the catalogue.
+            game_manager.openCreateTeamPage();
+            Assert.True(Host.RunUntil(() => page.Find("TeamName/Text").GetComponent<Text>().text == "Royal Strikers", 60 * 60));
+            page.Find("Next").GetComponent<Button>().onClick.Invoke();
+            OrthoMapController ortho_map = game_manager.ortho_map.GetComponent<OrthoMapController>();
+            // The sign-in answers on other threads, as Firebase's tasks do: frames pass quickly meanwhile.
+            Assert.True(Host.RunUntil(() => ortho_map.ftue_step == 5, 60 * 300));
+
+            Assert.DoesNotContain("id_token=&", server.bodies["site/signup"]);
+            Assert.Equal("server-token", PlayerPrefs.GetString("auth_token", ""));
+            Assert.Contains(server.requests, request => request.StartsWith("PUT users/updateName"));
+            Assert.StartsWith("Hmmm Royal Strikers", game_manager.tutorial_canvas.Find("CharacterTutorial/TextBox/Text").GetComponent<Text>().text);
+        }
+    }
+
+    /// <summary>
+    /// What MainScene adds for the team creation: the page, the tutorial's hand pointer, and the HUD
+    /// and bottom bar layout that show the new user's data.
+    /// </summary>
+    static Transform buildCreateTeamPage(GameManager main_scene)
+    {
+        Transform page = Scenes.node(main_scene.parent_panel, "CreateTeamPage");
+        foreach (string label in new string[] { "TeamName/Text", "TeamName/Placeholder" })
+        {
+            Scenes.node(page, label).gameObject.AddComponent<Text>();
+        }
+        page.Find("TeamName").gameObject.AddComponent<InputField>();
+        foreach (string button in new string[] { "Next", "CityImg", "CityNameBg", "PopupSection/CitySelection/Header/Close" })
+        {
+            Scenes.node(page, button).gameObject.AddComponent<Button>();
+        }
+        Scenes.node(page, "NextGreyed");
+        page.gameObject.AddComponent<CreateTeamController>();
+        page.gameObject.SetActive(false);
+        main_scene.create_team_page = page;
+
+        Scenes.node(main_scene.tutorial_canvas, "HandPointer/ArrowPanel/Arrow").gameObject.AddComponent<Animator>();
+        Scenes.node(main_scene.tutorial_canvas, "HandPointer/BackupArrowPanel/Arrow");
+        Scenes.node(main_scene.tutorial_canvas, "HandPointer/TrainingArrow");
+
+        foreach (string label in new string[] { "TopHUD/Profile/Name", "TopHUD/Profile/MRP/Name", "TopHUD/Profile/MRP/MRPHolder/Level", "TopHUD/Data/Hitcoins/Text",
+            "TopHUD/Data/Energy/Text", "TopHUD/Data/Finance/Text", "HUDTop/MRP/Name", "HUDTop/MRP/MRPHolder/Level", "HUDTop/Data/Hitcoins/Text", "HUDTop/Data/Energy/Text" })
+        {
+            Scenes.node(main_scene.page_layout, label).gameObject.AddComponent<Text>();
+        }
+        Scenes.node(main_scene.page_layout, "TopHUD/Profile/MRP/FillBar").gameObject.AddComponent<Image>();
+        Scenes.node(main_scene.page_layout, "HUDTop/MRP/FillBar").gameObject.AddComponent<Image>();
+
+        Transform layout = Scenes.node(main_scene.page_layout_prefab, "MainContainerWithTopMenu");
+        foreach (string label in new string[] { "TopPanel/CoinsImg/Text", "TopPanel/MRP_icon/Text", "TopPanel/MoneyImg/Text" })
+        {
+            Scenes.node(layout, label).gameObject.AddComponent<Text>();
+        }
+        PageLayoutController page_layout = main_scene.page_layout_prefab.gameObject.AddComponent<PageLayoutController>();
+        foreach (string button in new string[] { "Settings", "Social", "Home", "League", "Players", "Store" })
+        {
+            Transform button_object = Scenes.node(layout, (button == "Settings" ? "TopPanel/" : "BottomPanel/") + button);
+            button_object.gameObject.AddComponent<Button>();
+            page_layout.UpObjs.Add(button_object);
+            page_layout.DownObjs.Add(button_object);
+        }
+        return page;
+    }
+}
