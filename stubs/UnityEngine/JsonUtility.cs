@@ -1,9 +1,10 @@
 // Plain stand-in for UnityEngine.JsonUtility with Unity's rules: only public fields (not static,
 // readonly or [NonSerialized]) of serializable types count: primitives, strings, enums,
 // [Serializable] classes and structs, arrays and List<T> of those; properties and dictionaries are
-// ignored. Keys missing from the JSON keep the field's initial value; a JSON null for a nested class
-// or list gives an empty one, as Unity never leaves those null. The JSON itself is read and written
-// by Newtonsoft.Json.
+// ignored. Keys missing from the JSON keep the field's initial value, but a nested class or list
+// that is missing or a JSON null comes back empty, as Unity never leaves those null (down to its
+// serialization depth limit of 10 nested classes). The JSON itself is read and written by
+// Newtonsoft.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,13 +18,15 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
+        const int max_depth = 10;
+
         public static T FromJson<T>(string json)
         {
             if (string.IsNullOrEmpty(json)) return default(T);
             JObject data = parse(json) as JObject;
             if (data == null) throw new ArgumentException("JSON must represent an object type.");
             object target = create(typeof(T));
-            populate(target, data);
+            populate(target, data, 0);
             return (T)target;
         }
 
@@ -103,15 +106,15 @@ namespace UnityEngine
             return t.IsSerializable || (t.IsValueType && t.Namespace == "UnityEngine");
         }
 
-        static void populate(object target, JObject data)
+        static void populate(object target, JObject data, int depth)
         {
             foreach (FieldInfo f in fields(target.GetType()))
             {
                 JToken token;
-                if (!data.TryGetValue(f.Name, out token)) continue;
+                if (!data.TryGetValue(f.Name, out token) && (depth >= max_depth || f.FieldType == typeof(string) || f.GetValue(target) != null)) continue;
                 try
                 {
-                    f.SetValue(target, convert(token, f.FieldType));
+                    f.SetValue(target, convert(token, f.FieldType, depth));
                 }
                 catch (Exception)
                 {
@@ -120,7 +123,7 @@ namespace UnityEngine
             }
         }
 
-        static object convert(JToken token, Type type)
+        static object convert(JToken token, Type type, int depth)
         {
             bool is_null = token == null || token.Type == JTokenType.Null;
             if (type.IsPrimitive || type.IsEnum || type == typeof(string))
@@ -135,7 +138,7 @@ namespace UnityEngine
                 JArray array = token as JArray;
                 if (array != null)
                 {
-                    foreach (JToken item in array) items.Add(convert(item, e));
+                    foreach (JToken item in array) items.Add(convert(item, e, depth));
                 }
                 if (type.IsArray)
                 {
@@ -148,8 +151,7 @@ namespace UnityEngine
                 return list;
             }
             object instance = create(type);
-            JObject data = token as JObject;
-            if (data != null) populate(instance, data);
+            populate(instance, token as JObject ?? new JObject(), depth + 1);
             return instance;
         }
 
