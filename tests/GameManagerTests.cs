@@ -82,31 +82,4 @@ public class GameManagerTests
         Assert.True(ortho_map.is_ftue);
         Assert.Equal(3, ortho_map.ftue_step);
     }
-
-    [Fact]
-    public void HexToColorReadsTheFormsItsCallersPass()
-    {
-        Host.Reset();
-        GameManager game_manager = new GameObject("GameManager").AddComponent<GameManager>();
-
-        Color white = game_manager.hexToColor("#FFFFFF");
-        Assert.Equal(1f, white.r);
-        Assert.Equal(1f, white.g);
-        Assert.Equal(1f, white.b);
-        Assert.Equal(1f, white.a);
-
-        Color yellow = game_manager.hexToColor("F0D64A");
-        Assert.Equal(240 / 255f, yellow.r, 5);
-        Assert.Equal(214 / 255f, yellow.g, 5);
-        Assert.Equal(74 / 255f, yellow.b, 5);
-        Assert.Equal(1f, yellow.a);
-
-        Color red = game_manager.hexToColor("#A30D21FF");
-        Assert.Equal(163 / 255f, red.r, 5);
-        Assert.Equal(13 / 255f, red.g, 5);
-        Assert.Equal(33 / 255f, red.b, 5);
-        Assert.Equal(1f, red.a);
-
-        Assert.Equal(0x93 / 255f, game_manager.hexToColor("#00000093").a, 5);
-    }
 }

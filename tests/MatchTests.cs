@@ -46,7 +46,7 @@ public class MatchTests
         return player;
     }
 
-    /// Two elevens with their batting orders and a bowler for each of the 10 overs (JOBS.md 4.2).
+    /// Two elevens with their batting orders and a bowler for each of the 10 overs: the match the server would send.
     static Match buildMatch(string away_type = "LOCAL")
     {
         Match match = new Match();

@@ -1,4 +1,4 @@
-// Plain stand-in for Unity's Screen: a portrait phone screen of 1080x1920 unless a test sets another.
+// Plain stand-in for Unity's Screen: a portrait phone screen of 1080x1920.
 namespace UnityEngine
 {
     public static class SleepTimeout
@@ -15,16 +15,20 @@ namespace UnityEngine
             reset();
         }
 
-        public static int width { get; set; }
+        public static int width
+        {
+            get { return 1080; }
+        }
 
-        public static int height { get; set; }
+        public static int height
+        {
+            get { return 1920; }
+        }
 
         public static int sleepTimeout { get; set; }
 
         private static void reset()
         {
-            width = 1080;
-            height = 1920;
             sleepTimeout = SleepTimeout.SystemSetting;
         }
     }
