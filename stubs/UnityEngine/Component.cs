@@ -20,6 +20,12 @@ namespace UnityEngine
         {
             return game_object.GetComponent<T>();
         }
+
+        /// Every component of the object that is a T, in order.
+        public T[] GetComponents<T>()
+        {
+            return game_object.components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
+        }
     }
 
     public class Behaviour : Component

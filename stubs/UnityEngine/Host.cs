@@ -56,7 +56,7 @@ namespace UnityEngine
             MonoBehaviour[] list = behaviours.ToArray();
             foreach (MonoBehaviour mb in list)
             {
-                if (mb.enabled_state && !mb.started && !mb.destroyed)
+                if (mb.enabled_state && !mb.started && !mb.destroyed && !doomed(mb))
                 {
                     mb.started = true;
                     send(mb, "Start");
@@ -268,6 +268,21 @@ namespace UnityEngine
         internal static void queue_destroy(Object obj, float at)
         {
             destroys.Add(new KeyValuePair<Object, float>(obj, at));
+        }
+
+        /// Given to Destroy for this frame (itself or an object above it): Unity calls it no Start.
+        static bool doomed(MonoBehaviour mb)
+        {
+            foreach (KeyValuePair<Object, float> d in destroys)
+            {
+                if (d.Value > Time.time) continue;
+                if (ReferenceEquals(d.Key, mb)) return true;
+                for (Transform t = mb.transform; !ReferenceEquals(t, null); t = t.parent_transform)
+                {
+                    if (ReferenceEquals(d.Key, t.game_object)) return true;
+                }
+            }
+            return false;
         }
 
         static void run_destroys()

@@ -80,6 +80,12 @@ namespace UnityEngine
             return clone(original, true, position, rotation);
         }
 
+        /// The copy goes under parent with the original's local values.
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)clone(original, false, default(Vector3), default(Quaternion), parent);
+        }
+
         /// Destroyed at the end of the current frame (or of the next frame when called between frames).
         public static void Destroy(Object obj)
         {
@@ -115,7 +121,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        static Object clone(Object original, bool placed, Vector3 position, Quaternion rotation)
+        static Object clone(Object original, bool placed, Vector3 position, Quaternion rotation, Transform parent = null)
         {
             if (is_null(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject;
@@ -138,6 +144,11 @@ namespace UnityEngine
             Host.add_root(root);
             root.transform_component.localPosition = placed ? position : world;
             if (placed) root.transform_component.rotation = rotation;
+            if (!ReferenceEquals(parent, null))
+            {
+                root.transform_component.SetParent(parent, false);
+                root.transform_component.localPosition = source.transform_component.localPosition;
+            }
             foreach (Component c in originals)
             {
                 MonoBehaviour mb = map[c] as MonoBehaviour;
