@@ -225,9 +225,8 @@ public partial class GameManager
         }
         // Off first, so that a page opened again starts over with the new bundle.
         page.gameObject.SetActive(false);
-        BaseController page_controller = page.GetComponent<BaseController>();
         // Pages whose controller is not part of this code have none.
-        if (page_controller != null)
+        foreach (BaseController page_controller in page.GetComponents<BaseController>())
         {
             page_controller.setBundle(bundle);
         }

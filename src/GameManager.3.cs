@@ -268,10 +268,12 @@ public partial class GameManager
     /// </summary>
     public void startChestAnim(RewardData reward_data, bool is_ftue, string redirect_to, int ftue_step)
     {
-        ChestAnimationController chest_animation_controller = chest_animation.GetComponent<ChestAnimationController>();
+        // chest_animation is the template: ChestAnimationController destroys the chest it opened.
+        Transform chest_animation_instance = Instantiate(chest_animation, chest_animation.parent);
+        ChestAnimationController chest_animation_controller = chest_animation_instance.GetComponent<ChestAnimationController>();
         chest_animation_controller.reward_data = reward_data;
         chest_animation_controller.ftue_step = ftue_step;
-        chest_animation.gameObject.SetActive(true);
+        chest_animation_instance.gameObject.SetActive(true);
         chest_animation_controller.startAnimation(is_ftue, redirect_to);
     }
 

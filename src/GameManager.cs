@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// MainScene's hub, kept across scene loads: the auth token, the dashboard data and the current
@@ -154,8 +155,9 @@ public partial class GameManager : BaseController
     }
 
     /// <summary>
-    /// Loads users/dashboardData and renders the HUD and the map with it (renderOrthoLayout), then
-    /// calls close_callback. show_loader keeps the loader up while the request runs.
+    /// Loads users/dashboardData and renders the HUD and the map with it (renderOrthoLayout), opens
+    /// the announcement the reply carries, then calls close_callback. show_loader keeps the loader
+    /// up while the request runs.
     /// </summary>
     public IEnumerator setDashboardData(bool show_loader, Action close_callback)
     {
@@ -178,7 +180,15 @@ public partial class GameManager : BaseController
             Debug.Log(www.text);
             OrthoLayoutController ortho_layout = page_layout.GetComponent<OrthoLayoutController>();
             ortho_layout.dashboard_data = DashboardData.createFromJSON(www.text);
+            // AnnouncementPopupData is not a serializable type (it derives from the reply model
+            // that holds it), so the reply's announcement is read on its own, when it has one.
+            JObject announcement = JObject.Parse(www.text)["announcement_popup_data"] as JObject;
+            if (announcement != null)
+            {
+                ortho_layout.dashboard_data.announcement_popup_data = AnnouncementPopupData.createFromJSON(announcement.ToString());
+            }
             ortho_layout.renderOrthoLayout();
+            processAnnouncementResponse(ortho_layout.dashboard_data);
             if (close_callback != null)
             {
                 close_callback();

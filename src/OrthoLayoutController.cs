@@ -139,11 +139,13 @@ public class OrthoLayoutController : BaseController
             Debug.Log(www.text);
             locked_features_data = LockedFeaturesData.createFromJSON(www.text);
             renderOrthoLayout();
+            lockAndUnlockFeatures();
         }
     }
 
     public void lockAndUnlockFeatures(){
-
+        ortho_map.GetComponent<OrthoMapController>().locked_features_data = locked_features_data;
+        ortho_map.GetComponent<OrthoMapController>().lockUnlockFeatures();
     }
 
     private void getAllButtons()
