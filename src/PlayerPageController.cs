@@ -136,6 +136,7 @@ public class PlayerPageController : BaseController
             }
         }
         renderStarPlayerPanel();
+        renderLocalPlayerPanel();
         renderLockedStarPlayers();
         // The panels and their parent are rebuilt at once so the scroll content size matches the
         // new cards in this frame.

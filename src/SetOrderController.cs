@@ -174,6 +174,7 @@ public class SetOrderController : BaseController
         if(set_order_data.opponent_batting_order.Count > 0){
             transform.Find("HeaderNew/Opponent").gameObject.SetActive(true);
             //create Dictionary
+            opponent_id_player_map = new Dictionary<string, PlayerData>();
             foreach(PlayerData i in set_order_data.opponent_players_data){
                 // Indexer assignment, so a repeated id overwrites the earlier entry instead of
                 // throwing.
@@ -193,6 +194,7 @@ public class SetOrderController : BaseController
                 {
                     BowlingOrder e = new BowlingOrder();
                     e.player_id = bowler_id;
+                    e.overs_assigned = new List<int>();
                     e.overs_assigned.Add(over_number);
                     new_bowling_order[bowler_id] = e;
                 }

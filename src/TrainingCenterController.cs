@@ -539,7 +539,7 @@ public class TrainingCenterController : BaseController {
 	IEnumerator getPlayerOutOfTrainingWithHitcoins(){
 		RequestDataModel data = new RequestDataModel();
 		data.addField("use_hitcoins",1);
-		UnityWebRequest www = UnityWebRequest.Put(ApiHelper.endTraining(),data.getRequestData());
+		UnityWebRequest www = UnityWebRequest.Put(ApiHelper.endTrainingUsingHitcoin(),data.getRequestData());
 		www.SetRequestHeader("x-auth-token",GameManager.instance.getExistingAuthToken());
 		www.SetRequestHeader("Content-Type","application/json");
 		yield return www.SendWebRequest();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("engine")]
@@ -31,5 +32,61 @@ public class SetOrderTests
         Assert.Equal(new List<string> { "s2" }, set_order.playing_eleven.bowlers);
         Assert.Equal(new List<string> { "l2", "s1", "s2" }, set_order.initial_playing_eleven);
         Assert.Equal(new List<int> { 1, 2, 3 }, set_order.batting_order.ConvertAll(b => b.position));
+    }
+
+    static T add<T>(Transform parent, string path) where T : Component
+    {
+        return Scenes.node(parent, path).gameObject.AddComponent<T>();
+    }
+
+    [Fact]
+    public void ALineupWithAnOpponentShowsTheOpponentsBattingOrder()
+    {
+        Host.Reset();
+        using (TestServer server = new TestServer())
+        {
+            server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[],\"batting_order\":[],\"bowling_order\":[],"
+                + "\"opponent_players_data\":[{\"id\":\"o1\",\"name\":\"Kiran\",\"type\":\"LOCAL\",\"batting_style\":\"RHB\"}],"
+                + "\"opponent_batting_order\":[\"o1\"],\"opponent_bowling_order\":[\"o1\",\"o1\"]}";
+            GameManager game_manager = DashboardTests.mainScene("offline");
+            Scenes.node(game_manager.page_layout, "HUDTop/BackButtonSetOrder");
+            // The lineup page as the scene holds it, with one opponent strip.
+            Transform page = Scenes.node(game_manager.main_container, "SetOrderPage");
+            page.gameObject.SetActive(false);
+            page.gameObject.AddComponent<Animator>();
+            Scenes.node(page, "HeaderNew/Opponent");
+            foreach (string part in new string[] { "Footer", "Container", "Power" })
+            {
+                add<CanvasGroup>(page, part);
+            }
+            foreach (string button in new string[] { "Header/Exit", "Header/BackButtonap", "Tabs/BattingOrder", "Tabs/BowlingOrder", "Footer/Next" })
+            {
+                add<Button>(page, button);
+            }
+            SetOrderController set_order = page.gameObject.AddComponent<SetOrderController>();
+            set_order.header = page.Find("Header");
+            set_order.tabs = page.Find("Tabs");
+            set_order.footer = page.Find("Footer");
+            set_order.team_name_ap = add<Text>(page, "Header/TeamName");
+            set_order.opponent_batting_order = new List<PlayerData>();
+            set_order.batting_order_panel = Scenes.node(page, "Container/Orders/BattingOrder");
+            set_order.bowling_order_panel = Scenes.node(page, "Container/Orders/BowlingOrder");
+            set_order.playing_eleven_panel = add<PlayingElevenController>(page, "Container/PlayingEleven").transform;
+            add<HorizontalLayoutGroup>(set_order.playing_eleven_panel, "Content");
+            Scenes.node(set_order.playing_eleven_panel, "Content/Extras");
+            Transform opponent = Scenes.node(set_order.playing_eleven_panel, "Content/OpponentLineup/Row1");
+            Scenes.node(opponent, "StarPlayerCard");
+            add<Button>(opponent, "LocalPlayerCard").gameObject.AddComponent<LocalPlayerCardController>();
+            foreach (string text in new string[] { "PlayerName", "Type", "Ability" })
+            {
+                add<Text>(opponent, "LocalPlayerCard/" + text);
+            }
+            add<Button>(opponent, "LocalPlayerCard/Info");
+            Host.RunFrames(2);
+
+            game_manager.gotoSetOrder("m1", "PRIMARY", false);
+
+            Assert.True(Host.RunUntil(() => opponent.Find("LocalPlayerCard/PlayerName").GetComponent<Text>().text == "Kiran", 60 * 5));
+        }
     }
 }
