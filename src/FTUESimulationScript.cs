@@ -461,7 +461,7 @@ public class FTUESimulationScript : BaseController
     }
 
     /// <summary>
-    /// Resets the speed to 1x on the fifth ball of the chase (index 4). Each tap cycles the wait
+    /// Resets the speed to 1x on the fourth ball of the chase (ball 4). Each tap cycles the wait
     /// between balls through 0.3s, 0.2s and 0.1s, shown as X1, X2 and X3.
     /// </summary>
     public void setFastButtonPanel()
@@ -503,7 +503,7 @@ public class FTUESimulationScript : BaseController
 
     /// <summary>
     /// Drives one ball per call and never loops itself: after a non-wicket or wicket ball, setScore
-    /// starts the next call while fewer than 10 wickets are down, so the innings is a chain of
+    /// starts the next call a frame later while a ball remains, so the innings is a chain of
     /// coroutines, one per ball, each waiting wait_time_speed before it bowls.
     /// </summary>
     public IEnumerator playMatchBalls(bool back_from_interrupt = false, bool is_victory = false)
@@ -826,15 +826,16 @@ public class FTUESimulationScript : BaseController
     }
 
     /// <summary>
-    /// This is the link that keeps the chase going; once 10 wickets are down it starts no further
-    /// ball, so the chain stops and only the end-of-match check in playMatchBalls runs.
+    /// This is the link that keeps the chase going; a frame later, once playMatchBalls has counted
+    /// the ball and checked for the end, it starts the next ball while fewer than 10 wickets are
+    /// down and a ball remains, so the chain stops on the chase's last ball.
     /// </summary>
     private IEnumerator setScore(Transform ball, string runs)
     {
         ball.Find("Text").gameObject.SetActive(true);
-        if (score_manager.second_innings_wickets < 10)
-            StartCoroutine(playMatchBalls());
         yield return null;
+        if (score_manager.second_innings_wickets < 10 && checkForBallsRemaining())
+            StartCoroutine(playMatchBalls());
     }
 
     private IEnumerator waitForTime()

@@ -34,6 +34,8 @@ public class ScoreManager : BaseController
     /// The away side's bowler for each over of the chase, overs numbered from 0.
     /// </summary>
     public List<BowlingPosition> away_bowlers_by_over;
+    // ball_of_second_innings: the number of the ball being bowled, from 1, as FTUESimulationScript
+    // reads it (the over's ball slot, the bowler change, the overs text, total_balls on a result).
     public int ball_of_second_innings, balls_remainning = max_balls;
     public int second_innings_current_runs, second_innings_wickets;
     public int run_on_current_ball;
@@ -74,7 +76,7 @@ public class ScoreManager : BaseController
         second_innings.batting_score_card[1].setAsPlaying();
         current_innings = second_innings;
 
-        ball_of_second_innings = 0;
+        ball_of_second_innings = 1;
         balls_remainning = max_balls;
         second_innings_current_runs = 0;
         second_innings_wickets = 0;
@@ -96,9 +98,9 @@ public class ScoreManager : BaseController
     {
         if (from_zero)
         {
-            return ball_of_second_innings / 6;
+            return (ball_of_second_innings - 1) / 6;
         }
-        return ball_of_second_innings / 6 + 1;
+        return (ball_of_second_innings - 1) / 6 + 1;
     }
 
     /// <summary>

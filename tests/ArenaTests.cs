@@ -1,20 +1,23 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-/// The arena chase (ScoreManager with LocalSimulationMatchEngine, as FTUESimulationScript plays it)
-/// and the engine's other jobs.
+/// The arena chase as the arena scene plays it (ScoreManager's state, FTUESimulationScript's ball
+/// chain on the frame loop, the scoreboard, the result sent to the server) and the engine's other
+/// jobs.
 [Collection("engine")]
 public class ArenaTests
 {
     /// <summary>
-    /// The arena scene's ScoreManager: two sides of eleven equal players, the away side's five
-    /// bowlers taking the 20 overs in turn, and its first innings runs_per_over in every over with
-    /// one wicket in the first.
+    /// The arena scene as far as the chase reaches: ScoreManager with two elevens (the away side's
+    /// five bowlers taking the 20 overs in turn, its first innings runs_per_over in every over with
+    /// one wicket in the first), the scoreboard under "Canvas" and the FTUE panel on a canvas of
+    /// its own (so a win hiding "Canvas" does not stop its balls), left inactive until started.
     /// </summary>
-    static ScoreManager buildArena(int runs_per_over)
+    static FTUESimulationScript buildArena(int runs_per_over, int home_strength, string away_type)
     {
         Match match = new Match { id = "m1", home_team_id = "home", away_team_id = "away", home_team_name = "Home", away_team_name = "Away" };
         match.home_team_players = new List<PlayerData>();
@@ -25,8 +28,8 @@ public class ArenaTests
         match.second_innings = new MatchInning();
         for (int i = 1; i <= 11; i++)
         {
-            match.home_team_players.Add(new PlayerData { id = "h" + i, name = "Home " + i, strength = 60, type = "LOCAL" });
-            match.away_team_players.Add(new PlayerData { id = "a" + i, name = "Away " + i, strength = 60, type = "LOCAL", bowling_style = "Right arm fast" });
+            match.home_team_players.Add(new PlayerData { id = "h" + i, name = "Home " + i, strength = home_strength, type = "LOCAL", persona = new PersonaData() });
+            match.away_team_players.Add(new PlayerData { id = "a" + i, name = "Away " + i, strength = 60, type = away_type, current_star = 3, persona = new PersonaData() });
             match.home_team_match_order.batting_order.Add(BattingPosition.create(i, "h" + i));
         }
         for (int over = 0; over < 20; over++)
@@ -44,125 +47,130 @@ public class ArenaTests
         }
         score_manager.first_innings_wickets_by_over[0] = 1;
         arena.SetActive(true);
-        return score_manager;
+
+        Transform canvas = new GameObject("Canvas").transform;
+        Transform board = Scenes.node(canvas, "BgScoreboard");
+        board.gameObject.AddComponent<BgUIManager>().score_manager = score_manager;
+        foreach (string path in new string[] { "TeamName", "OppTeamName", "CurrentScoreBoard/Text", "PreviousScoreCard/Text", "ScoreBoardMisc/BallsRemaining",
+            "ScoreBoardMisc/NeedRuns", "Center/OversRemaining", "ScoreManager/OversRemaining", "NextSkillPlay" })
+        {
+            Scenes.node(board, path).gameObject.AddComponent<Text>();
+        }
+        foreach (string path in new string[] { "SelfImage", "OpponentImage", "Run/OneRun" })
+        {
+            Scenes.node(board, path).gameObject.AddComponent<Image>();
+        }
+        for (int i = 1; i <= 6; i++)
+        {
+            Scenes.node(board, "ScoreManager/OverBalls/Ball" + i).gameObject.AddComponent<Image>();
+            Scenes.node(board, "ScoreManager/OverBalls/Ball" + i + "/Text").gameObject.AddComponent<Text>();
+            Scenes.node(board, "ScoreManager/OverBallsDummy/Ball" + i + "/Text").gameObject.AddComponent<Text>();
+        }
+        foreach (string card in new string[] { "Bowler", "Batsman1", "Batsman2" })
+        {
+            Transform panel = Scenes.node(board, card);
+            panel.gameObject.AddComponent<IdContainer>();
+            foreach (string tag in new string[] { "Local", "Star" })
+            {
+                foreach (string path in new string[] { "PlayerCard/Name", "PlayerCard/Ability", "Score/Text", "Overs/Text" })
+                {
+                    Scenes.node(panel, tag + path).gameObject.AddComponent<Text>();
+                }
+                Scenes.node(panel, tag + "PlayerCard/InnerPanel/PlayerImageMask/PlayerImage").gameObject.AddComponent<Image>();
+            }
+            Scenes.node(panel, "StarPlayerCard/Type/Icon").gameObject.AddComponent<Image>();
+            for (int i = 1; i <= 5; i++)
+            {
+                Scenes.node(panel, "StarPlayerCard/InnerPanel/StarPanel/Star_" + i);
+            }
+        }
+        Transform fast_buttons = Scenes.node(canvas, "FastButtons");
+        Scenes.node(fast_buttons, "1x").gameObject.AddComponent<Button>();
+        Scenes.node(fast_buttons, "1x/Text").gameObject.AddComponent<Text>();
+
+        Transform panel_root = Scenes.node(new GameObject("NatashaCanvas").transform, "NatashaPanel");
+        panel_root.gameObject.SetActive(false);
+        foreach (string path in new string[] { "NatashaBatsmanSelection", "HighLightCard", "NatashaTap", "InterruptNatasha" })
+        {
+            Scenes.node(panel_root, "NatashaBG/" + path);
+        }
+        FTUESimulationScript chase = panel_root.gameObject.AddComponent<FTUESimulationScript>();
+        chase.score_manager = score_manager;
+        chase.bg_scoreboard = board;
+        chase.score_bar_anim = Scenes.node(canvas, "ScoreBarAnim");
+        chase.fast_buttons = fast_buttons;
+        chase.base_players = new Sprite[2];
+        chase.player_type = new Sprite[4];
+        return chase;
     }
 
     /// <summary>
-    /// Plays the chase ball by ball as FTUESimulationScript.playMatchBalls does, without its
-    /// scoreboard, and ends it as onMatchWin / onMatchLoss do (the result is not sent); true for a
-    /// win. A run ball is scored through handleRunsOnBall, as BattingControlls scores its balls.
+    /// Starts the FTUE panel, runs the frame loop until the result reaches the server and two
+    /// seconds more, then checks the chase against its score cards, the scoreboard and the result
+    /// sent: true for a win.
     /// </summary>
-    static bool playChase(ScoreManager score_manager)
+    static bool playChase(FTUESimulationScript chase)
     {
+        ScoreManager score_manager = chase.score_manager;
         Match match = score_manager.match_data.match;
-        int runs_on_previous_ball = -1;
-        while (true)
+        MatchInning innings = match.second_innings;
+        GameManager.instance = new GameManager();
+        try
         {
-            score_manager.current_innings = score_manager.ball_of_second_innings == 0 ? match.getCurrentInnings() : score_manager.second_innings;
-            score_manager.on_strike_batting_record = match.getOnstrikeBatsmanBattingRecord();
-            score_manager.off_strike_batting_record = match.getOffstrikeBatsmanBattingRecord();
-            if (score_manager.currentOver(true) != 0 && score_manager.ball_of_second_innings % 6 == 1)
+            using (TestServer server = new TestServer())
             {
-                score_manager.setCurrentBowler(score_manager.currentOver(true), score_manager.away_bowlers_by_over, match.second_innings.bowling_score_card, false);
-                Assert.Equal(score_manager.away_bowlers_by_over[score_manager.currentOver(true)].player_id, match.getCurrentlyBowlingPlayersMatchBowlingRecords().player_id);
-            }
-            score_manager.bowling_record = match.getCurrentlyBowlingPlayersMatchBowlingRecords();
+                server.replies["matches/endQuickMatch"] = "{\"status\":\"success\"}";
+                chase.gameObject.SetActive(true);
+                Assert.True(Host.RunUntil(() => server.bodies.ContainsKey("matches/endQuickMatch"), 60 * 60));
+                Host.RunFrames(120);
 
-            if (score_manager.ball_of_second_innings <= 120 && score_manager.second_innings_current_runs <= score_manager.first_innings_total)
-            {
-                // Each ball seeds a new System.Random from the clock; without a pause the balls of
-                // this loop would all draw the same.
-                Thread.Sleep(2);
-                int run = score_manager.match_engine.runScoredPerBallForArena(runs_on_previous_ball, score_manager.ball_of_second_innings, false,
-                    score_manager.on_strike_batting_record.ability - score_manager.bowling_record.ability, 0, 0, 0, 10, false, false, false);
-                runs_on_previous_ball = run;
-                score_manager.bowling_record.balls_bowled++;
-                score_manager.balls_remainning--;
-                MatchBattingRecord striker = score_manager.on_strike_batting_record;
-                if (run == 7)
-                {
-                    score_manager.second_innings_wickets++;
-                    score_manager.bowling_record.wickets++;
-                    if (score_manager.second_innings_wickets < 10)
-                    {
-                        score_manager.makeBatsmanOutAndCallNewPlayer(striker, match.second_innings.batting_score_card);
-                        score_manager.on_strike_batting_record = match.getOnstrikeBatsmanBattingRecord();
-                        Assert.False(striker.currently_batting);
-                        Assert.Equal(0, score_manager.on_strike_batting_record.balls_faced);
-                    }
-                    else
-                    {
-                        striker.is_on_strike = false;
-                        striker.currently_batting = false;
-                    }
-                }
-                else
-                {
-                    score_manager.run_on_current_ball = run;
-                    score_manager.handleRunsOnBall();
-                    score_manager.second_innings_current_runs += run;
-                    Assert.Equal(run % 2 != 0, match.getOnstrikeBatsmanBattingRecord() != striker);
-                }
-                score_manager.handleScoreCardData(score_manager.on_strike_batting_record, score_manager.off_strike_batting_record, score_manager.bowling_record, false);
-            }
+                int balls = innings.bowling_score_card.Sum(record => record.balls_bowled);
+                int runs = innings.batting_score_card.Sum(record => record.runs_scored);
+                int wickets = innings.bowling_score_card.Sum(record => record.wickets);
+                bool won = runs > score_manager.first_innings_total;
+                Assert.Equal(runs, innings.bowling_score_card.Sum(record => record.runs_conceded));
+                Assert.InRange(balls, 1, 120);
+                Assert.InRange(wickets, 0, 10);
+                Assert.True(won || balls == 120 || wickets == 10);
+                Assert.Equal(wickets, innings.batting_score_card.Count(record => !record.yet_to_bat && !record.currently_batting));
+                Assert.Equal(won ? "home" : "away", match.winner_team_id);
+                Assert.Equal(runs + "/" + wickets, chase.bg_scoreboard.Find("CurrentScoreBoard/Text").GetComponent<Text>().text);
+                Assert.Equal(balls / 6 + "." + balls % 6, chase.bg_scoreboard.Find("ScoreManager/OversRemaining").GetComponent<Text>().text);
 
-            bool won = score_manager.second_innings_current_runs > score_manager.first_innings_total;
-            if (score_manager.balls_remainning == 0 || score_manager.second_innings_wickets == 10 || won)
-            {
-                score_manager.setInningsData(score_manager.current_innings);
-                match.winner_team_id = won ? match.home_team_id : match.away_team_id;
+                Assert.Single(server.requests, request => request.StartsWith("PUT matches/endQuickMatch"));
+                JObject body = JObject.Parse(server.bodies["matches/endQuickMatch"]);
+                Assert.Equal("m1", (string)body["match_id"]);
+                Assert.Equal(match.winner_team_id, (string)body["winner_team_id"]);
+                Assert.Equal(score_manager.first_innings_total, (int)body["first_innings"]["total_runs"]);
+                Assert.Equal(runs, (int)body["second_innings"]["total_runs"]);
+                Assert.Equal(wickets, (int)body["second_innings"]["total_wickets"]);
+                Assert.Equal(balls, (int)body["second_innings"]["total_balls"]);
                 return won;
             }
-            score_manager.ball_of_second_innings++;
+        }
+        finally
+        {
+            GameManager.instance = null;
         }
     }
 
-    /// <summary>
-    /// The innings and its score cards agree with the chase's counters.
-    /// </summary>
-    static void assertScoreCards(ScoreManager score_manager)
+    [Fact]
+    public void ChaseIsWonOnTheBallThatPassesTheTargetAndEndsThere()
     {
-        MatchInning innings = score_manager.match_data.match.second_innings;
-        Assert.Same(innings, score_manager.current_innings);
-        Assert.Equal(score_manager.second_innings_current_runs, innings.total_runs);
-        Assert.Equal(innings.total_runs, innings.batting_score_card.Sum(record => record.runs_scored));
-        Assert.Equal(innings.total_runs, innings.bowling_score_card.Sum(record => record.runs_conceded));
-        Assert.Equal(score_manager.second_innings_wickets, innings.total_wickets);
-        Assert.Equal(innings.total_wickets, innings.bowling_score_card.Sum(record => record.wickets));
-        Assert.Equal(innings.total_wickets, innings.batting_score_card.Count(record => !record.yet_to_bat && !record.currently_batting));
-        Assert.Equal(120 - score_manager.balls_remainning, innings.total_balls);
-        Assert.Equal(innings.total_balls, innings.bowling_score_card.Sum(record => record.balls_bowled));
+        Host.Reset();
+        FTUESimulationScript chase = buildArena(1, 60, "LOCAL");
+
+        Assert.True(playChase(chase));
+        Assert.InRange(chase.score_manager.second_innings_current_runs, 21, 26);
     }
 
     [Fact]
-    public void ChaseIsWonOnTheBallThatPassesTheTarget()
+    public void ChaseOfAnOutOfReachTargetEndsOnItsLastBallOrTenthWicket()
     {
         Host.Reset();
-        ScoreManager score_manager = buildArena(1);
+        FTUESimulationScript chase = buildArena(20, 90, "STAR");
 
-        Assert.Equal(20, score_manager.first_innings_total);
-        Assert.Equal(1, score_manager.first_innings_wickets);
-        Assert.Equal(20, score_manager.match_data.match.first_innings.total_runs);
-        Assert.Equal("a7", score_manager.bowling_record.player_id);
-
-        Assert.True(playChase(score_manager));
-        Assert.InRange(score_manager.second_innings_current_runs, 21, 26);
-        Assert.True(score_manager.balls_remainning > 0);
-        Assert.Equal("home", score_manager.match_data.match.winner_team_id);
-        assertScoreCards(score_manager);
-    }
-
-    [Fact]
-    public void ChaseOfAnOutOfReachTargetEndsAtItsLastBallOrTenthWicket()
-    {
-        Host.Reset();
-        ScoreManager score_manager = buildArena(20);
-
-        Assert.False(playChase(score_manager));
-        Assert.True(score_manager.balls_remainning == 0 || score_manager.second_innings_wickets == 10);
-        Assert.True(score_manager.balls_remainning >= 0);
-        Assert.Equal("away", score_manager.match_data.match.winner_team_id);
-        assertScoreCards(score_manager);
+        Assert.False(playChase(chase));
     }
 
     [Fact]
