@@ -80,7 +80,7 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The city page's controller is not part of this code; the page is opened as it is.
+    /// The city page; its CityPageController loads the city and its leaderboard when it opens.
     /// </summary>
     public void gotoCityPage()
     {
