@@ -88,7 +88,7 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The fixtures page's controller is not part of this code; the page is opened as it is.
+    /// The league's fixtures (FixturePageController loads them when the page is shown).
     /// </summary>
     public void gotoFixturePage()
     {

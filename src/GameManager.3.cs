@@ -236,8 +236,8 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The next league match (users/futureMatchPage). Its popup's controller is not part of this
-    /// code: the reply's user summary is kept and the popup is shown.
+    /// The next league match (users/futureMatchPage) in its popup: the two teams with their logos,
+    /// the time left to start, and the lineup when the match allows it.
     /// </summary>
     public void openFutureMatchPopup(string match_id)
     {
@@ -257,8 +257,27 @@ public partial class GameManager
         else
         {
             Debug.Log(www.text);
-            processServerResponse(_ResponseDataModel.createFromJSON(www.text));
-            popup_canvas.Find("FutureMatchPopup").gameObject.SetActive(true);
+            MatchData future_match_data = MatchData.createFromJSON(www.text);
+            processServerResponse(future_match_data);
+            Transform future_match_popup = popup_canvas.Find("FutureMatchPopup");
+            future_match_popup.Find("Box/Team1").GetComponent<Text>().text = future_match_data.home_team.name;
+            future_match_popup.Find("Box/Team2").GetComponent<Text>().text = future_match_data.away_team.name;
+            StartCoroutine(fetchAndRenderImageFromUrl(future_match_popup.Find("Box/Logo1").GetComponent<Image>(), future_match_data.home_team_logo_url, "", 1));
+            StartCoroutine(fetchAndRenderImageFromUrl(future_match_popup.Find("Box/Logo2").GetComponent<Image>(), future_match_data.away_team_logo_url, "", 1));
+            future_match_popup.Find("Box/Timer").GetComponent<CountDownTimer>().time_left = future_match_data.time_left_to_start;
+            future_match_popup.Find("Box/SetLineup").gameObject.SetActive(future_match_data.can_set_lineup);
+            future_match_popup.Find("Box/SetLineup").GetComponent<Button>().onClick.RemoveAllListeners();
+            future_match_popup.Find("Box/SetLineup").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                future_match_popup.gameObject.SetActive(false);
+                gotoSetOrder(future_match_data.id, "QUICK_MATCH", false);
+            });
+            future_match_popup.Find("Box/Close").GetComponent<Button>().onClick.RemoveAllListeners();
+            future_match_popup.Find("Box/Close").GetComponent<Button>().onClick.AddListener(() =>
+            {
+                future_match_popup.gameObject.SetActive(false);
+            });
+            future_match_popup.gameObject.SetActive(true);
         }
     }
 
