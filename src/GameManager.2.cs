@@ -88,7 +88,7 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// The fixtures page's controller is not part of this code; the page is opened as it is.
+    /// The league's fixtures (FixturePageController loads them when the page is shown).
     /// </summary>
     public void gotoFixturePage()
     {
@@ -225,7 +225,7 @@ public partial class GameManager
         }
         // Off first, so that a page opened again starts over with the new bundle.
         page.gameObject.SetActive(false);
-        // Pages whose controller is not part of this code have none.
+        // Every controller of the page gets the bundle (PlayerProfilePage also carries TweenController).
         foreach (BaseController page_controller in page.GetComponents<BaseController>())
         {
             page_controller.setBundle(bundle);
