@@ -80,8 +80,9 @@ public static class Scenes
     }
 
     /// <summary>
-    /// MainScene as far as GameManager's start on the offline token reaches: the HUD layout, the
-    /// dashboard map with its buildings, the tutorial overlay and the blockers.
+    /// MainScene as far as GameManager's start and the replies' user data reach: the HUDs and the
+    /// bottom bar layout, the dashboard map with its buildings, the tutorial overlay, the toast and
+    /// the blockers.
     /// </summary>
     public static GameManager buildMainScene()
     {
@@ -89,11 +90,34 @@ public static class Scenes
         root.SetActive(false);
         Transform scene = root.transform;
 
+        // The bottom bar layout that GameManager copies under UICanvas, with its buttons and top panel.
         Transform page_layout_prefab = new GameObject("PageLayout").transform;
+        PageLayoutController page_layout_controller = page_layout_prefab.gameObject.AddComponent<PageLayoutController>();
+        foreach (string button in new string[] { "TopPanel/Settings", "BottomPanel/Social", "BottomPanel/Home", "BottomPanel/League", "BottomPanel/Players", "BottomPanel/Store" })
+        {
+            Transform button_object = add<Button>(page_layout_prefab, "MainContainerWithTopMenu/" + button).transform;
+            page_layout_controller.UpObjs.Add(button_object);
+            page_layout_controller.DownObjs.Add(button_object);
+        }
+        foreach (string text in new string[] { "CoinsImg/Text", "MRP_icon/Text", "MoneyImg/Text" })
+        {
+            add<Text>(page_layout_prefab, "MainContainerWithTopMenu/TopPanel/" + text);
+        }
 
+        // The dashboard's HUD (TopHUD) and the pages' HUD (HUDTop), where every reply's user data shows.
         Transform page_layout = node(scene, "UICanvas/PageLayout");
         add<Animator>(page_layout, "TopHUD");
         add<Animator>(page_layout, "HUDTop");
+        foreach (string text in new string[] { "TopHUD/Profile/Name", "TopHUD/Profile/MRP/Name", "TopHUD/Profile/MRP/MRPHolder/Level",
+            "TopHUD/Data/Hitcoins/Text", "TopHUD/Data/Energy/Text", "TopHUD/Data/Finance/Text",
+            "HUDTop/Header/Text", "HUDTop/MRP/Name", "HUDTop/MRP/MRPHolder/Level", "HUDTop/Data/Hitcoins/Text", "HUDTop/Data/Energy/Text" })
+        {
+            add<Text>(page_layout, text);
+        }
+        foreach (string image in new string[] { "TopHUD/Profile/MRP/FillBar", "TopHUD/Profile/Image/ProfileImage", "HUDTop/MRP/FillBar" })
+        {
+            add<Image>(page_layout, image);
+        }
         node(page_layout, "BottomMenu");
         OrthoLayoutController ortho_layout = page_layout.gameObject.AddComponent<OrthoLayoutController>();
         ortho_layout.chat_button = node(page_layout, "BottomMenu/Chat");
@@ -147,6 +171,9 @@ public static class Scenes
         game_manager.page_layout = page_layout;
         game_manager.main_container = node(scene, "UICanvas/MainContainer");
         game_manager.popup_canvas = node(scene, "PopupCanvas");
+        game_manager.toast_panel = node(scene, "PopupCanvas/ToastPanel");
+        add<Text>(game_manager.toast_panel, "Toast/Text");
+        game_manager.toast_panel.gameObject.SetActive(false);
         game_manager.tutorial_canvas = tutorial_canvas;
         game_manager.ortho_map = ortho_map;
         game_manager.loader = node(scene, "UICanvas/Loader");

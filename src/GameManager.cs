@@ -216,8 +216,8 @@ public partial class GameManager : BaseController
 
     /// <summary>
     /// Takes the user summary a reply carried (processServerResponse). -1 numbers and empty
-    /// strings are values the server did not send, so they keep what is known; a reply without a
-    /// summary changes nothing.
+    /// strings are values the server did not send, so they keep what is known (a reply without a
+    /// summary parses to one that holds only those).
     /// </summary>
     public void updateWithCurrentUserData(CurrentUserData data, string class_name)
     {

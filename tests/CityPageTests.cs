@@ -14,8 +14,7 @@ public class CityPageTests
     }
 
     /// <summary>
-    /// MainScene on the offline token, with the bottom bar's layout, the HUD texts a reply's user
-    /// data goes to, the toast and the city page as the scene would hold them.
+    /// MainScene on the offline token, with the city page as the scene would hold it.
     /// </summary>
     static GameManager buildMainSceneWithCityPage()
     {
@@ -23,32 +22,6 @@ public class CityPageTests
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
         GameManager game_manager = Scenes.buildMainScene();
         Host.RunFrames(2);
-        foreach (string path in new string[] { "TopHUD/Profile/Name", "TopHUD/Profile/MRP/Name", "TopHUD/Data/Hitcoins/Text", "TopHUD/Data/Energy/Text",
-            "TopHUD/Data/Finance/Text", "TopHUD/Profile/MRP/MRPHolder/Level", "HUDTop/MRP/Name", "HUDTop/Data/Hitcoins/Text", "HUDTop/Data/Energy/Text", "HUDTop/MRP/MRPHolder/Level" })
-        {
-            Scenes.node(game_manager.page_layout, path).gameObject.AddComponent<Text>();
-        }
-        Scenes.node(game_manager.page_layout, "TopHUD/Profile/MRP/FillBar").gameObject.AddComponent<Image>();
-        Scenes.node(game_manager.page_layout, "HUDTop/MRP/FillBar").gameObject.AddComponent<Image>();
-        Scenes.node(game_manager.page_layout, "HUDTop/Header/Text").gameObject.AddComponent<Text>();
-        game_manager.toast_panel = Scenes.node(game_manager.parent_panel, "ToastPanel");
-        Scenes.node(game_manager.toast_panel, "Toast/Text").gameObject.AddComponent<Text>();
-        game_manager.toast_panel.gameObject.SetActive(false);
-
-        Transform layout = game_manager.parent_panel.Find("PageLayout(Clone)");
-        PageLayoutController page_layout = layout.gameObject.AddComponent<PageLayoutController>();
-        foreach (string button in new string[] { "TopPanel/Settings", "BottomPanel/Home", "BottomPanel/League", "BottomPanel/Players", "BottomPanel/Store", "BottomPanel/Social" })
-        {
-            Transform button_object = Scenes.node(layout, "MainContainerWithTopMenu/" + button);
-            button_object.gameObject.AddComponent<Button>();
-            page_layout.UpObjs.Add(button_object);
-            page_layout.DownObjs.Add(button_object);
-        }
-        foreach (string text in new string[] { "CoinsImg/Text", "MRP_icon/Text", "MoneyImg/Text" })
-        {
-            Scenes.node(layout, "MainContainerWithTopMenu/TopPanel/" + text).gameObject.AddComponent<Text>();
-        }
-
         Transform page = Scenes.node(game_manager.main_container, "CityPage");
         page.gameObject.SetActive(false);
         page.gameObject.AddComponent<CityPageController>();

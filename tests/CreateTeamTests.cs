@@ -46,8 +46,7 @@ public class CreateTeamTests
     }
 
     /// <summary>
-    /// What MainScene adds for the team creation: the page, the tutorial's hand pointer, and the HUD
-    /// and bottom bar layout that show the new user's data.
+    /// What MainScene adds for the team creation: the page and the tutorial's hand pointer.
     /// </summary>
     static Transform buildCreateTeamPage(GameManager main_scene)
     {
@@ -69,28 +68,6 @@ public class CreateTeamTests
         Scenes.node(main_scene.tutorial_canvas, "HandPointer/ArrowPanel/Arrow").gameObject.AddComponent<Animator>();
         Scenes.node(main_scene.tutorial_canvas, "HandPointer/BackupArrowPanel/Arrow");
         Scenes.node(main_scene.tutorial_canvas, "HandPointer/TrainingArrow");
-
-        foreach (string label in new string[] { "TopHUD/Profile/Name", "TopHUD/Profile/MRP/Name", "TopHUD/Profile/MRP/MRPHolder/Level", "TopHUD/Data/Hitcoins/Text",
-            "TopHUD/Data/Energy/Text", "TopHUD/Data/Finance/Text", "HUDTop/MRP/Name", "HUDTop/MRP/MRPHolder/Level", "HUDTop/Data/Hitcoins/Text", "HUDTop/Data/Energy/Text" })
-        {
-            Scenes.node(main_scene.page_layout, label).gameObject.AddComponent<Text>();
-        }
-        Scenes.node(main_scene.page_layout, "TopHUD/Profile/MRP/FillBar").gameObject.AddComponent<Image>();
-        Scenes.node(main_scene.page_layout, "HUDTop/MRP/FillBar").gameObject.AddComponent<Image>();
-
-        Transform layout = Scenes.node(main_scene.page_layout_prefab, "MainContainerWithTopMenu");
-        foreach (string label in new string[] { "TopPanel/CoinsImg/Text", "TopPanel/MRP_icon/Text", "TopPanel/MoneyImg/Text" })
-        {
-            Scenes.node(layout, label).gameObject.AddComponent<Text>();
-        }
-        PageLayoutController page_layout = main_scene.page_layout_prefab.gameObject.AddComponent<PageLayoutController>();
-        foreach (string button in new string[] { "Settings", "Social", "Home", "League", "Players", "Store" })
-        {
-            Transform button_object = Scenes.node(layout, (button == "Settings" ? "TopPanel/" : "BottomPanel/") + button);
-            button_object.gameObject.AddComponent<Button>();
-            page_layout.UpObjs.Add(button_object);
-            page_layout.DownObjs.Add(button_object);
-        }
         return page;
     }
 }

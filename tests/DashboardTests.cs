@@ -13,40 +13,13 @@ public class DashboardTests
     }
 
     /// <summary>
-    /// MainScene's objects (Scenes.buildMainScene) started on auth_token, with the HUDs and the
-    /// bottom bar layout that every reply's user summary is shown in, and a toast.
+    /// MainScene's objects (Scenes.buildMainScene) started on auth_token.
     /// </summary>
     internal static GameManager mainScene(string auth_token)
     {
         PlayerPrefs.SetString("auth_token", auth_token);
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
-        GameManager game_manager = Scenes.buildMainScene();
-        Transform hud = game_manager.page_layout;
-        foreach (string text in new string[] { "TopHUD/Profile/Name", "TopHUD/Profile/MRP/Name", "TopHUD/Profile/MRP/MRPHolder/Level",
-            "TopHUD/Data/Hitcoins/Text", "TopHUD/Data/Energy/Text", "TopHUD/Data/Finance/Text",
-            "HUDTop/MRP/Name", "HUDTop/MRP/MRPHolder/Level", "HUDTop/Data/Hitcoins/Text", "HUDTop/Data/Energy/Text" })
-        {
-            add<Text>(hud, text);
-        }
-        foreach (string image in new string[] { "TopHUD/Profile/MRP/FillBar", "TopHUD/Profile/Image/ProfileImage", "HUDTop/MRP/FillBar" })
-        {
-            add<Image>(hud, image);
-        }
-        Transform page_layout_prefab = game_manager.page_layout_prefab;
-        foreach (string text in new string[] { "CoinsImg/Text", "MRP_icon/Text", "MoneyImg/Text" })
-        {
-            add<Text>(page_layout_prefab, "MainContainerWithTopMenu/TopPanel/" + text);
-        }
-        foreach (string button in new string[] { "TopPanel/Settings", "BottomPanel/Social", "BottomPanel/Home", "BottomPanel/League", "BottomPanel/Players", "BottomPanel/Store" })
-        {
-            add<Button>(page_layout_prefab, "MainContainerWithTopMenu/" + button);
-        }
-        PageLayoutController page_layout = page_layout_prefab.gameObject.AddComponent<PageLayoutController>();
-        page_layout.UpObjs = page_layout.DownObjs = Enumerable.Repeat(page_layout_prefab, 5).ToList();
-        game_manager.toast_panel = Scenes.node(game_manager.parent_panel, "ToastPanel");
-        add<Text>(game_manager.toast_panel, "Toast/Text");
-        game_manager.toast_panel.gameObject.SetActive(false);
-        return game_manager;
+        return Scenes.buildMainScene();
     }
 
     /// <summary>

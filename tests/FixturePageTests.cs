@@ -13,7 +13,6 @@ public class FixturePageTests
         PlayerPrefs.SetString("auth_token", "offline");
         new GameObject("BackGroundTasks").AddComponent<BackGroundTasks>();
         GameManager game_manager = Scenes.buildMainScene();
-        Scenes.node(game_manager.page_layout, "HUDTop/Header/Text").gameObject.AddComponent<Text>();
         MatchClient match_client = null;
         Host.buildScene = name => match_client = new GameObject("match_client").AddComponent<MatchClient>();
         // The fixtures page as the scene holds it: each list with one row to fill and clone.
