@@ -52,10 +52,9 @@ public class RivalsVsPageController : BaseController
         {
             panel.Find("Player" + count).GetComponent<Image>().sprite =
                 GameManager.instance.getPlayerImage(player.image_id);
-            // The post-increment makes count at least 2 here, so the check below is always true
-            // and only Player1 is ever filled.
             panel.Find("Player" + count++).gameObject.SetActive(true);
-            if (count > 1)
+            // The players beyond the panel's last slot are not shown.
+            if (panel.Find("Player" + count) == null)
             {
                 break;
             }
