@@ -27,7 +27,7 @@ public class MatchClient : ActiveAbilityController
     public string match_type;
     /// <summary>
     /// 1 to 3 are the scripted tutorial matches; 4 and above are the matches after the tutorial.
-    /// It is also the match number the engine gets.
+    /// In the tutorials it is also the match number the engine gets.
     /// </summary>
     public int ftue_match_step = 4;
     public string ftue_match_step_number = "";
@@ -72,6 +72,10 @@ public class MatchClient : ActiveAbilityController
     // A run forced onto the next ball by an ability (handleRunsOnBall).
     private bool run_on_ball_forced;
     private int forced_run_on_ball;
+
+    // The match number the engine gets after the tutorials, whose match data gives none: past
+    // match 5, LocalMatchEngine no longer keeps STAR batsmen in.
+    private const int LATER_MATCH_NUMBER = 6;
 
     private int partnership_runs;
     private int next_partnership_milestone = PARTNERSHIP_MILESTONE;
@@ -182,7 +186,7 @@ public class MatchClient : ActiveAbilityController
     {
         Match match = match_data.match;
         local_match_server.processEvents(toss_winner, toss_choice, getAggression(), match_cards, is_card_active,
-            ftue_match_step, isSpecialAbilityApplied(), ftue_match_step_number, new_batsman_id, next_bowler_id);
+            ftue_match_step < 4 ? ftue_match_step : LATER_MATCH_NUMBER, isSpecialAbilityApplied(), ftue_match_step_number, new_batsman_id, next_bowler_id);
 
         List<MatchEvent> new_events = new List<MatchEvent>(local_match_server.unprocessed_match_events);
         local_match_server.unprocessed_match_events.Clear();

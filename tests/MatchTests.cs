@@ -236,8 +236,8 @@ public class MatchTests
         Host.Reset();
         try
         {
-            // The away side chases with STAR batsmen, whom the engine never gets out before match 6,
-            // so the chase reaches its last ball.
+            // The away side chases with STAR batsmen, whom LOCAL bowlers get out on only about a
+            // third of the wicket balls, so the chase reaches its last ball.
             Match match = buildMatch("STAR");
             MatchClient match_client = startMatch(match, "home", "BAT");
             Assert.True(Host.RunUntil(() => match.second_innings.started, 100000, 0.05f));
