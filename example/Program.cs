@@ -1,6 +1,6 @@
 // The start: the engine's part for the first scene and no more. It builds the splash scene's objects
-// (Scenes.buildSplash), drives the stand-in's frame loop, builds MainScene's objects when the game
-// loads it, and prints what the game did.
+// (Scenes.buildSplash), drives the stand-in's frame loop, builds MainScene's and MatchScene's objects
+// when the game loads them, and prints what the game did.
 //   mono Example.exe                       first launch (empty PlayerPrefs)
 //   mono Example.exe --returning GATE      a returning player (is_ftue_ended = 1); GATE is proceed,
 //                                          maintenance, force_update or no-server
@@ -50,6 +50,10 @@ public static class Program
             if (name == "MainScene")
             {
                 Scenes.buildMainScene();
+            }
+            else if (name == "MatchScene")
+            {
+                Scenes.buildMatchScene();
             }
         };
         OnBoardingController on_boarding = Scenes.buildSplash();
