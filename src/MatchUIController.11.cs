@@ -95,8 +95,64 @@ public partial class MatchUIController : ActiveAbilityController
 
             case "END_MATCH_EVENT":
                 StartCoroutine(victoryPopup(match_event.winner));
-                continueToMatchSceneAfterMatchEnd(false, match_client_helper.ftue_match_step < 4, match_client_helper.ftue_match_step);
+                // Past the tutorials Continue opens this match's summary (MatchSummaryController
+                // loads it); the tutorial matches go back to MainScene.
+                if (match_client_helper.ftue_match_step < 4)
+                {
+                    continueToMatchSceneAfterMatchEnd(false, true, match_client_helper.ftue_match_step);
+                }
+                else
+                {
+                    continueButtonVictoryPopup(null, match_client_helper.match_data);
+                }
                 break;
+        }
+    }
+
+    /// <summary>
+    /// Twin of addRunsForFirstThreeMatches for the matches after the tutorials, whose first innings
+    /// the match client has already played: the score grows towards its real figures in about 40
+    /// ticks, then the first innings is shown and the chase starts.
+    /// </summary>
+    public void addRunsForRestMatches()
+    {
+        MatchInning first_innings = match_client_helper.match_data.match.first_innings;
+        Transform simulation_teams = toss_panel.Find("SimulationPage/Teams");
+        Transform team = simulation_teams.Find(first_innings.batting_team_id == GameManager.instance.current_user_data.team_id ? "Team2" : "Team1");
+        team.Find("ToChase").GetComponent<CanvasGroup>().alpha = 1f;
+        team.Find("Overs").GetComponent<CanvasGroup>().alpha = 1f;
+        total_runs_for_simulating_first_innings += first_innings.total_runs / 40f;
+        total_balls_for_simulating_first_innings += first_innings.total_balls / 40f;
+        total_wickets_for_simulating_first_innings += first_innings.total_wickets / 40f;
+        team.Find("ToChase").GetComponent<Text>().text = (int)total_runs_for_simulating_first_innings + "/" + (int)total_wickets_for_simulating_first_innings;
+        team.Find("Overs").GetComponent<Text>().text = oversFromBalls((int)total_balls_for_simulating_first_innings) + " OVERS";
+        if ((int)total_runs_for_simulating_first_innings >= first_innings.total_runs)
+        {
+            CancelInvoke();
+            team.Find("ToChase").GetComponent<Text>().text = first_innings.total_runs + "/" + first_innings.total_wickets;
+            team.Find("Overs").GetComponent<Text>().text = oversFromBalls(first_innings.total_balls) + " OVERS";
+            simulation_teams.parent.Find("FirstInnings").gameObject.SetActive(true);
+            simulation_teams.parent.Find("SimulationPower").gameObject.SetActive(false);
+            startSecondInnings(match_client_helper.match_data.match);
+        }
+    }
+
+    /// <summary>
+    /// Bowling twin of decreaseAbilityForPlayer, run on the repeating invoke that
+    /// sledgeAnimationBowler starts: each tick takes one point off the sledged batsman's shown
+    /// strength until decrease_amount_steal_bowler points are gone, then the cards shrink back.
+    /// </summary>
+    void decreaseAbilityForPlayerStealBowler()
+    {
+        if (ability_batsman_steal_bowler > initial_batsman_ability - decrease_amount_steal_bowler)
+        {
+            ability_batsman_steal_bowler--;
+            players_panel.Find("Opponent/Batsman" + batsman_number_steal_bowler + "/Ability").GetComponent<Text>().text = ability_batsman_steal_bowler.ToString();
+        }
+        else
+        {
+            CancelInvoke("decreaseAbilityForPlayerStealBowler");
+            StartCoroutine(sledgeAnimationBowler(batsman_number_steal_bowler, true));
         }
     }
 
