@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Networking;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 
@@ -13,7 +14,8 @@ using Newtonsoft.Json.Linq;
 /// another frame by frame; later events come every WAIT_FOR_EVENT seconds while generation runs.
 /// Without a MatchUIController (match_panel not set) the match still runs, nothing is shown.
 /// The result of a quick or world tour match, which only the client played, goes to the server at
-/// its end (matches/endQuickMatch).
+/// its end (matches/endQuickMatch). A league match is played on the server: the client hands its
+/// events on (getLeagueMatchData).
 /// </summary>
 public class MatchClient : ActiveAbilityController
 {
@@ -84,9 +86,10 @@ public class MatchClient : ActiveAbilityController
     /// <summary>
     /// Opened through GameManager.loadMatchScene, the client is handed its bundle (setBundle): the
     /// match id, the match type and, for a tutorial match, ftue_match_step. It then loads the match
-    /// (matches/quickMatchData, or OfflineServer in the offline tutorial) and shows the match
-    /// panel, inactive until then, whose MatchUIController starts from that match. A client given
-    /// no bundle plays the match_data it holds.
+    /// (matches/quickMatchData, OfflineServer in the offline tutorial, or the server's league match
+    /// in getLeagueMatchData) and shows the match panel, inactive until then, whose
+    /// MatchUIController starts from that match. A client given no bundle plays the match_data it
+    /// holds.
     /// </summary>
     void Start()
     {
@@ -97,7 +100,61 @@ public class MatchClient : ActiveAbilityController
         match_id = bundle.getString("id", "");
         match_type = bundle.getString("match_type", "");
         ftue_match_step = bundle.getInt("ftue_match_step", ftue_match_step);
-        StartCoroutine(getMatchData());
+        StartCoroutine(match_type == "LEAGUE" ? getLeagueMatchData() : getMatchData());
+    }
+
+    /// <summary>
+    /// A league match (bundle id, match_type "LEAGUE") is loaded with matches/view and, when the
+    /// server has no event of it yet, started with matches/play. Then each next event of the
+    /// server (matches/getNextEvent after the last one's id) goes to MatchUIController, whose league
+    /// handlers apply it to league_match_data, until the end of the match.
+    /// </summary>
+    IEnumerator getLeagueMatchData()
+    {
+        WWW www = new WWW(ApiHelper.viewMatch(match_id), null, ApiHelper.getHeader());
+        yield return www;
+        if (!checkServerResponseAndHandleErrors(www))
+        {
+            yield break;
+        }
+        match_data = MatchViewPage.createFromJSON(www.text);
+        league_match_data = new LeagueMatchData();
+        league_match_data.match_data = match_data.match;
+        MatchUIController match_ui_controller = getMatchUIController();
+        if (match_ui_controller != null)
+        {
+            match_ui_controller.match_data = match_data;
+            match_panel.gameObject.SetActive(true);
+        }
+        if (match_data.match.events.Count == 0)
+        {
+            UnityWebRequest play = UnityWebRequest.Put(ApiHelper.playHomeMatch(match_id), new RequestDataModel().getRequestData());
+            play.SetRequestHeader("x-auth-token", GameManager.instance.getExistingAuthToken());
+            play.SetRequestHeader("Content-Type", "application/json");
+            yield return play.SendWebRequest();
+            if (!checkServerResponseAndHandleErrors(play))
+            {
+                yield break;
+            }
+        }
+
+        MatchEvent match_event = new MatchEvent();
+        while (match_event.type != "END_MATCH_EVENT")
+        {
+            www = new WWW(ApiHelper.getNextMatchEvent(match_event.id.ToString()), null, ApiHelper.getHeader());
+            yield return www;
+            if (!checkServerResponseAndHandleErrors(www))
+            {
+                yield break;
+            }
+            match_event = JsonUtility.FromJson<MatchEvent>(www.text);
+            WAIT_FOR_EVENT = match_event.duration;
+            if (match_ui_controller != null)
+            {
+                match_ui_controller.renderEvent(match_event, league_match_data.match_data);
+            }
+            yield return new WaitForSeconds(WAIT_FOR_EVENT);
+        }
     }
 
     IEnumerator getMatchData()

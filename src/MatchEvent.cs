@@ -9,6 +9,10 @@ using System;
 public class MatchEvent
 {
     public string type;
+    /// <summary>
+    /// The server's id of the event; matches/getNextEvent is asked for the event after it.
+    /// </summary>
+    public long id;
     public long time;
     public int inning_number;
     public MatchBattingRecord onstrike_record;

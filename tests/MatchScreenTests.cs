@@ -101,4 +101,65 @@ public class MatchScreenTests
             GameManager.instance = null;
         }
     }
+
+    [Fact]
+    public void ALeagueMatchPlaysTheServersEventsToItsEnd()
+    {
+        Host.Reset();
+        try
+        {
+            using (TestServer server = new TestServer())
+            {
+                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE");
+                server.replies["matches/play/league-1"] = "{}";
+                // The home side (the user's) wins the toss and bats: 11 off an over with a wicket,
+                // then the away side makes 7 off its over.
+                List<MatchEvent> events = new List<MatchEvent>
+                {
+                    new MatchEvent { type = "COIN_TOSS_EVENT", toss_winner = HOME, toss_winner_selection = "0" },
+                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "h0", off_strike_batsman = "h1" },
+                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "a7" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h0", runs_scored = 4 },
+                    new MatchEvent { type = "WICKET_EVENT", batsman = "h0", runs_scored = 7, wicket_type = "CAUGHT" },
+                    new MatchEvent { type = "NEW_BATSMAN_EVENT", batsman = "h2" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h2", runs_scored = 1 },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h1", runs_scored = 6 },
+                    new MatchEvent { type = "POST_INNINGS_EVENT" },
+                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "a0", off_strike_batsman = "a1" },
+                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "h7" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 6 },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 1 },
+                    new MatchEvent { type = "POST_INNINGS_EVENT" },
+                    new MatchEvent { type = "END_MATCH_EVENT", winner = HOME, description = "HOME XI WON BY 4 RUNS" },
+                };
+                for (int i = 0; i < events.Count; i++)
+                {
+                    events[i].id = 100 + i;
+                    server.replies["matches/getNextEvent/" + (i == 0 ? 0 : 100 + i - 1)] = JsonUtility.ToJson(events[i]);
+                }
+                MatchClient match_client = openMatchScene("league-1", "LEAGUE");
+                MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+
+                Transform victory = match_ui.victory_loss_panel;
+                Assert.True(Host.RunUntil(() => victory.Find("Result").GetComponent<Text>().text != "", 5000, 0.05f));
+
+                Assert.Equal("VICTORY", victory.Find("Text").GetComponent<Text>().text);
+                Assert.Equal("HOME XI WON BY 4 RUNS", victory.Find("Result").GetComponent<Text>().text);
+                List<string> requests = server.requests.Select(request => request.Split('?')[0]).ToList();
+                Assert.Equal(new[] { "GET matches/view/league-1", "PUT matches/play/league-1", "GET matches/getNextEvent/0" }, requests.Take(3));
+                Assert.Equal("GET matches/getNextEvent/113", requests.Last());
+                Match match = match_client.league_match_data.match_data;
+                Assert.Equal(HOME, match.first_innings.batting_team_id);
+                Assert.Equal(11, match.first_innings.total_runs);
+                Assert.Equal(1, match.first_innings.total_wickets);
+                Assert.Equal(AWAY, match.second_innings.batting_team_id);
+                Assert.Equal(7, match.second_innings.total_runs);
+                Assert.Equal(2, match.second_innings.total_balls);
+            }
+        }
+        finally
+        {
+            GameManager.instance = null;
+        }
+    }
 }
