@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Networking;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 
@@ -13,7 +14,8 @@ using Newtonsoft.Json.Linq;
 /// another frame by frame; later events come every WAIT_FOR_EVENT seconds while generation runs.
 /// Without a MatchUIController (match_panel not set) the match still runs, nothing is shown.
 /// The result of a quick or world tour match, which only the client played, goes to the server at
-/// its end (matches/endQuickMatch).
+/// its end (matches/endQuickMatch). A league match is played on the server: the client hands its
+/// events on (getLeagueMatchData).
 /// </summary>
 public class MatchClient : ActiveAbilityController
 {
@@ -27,7 +29,7 @@ public class MatchClient : ActiveAbilityController
     public string match_type;
     /// <summary>
     /// 1 to 3 are the scripted tutorial matches; 4 and above are the matches after the tutorial.
-    /// It is also the match number the engine gets.
+    /// In the tutorials it is also the match number the engine gets.
     /// </summary>
     public int ftue_match_step = 4;
     public string ftue_match_step_number = "";
@@ -73,6 +75,10 @@ public class MatchClient : ActiveAbilityController
     private bool run_on_ball_forced;
     private int forced_run_on_ball;
 
+    // The match number the engine gets after the tutorials, whose match data gives none: past
+    // match 5, LocalMatchEngine no longer keeps STAR batsmen in.
+    private const int LATER_MATCH_NUMBER = 6;
+
     private int partnership_runs;
     private int next_partnership_milestone = PARTNERSHIP_MILESTONE;
     private const int PARTNERSHIP_MILESTONE = 50;
@@ -80,9 +86,10 @@ public class MatchClient : ActiveAbilityController
     /// <summary>
     /// Opened through GameManager.loadMatchScene, the client is handed its bundle (setBundle): the
     /// match id, the match type and, for a tutorial match, ftue_match_step. It then loads the match
-    /// (matches/quickMatchData, or OfflineServer in the offline tutorial) and shows the match
-    /// panel, inactive until then, whose MatchUIController starts from that match. A client given
-    /// no bundle plays the match_data it holds.
+    /// (matches/quickMatchData, OfflineServer in the offline tutorial, or the server's league match
+    /// in getLeagueMatchData) and shows the match panel, inactive until then, whose
+    /// MatchUIController starts from that match. A client given no bundle plays the match_data it
+    /// holds.
     /// </summary>
     void Start()
     {
@@ -93,7 +100,61 @@ public class MatchClient : ActiveAbilityController
         match_id = bundle.getString("id", "");
         match_type = bundle.getString("match_type", "");
         ftue_match_step = bundle.getInt("ftue_match_step", ftue_match_step);
-        StartCoroutine(getMatchData());
+        StartCoroutine(match_type == "LEAGUE" ? getLeagueMatchData() : getMatchData());
+    }
+
+    /// <summary>
+    /// A league match (bundle id, match_type "LEAGUE") is loaded with matches/view and, when the
+    /// server has no event of it yet, started with matches/play. Then each next event of the
+    /// server (matches/getNextEvent after the last one's id) goes to MatchUIController, whose league
+    /// handlers apply it to league_match_data, until the end of the match.
+    /// </summary>
+    IEnumerator getLeagueMatchData()
+    {
+        WWW www = new WWW(ApiHelper.viewMatch(match_id), null, ApiHelper.getHeader());
+        yield return www;
+        if (!checkServerResponseAndHandleErrors(www))
+        {
+            yield break;
+        }
+        match_data = MatchViewPage.createFromJSON(www.text);
+        league_match_data = new LeagueMatchData();
+        league_match_data.match_data = match_data.match;
+        MatchUIController match_ui_controller = getMatchUIController();
+        if (match_ui_controller != null)
+        {
+            match_ui_controller.match_data = match_data;
+            match_panel.gameObject.SetActive(true);
+        }
+        if (match_data.match.events.Count == 0)
+        {
+            UnityWebRequest play = UnityWebRequest.Put(ApiHelper.playHomeMatch(match_id), new RequestDataModel().getRequestData());
+            play.SetRequestHeader("x-auth-token", GameManager.instance.getExistingAuthToken());
+            play.SetRequestHeader("Content-Type", "application/json");
+            yield return play.SendWebRequest();
+            if (!checkServerResponseAndHandleErrors(play))
+            {
+                yield break;
+            }
+        }
+
+        MatchEvent match_event = new MatchEvent();
+        while (match_event.type != "END_MATCH_EVENT")
+        {
+            www = new WWW(ApiHelper.getNextMatchEvent(match_event.id.ToString()), null, ApiHelper.getHeader());
+            yield return www;
+            if (!checkServerResponseAndHandleErrors(www))
+            {
+                yield break;
+            }
+            match_event = JsonUtility.FromJson<MatchEvent>(www.text);
+            WAIT_FOR_EVENT = match_event.duration;
+            if (match_ui_controller != null)
+            {
+                match_ui_controller.renderEvent(match_event, league_match_data.match_data);
+            }
+            yield return new WaitForSeconds(WAIT_FOR_EVENT);
+        }
     }
 
     IEnumerator getMatchData()
@@ -182,7 +243,7 @@ public class MatchClient : ActiveAbilityController
     {
         Match match = match_data.match;
         local_match_server.processEvents(toss_winner, toss_choice, getAggression(), match_cards, is_card_active,
-            ftue_match_step, isSpecialAbilityApplied(), ftue_match_step_number, new_batsman_id, next_bowler_id);
+            ftue_match_step < 4 ? ftue_match_step : LATER_MATCH_NUMBER, isSpecialAbilityApplied(), ftue_match_step_number, new_batsman_id, next_bowler_id);
 
         List<MatchEvent> new_events = new List<MatchEvent>(local_match_server.unprocessed_match_events);
         local_match_server.unprocessed_match_events.Clear();

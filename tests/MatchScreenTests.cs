@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// MatchScene as the host builds it (Scenes.buildMatchScene), its match client handed the bundle
+/// GameManager.loadMatchScene gives it, the match from a game server on this machine.
+[Collection("engine")]
+public class MatchScreenTests
+{
+    const string HOME = "home-team";
+    const string AWAY = "away-team";
+
+    static string player(string id, int index)
+    {
+        return "{\"id\":\"" + id + "\",\"name\":\"Player " + id + "\",\"type\":\"LOCAL\",\"classification\":\"" + (index < 6 ? "BATSMAN" : "BOWLER")
+            + "\",\"strength\":" + (60 - index) + ",\"batting_style\":\"RHB\",\"bowling_style\":\"Spin\",\"persona\":{\"name\":\"BALANCED\"},"
+            + "\"player_abilities\":{\"batting\":{\"attack_vs_fast_bowlers\":5200,\"attack_vs_spin_bowlers\":5000,\"defence_vs_fast_bowlers\":4500,"
+            + "\"defence_vs_spin_bowlers\":4600,\"pressure_threshold\":-3,\"confidence_start\":100,\"confidence_rate_per_run\":1,"
+            + "\"confidence_rate_per_boundary\":1,\"confidence_max\":150},\"bowling\":{\"attack_vs_lhb\":5000,\"attack_vs_rhb\":5000,"
+            + "\"defence_vs_lhb\":5000,\"defence_vs_rhb\":5000,\"pressure_threshold\":-3}}}";
+    }
+
+    /// The reply of matches/quickMatchData or matches/view: two elevens, their batting orders and a
+    /// bowler for each of the 10 overs.
+    static string matchReply(string id, string match_type)
+    {
+        List<string> home = new List<string>(), away = new List<string>(), home_order = new List<string>(), away_order = new List<string>();
+        for (int i = 0; i < 11; i++)
+        {
+            home.Add(player("h" + i, i));
+            away.Add(player("a" + i, i));
+            home_order.Add("{\"position\":" + (i + 1) + ",\"player_id\":\"h" + i + "\"}");
+            away_order.Add("{\"position\":" + (i + 1) + ",\"player_id\":\"a" + i + "\"}");
+        }
+        IEnumerable<int> overs = Enumerable.Range(1, 10);
+        return "{\"match\":{\"id\":\"" + id + "\",\"match_type\":\"" + match_type + "\",\"home_team_id\":\"" + HOME + "\",\"away_team_id\":\"" + AWAY
+            + "\",\"home_team_name\":\"Home XI\",\"away_team_name\":\"Away XI\",\"home_team_players\":[" + string.Join(",", home)
+            + "],\"away_team_players\":[" + string.Join(",", away) + "],"
+            + "\"home_team_match_order\":{\"batting_order\":[" + string.Join(",", home_order) + "],\"bowling_order\":["
+            + string.Join(",", overs.Select(over => "{\"over\":" + over + ",\"player_id\":\"h" + (6 + over % 5) + "\"}")) + "]},"
+            + "\"away_team_match_order\":{\"batting_order\":[" + string.Join(",", away_order) + "],\"bowling_order\":["
+            + string.Join(",", overs.Select(over => "{\"over\":" + over + ",\"player_id\":\"a" + (6 + over % 5) + "\"}")) + "]},"
+            + "\"first_innings\":{\"number\":1},\"second_innings\":{\"number\":" + (match_type == "LEAGUE" ? 1 : 2) + "}}}";
+    }
+
+    static MatchClient openMatchScene(string id, string match_type)
+    {
+        GameManager.instance = new GameManager();
+        GameManager.instance.current_user_data.team_id = HOME;
+        MatchClient match_client = Scenes.buildMatchScene();
+        Bundle bundle = new Bundle();
+        bundle.setString("id", id);
+        bundle.setString("match_type", match_type);
+        match_client.setBundle(bundle);
+        return match_client;
+    }
+
+    static bool shown(Transform part)
+    {
+        return part.gameObject.activeInHierarchy;
+    }
+
+    [Fact]
+    public void SimulateInAMatchPastTheTutorialsReachesTheChase()
+    {
+        Host.Reset();
+        try
+        {
+            using (TestServer server = new TestServer())
+            {
+                server.replies["matches/quickMatchData/match-1"] = matchReply("match-1", "QUICK_MATCH");
+                MatchClient match_client = openMatchScene("match-1", "QUICK_MATCH");
+                MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+                Transform toss = match_ui.toss_panel;
+
+                Assert.True(Host.RunUntil(() => shown(toss.Find("Choice")), 600, 0.05f));
+                toss.Find("Choice/Heads").GetComponent<Button>().onClick.Invoke();
+                Assert.True(Host.RunUntil(() => shown(toss.Find("Choice/Heads/Bat")), 600, 0.05f));
+                toss.Find("Choice/Heads/Bat").GetComponent<Button>().onClick.Invoke();
+                Assert.True(Host.RunUntil(() => shown(toss.Find("SimulationPage/Simulate")), 600, 0.05f));
+                toss.Find("SimulationPage/Simulate").GetComponent<Button>().onClick.Invoke();
+
+                // The user batted first: the simulation shows the innings the match client played.
+                Assert.True(Host.RunUntil(() => shown(toss.Find("SimulationPage/FirstInnings/Continue")), 600, 0.05f));
+                MatchInning first_innings = match_client.match_data.match.first_innings;
+                Assert.Equal(HOME, first_innings.batting_team_id);
+                Assert.Equal(first_innings.total_runs + "/" + first_innings.total_wickets, toss.Find("SimulationPage/Teams/Team2/ToChase").GetComponent<Text>().text);
+                Assert.Equal(match_ui.oversFromBalls(first_innings.total_balls) + " OVERS", toss.Find("SimulationPage/Teams/Team2/Overs").GetComponent<Text>().text);
+
+                toss.Find("SimulationPage/FirstInnings/Continue").GetComponent<Button>().onClick.Invoke();
+                MatchInning chase = match_client.match_data.match.second_innings;
+                Assert.True(Host.RunUntil(() => chase.total_balls == 2, 2000, 0.05f));
+                Assert.Equal(AWAY, chase.batting_team_id);
+                Assert.Equal("TARGET\n" + (first_innings.total_runs + 1), match_ui.transform.Find("Scores/Target").GetComponent<Text>().text);
+            }
+        }
+        finally
+        {
+            GameManager.instance = null;
+        }
+    }
+
+    [Fact]
+    public void ALeagueMatchPlaysTheServersEventsToItsEnd()
+    {
+        Host.Reset();
+        try
+        {
+            using (TestServer server = new TestServer())
+            {
+                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE");
+                server.replies["matches/play/league-1"] = "{}";
+                // The home side (the user's) wins the toss and bats: 11 off an over with a wicket,
+                // then the away side makes 7 off its over.
+                List<MatchEvent> events = new List<MatchEvent>
+                {
+                    new MatchEvent { type = "COIN_TOSS_EVENT", toss_winner = HOME, toss_winner_selection = "0" },
+                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "h0", off_strike_batsman = "h1" },
+                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "a7" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h0", runs_scored = 4 },
+                    new MatchEvent { type = "WICKET_EVENT", batsman = "h0", runs_scored = 7, wicket_type = "CAUGHT" },
+                    new MatchEvent { type = "NEW_BATSMAN_EVENT", batsman = "h2" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h2", runs_scored = 1 },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "h1", runs_scored = 6 },
+                    new MatchEvent { type = "POST_INNINGS_EVENT" },
+                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "a0", off_strike_batsman = "a1" },
+                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "h7" },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 6 },
+                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 1 },
+                    new MatchEvent { type = "POST_INNINGS_EVENT" },
+                    new MatchEvent { type = "END_MATCH_EVENT", winner = HOME, description = "HOME XI WON BY 4 RUNS" },
+                };
+                for (int i = 0; i < events.Count; i++)
+                {
+                    events[i].id = 100 + i;
+                    server.replies["matches/getNextEvent/" + (i == 0 ? 0 : 100 + i - 1)] = JsonUtility.ToJson(events[i]);
+                }
+                MatchClient match_client = openMatchScene("league-1", "LEAGUE");
+                MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+
+                Transform victory = match_ui.victory_loss_panel;
+                Assert.True(Host.RunUntil(() => victory.Find("Result").GetComponent<Text>().text != "", 5000, 0.05f));
+
+                Assert.Equal("VICTORY", victory.Find("Text").GetComponent<Text>().text);
+                Assert.Equal("HOME XI WON BY 4 RUNS", victory.Find("Result").GetComponent<Text>().text);
+                List<string> requests = server.requests.Select(request => request.Split('?')[0]).ToList();
+                Assert.Equal(new[] { "GET matches/view/league-1", "PUT matches/play/league-1", "GET matches/getNextEvent/0" }, requests.Take(3));
+                Assert.Equal("GET matches/getNextEvent/113", requests.Last());
+                Match match = match_client.league_match_data.match_data;
+                Assert.Equal(HOME, match.first_innings.batting_team_id);
+                Assert.Equal(11, match.first_innings.total_runs);
+                Assert.Equal(1, match.first_innings.total_wickets);
+                Assert.Equal(AWAY, match.second_innings.batting_team_id);
+                Assert.Equal(7, match.second_innings.total_runs);
+                Assert.Equal(2, match.second_innings.total_balls);
+            }
+        }
+        finally
+        {
+            GameManager.instance = null;
+        }
+    }
+}
