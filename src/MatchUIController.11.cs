@@ -24,7 +24,11 @@ public partial class MatchUIController : ActiveAbilityController
                 case "WICKET_EVENT": leagueMatchWicket(match_event, true); break;
                 case "NEW_BATSMAN_EVENT": leagueMatchNewBatsman(match_event); break;
                 case "POST_INNINGS_EVENT": leaguePostInnings(match_event); break;
-                case "END_MATCH_EVENT": leagueEndMatch(match_event); break;
+                case "END_MATCH_EVENT":
+                    leagueEndMatch(match_event);
+                    // Continue opens the match's summary, as after any match past the tutorials.
+                    continueButtonVictoryPopup(null, match_client_helper.match_data);
+                    break;
             }
             return;
         }
@@ -208,7 +212,12 @@ public partial class MatchUIController : ActiveAbilityController
         {
             renderBowlerCard(match);
         }
-        setCurrentBatsmanCards(match, is_pre_over);
+        // After a wicket no one is on strike until the new batsman comes (NEW_BATSMAN_EVENT),
+        // which renders the cards.
+        if (match.getOnstrikeBatsmanBattingRecord() != null)
+        {
+            setCurrentBatsmanCards(match, is_pre_over);
+        }
     }
 
     /// <summary>

@@ -155,6 +155,10 @@ public class MatchScreenTests
                 Assert.Equal(AWAY, match.second_innings.batting_team_id);
                 Assert.Equal(7, match.second_innings.total_runs);
                 Assert.Equal(2, match.second_innings.total_balls);
+
+                // Continue opens this match's summary.
+                victory.Find("Button").GetComponent<Button>().onClick.Invoke();
+                Assert.True(Host.RunUntil(() => server.requests.Any(request => request.StartsWith("GET matches/matchSummary/league-1")), 600, 0.05f));
             }
         }
         finally
