@@ -26,8 +26,9 @@ public partial class MatchUIController : ActiveAbilityController
                 case "POST_INNINGS_EVENT": leaguePostInnings(match_event); break;
                 case "END_MATCH_EVENT":
                     leagueEndMatch(match_event);
-                    // Continue opens the match's summary, as after any match past the tutorials.
-                    continueButtonVictoryPopup(null, match_client_helper.match_data);
+                    // Continue goes back to MainScene; the summary screen is for the matches the
+                    // client played (it wires its own Continue for those types only).
+                    continueToMatchSceneAfterMatchEnd(false);
                     break;
             }
             return;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// MatchScene as the host builds it (Scenes.buildMatchScene), its match client handed the bundle
@@ -156,9 +157,9 @@ public class MatchScreenTests
                 Assert.Equal(7, match.second_innings.total_runs);
                 Assert.Equal(2, match.second_innings.total_balls);
 
-                // Continue opens this match's summary.
+                // Continue goes back to MainScene.
                 victory.Find("Button").GetComponent<Button>().onClick.Invoke();
-                Assert.True(Host.RunUntil(() => server.requests.Any(request => request.StartsWith("GET matches/matchSummary/league-1")), 600, 0.05f));
+                Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 600, 0.05f));
             }
         }
         finally
