@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Match summary reply: the match, the top batsmen and bowlers of each innings, and the user's kits.
+/// Match summary reply: the match, the top batsmen and bowlers of each side, and the user's kits.
 /// </summary>
 [Serializable]
 public class MatchSummaryData : _ResponseDataModel
 {
     public Match match;
     /// <summary>
-    /// One entry per innings, in batting order.
+    /// One entry per side, the home team's first (MatchSummaryController puts them in batting
+    /// order).
     /// </summary>
     public List<InningsSummaryData> match_summary_data;
     public List<ChestData> chest_data;
@@ -22,7 +23,7 @@ public class MatchSummaryData : _ResponseDataModel
 }
 
 /// <summary>
-/// The two top batsmen and two top bowlers of one innings.
+/// The two top batsmen and two top bowlers of one side.
 /// </summary>
 [Serializable]
 public class InningsSummaryData
