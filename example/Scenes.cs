@@ -26,7 +26,7 @@ public static class Scenes
         return current;
     }
 
-    static T add<T>(Transform parent, string path) where T : Component
+    public static T add<T>(Transform parent, string path) where T : Component
     {
         return node(parent, path).gameObject.AddComponent<T>();
     }

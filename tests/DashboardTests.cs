@@ -7,11 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class DashboardTests
 {
-    static T add<T>(Transform parent, string path) where T : Component
-    {
-        return Scenes.node(parent, path).gameObject.AddComponent<T>();
-    }
-
     /// <summary>
     /// MainScene's objects (Scenes.buildMainScene) started on auth_token.
     /// </summary>
@@ -32,19 +27,19 @@ public class DashboardTests
         Transform hud = game_manager.page_layout;
         foreach (string button in new string[] { "TopHUD/Profile", "TopHUD/Data/Hitcoins", "HUDTop/Data/Hitcoins", "HUDTop/MRP", "HUDTop/BackButton", "HUDTop/Home" })
         {
-            add<Button>(hud, button);
+            Scenes.add<Button>(hud, button);
         }
         OrthoLayoutController ortho_layout = hud.GetComponent<OrthoLayoutController>();
         ortho_layout.ortho_map = game_manager.ortho_map;
         ortho_layout.popup_canvas = game_manager.popup_canvas;
-        ortho_layout.store_button = add<Button>(hud, "BottomMenu/Store").transform;
-        ortho_layout.squad_button = add<Button>(hud, "BottomMenu/Squad").transform;
-        ortho_layout.home_button = add<Button>(hud, "BottomMenu/Home").transform;
-        ortho_layout.quests_button = add<Button>(hud, "BottomMenu/Quests").transform;
-        ortho_layout.settings_button = add<Button>(hud, "BottomMenu/Settings").transform;
+        ortho_layout.store_button = Scenes.add<Button>(hud, "BottomMenu/Store").transform;
+        ortho_layout.squad_button = Scenes.add<Button>(hud, "BottomMenu/Squad").transform;
+        ortho_layout.home_button = Scenes.add<Button>(hud, "BottomMenu/Home").transform;
+        ortho_layout.quests_button = Scenes.add<Button>(hud, "BottomMenu/Quests").transform;
+        ortho_layout.settings_button = Scenes.add<Button>(hud, "BottomMenu/Settings").transform;
         ortho_layout.chat_button.gameObject.AddComponent<Button>();
         Scenes.node(game_manager.popup_canvas, "Shop").gameObject.SetActive(false);
-        add<ShopController>(game_manager.popup_canvas, "Shop");
+        Scenes.add<ShopController>(game_manager.popup_canvas, "Shop");
         game_manager.youth_player_animation = Scenes.node(game_manager.ortho_map, "YouthPlayerAnimation");
         foreach (string page in pages)
         {
@@ -72,10 +67,10 @@ public class DashboardTests
             popup.gameObject.AddComponent<AnnouncementPopupController>();
             foreach (string part in new string[] { "BG/Header/Text", "BG/Content/Description", "BG/Buttons/ButtonActive", "BG/Buttons/ButtonDisabled" })
             {
-                add<Text>(popup, part);
+                Scenes.add<Text>(popup, part);
             }
-            add<Button>(popup, "BG/Buttons/ButtonActive");
-            add<Button>(popup, "BG/Buttons/ButtonDisabled");
+            Scenes.add<Button>(popup, "BG/Buttons/ButtonActive");
+            Scenes.add<Button>(popup, "BG/Buttons/ButtonDisabled");
             Scenes.node(popup, "BG/Content/ImageSupport");
             Scenes.node(popup, "BG/Content/Rewards");
 
@@ -127,9 +122,9 @@ public class DashboardTests
         chest.gameObject.SetActive(false);
         chest.gameObject.AddComponent<AudioSource>();
         chest.gameObject.AddComponent<ChestAnimationController>();
-        add<Animator>(chest, "Sci_Fi_01");
-        add<Button>(chest, "Canvas/Button");
-        add<Text>(chest, "Canvas/CardPanel/FinanceCard1/Points/Text");
+        Scenes.add<Animator>(chest, "Sci_Fi_01");
+        Scenes.add<Button>(chest, "Canvas/Button");
+        Scenes.add<Text>(chest, "Canvas/CardPanel/FinanceCard1/Points/Text");
         foreach (string part in new string[] { "Canvas/Button/Text", "ChestEffect", "ChestEffect2", "P_Plasma_01_Epic", "Effect1" })
         {
             Scenes.node(chest, part);
@@ -140,7 +135,7 @@ public class DashboardTests
         Scenes.node(scene, "Lights/LightBeamL");
         Scenes.node(scene, "Lights/LightBeamR");
         Scenes.node(scene, "BoxAimBg");
-        add<Image>(game_manager.ortho_map, "Viewport/Content/Map");
+        Scenes.add<Image>(game_manager.ortho_map, "Viewport/Content/Map");
         Scenes.node(game_manager.ortho_map, "Viewport/Content/Map/Stadium/Construction2/Canvas");
         Scenes.node(game_manager.ortho_map, "Viewport/Content/Map/Stadium/Construction3/Canvas");
         Host.RunFrames(2);
@@ -173,7 +168,7 @@ public class DashboardTests
         page.gameObject.AddComponent<TweenController>();
         page.gameObject.AddComponent<Animator>();
         PlayerProfilePageController profile = page.gameObject.AddComponent<PlayerProfilePageController>();
-        add<CanvasGroup>(page, "Scroll View");
+        Scenes.add<CanvasGroup>(page, "Scroll View");
         profile.player_row = Scenes.node(page, "PlayerRow/Players").parent;
         profile.bottom_panel = Scenes.node(page, "BottomPanel/Right/StatsNew").parent.parent;
         profile.training_slider_panel = Scenes.node(page, "TrainingSlider");

@@ -34,11 +34,6 @@ public class SetOrderTests
         Assert.Equal(new List<int> { 1, 2, 3 }, set_order.batting_order.ConvertAll(b => b.position));
     }
 
-    static T add<T>(Transform parent, string path) where T : Component
-    {
-        return Scenes.node(parent, path).gameObject.AddComponent<T>();
-    }
-
     [Fact]
     public void ALineupWithAnOpponentShowsTheOpponentsBattingOrder()
     {
@@ -57,31 +52,31 @@ public class SetOrderTests
             Scenes.node(page, "HeaderNew/Opponent");
             foreach (string part in new string[] { "Footer", "Container", "Power" })
             {
-                add<CanvasGroup>(page, part);
+                Scenes.add<CanvasGroup>(page, part);
             }
             foreach (string button in new string[] { "Header/Exit", "Header/BackButtonap", "Tabs/BattingOrder", "Tabs/BowlingOrder", "Footer/Next" })
             {
-                add<Button>(page, button);
+                Scenes.add<Button>(page, button);
             }
             SetOrderController set_order = page.gameObject.AddComponent<SetOrderController>();
             set_order.header = page.Find("Header");
             set_order.tabs = page.Find("Tabs");
             set_order.footer = page.Find("Footer");
-            set_order.team_name_ap = add<Text>(page, "Header/TeamName");
+            set_order.team_name_ap = Scenes.add<Text>(page, "Header/TeamName");
             set_order.opponent_batting_order = new List<PlayerData>();
             set_order.batting_order_panel = Scenes.node(page, "Container/Orders/BattingOrder");
             set_order.bowling_order_panel = Scenes.node(page, "Container/Orders/BowlingOrder");
-            set_order.playing_eleven_panel = add<PlayingElevenController>(page, "Container/PlayingEleven").transform;
-            add<HorizontalLayoutGroup>(set_order.playing_eleven_panel, "Content");
+            set_order.playing_eleven_panel = Scenes.add<PlayingElevenController>(page, "Container/PlayingEleven").transform;
+            Scenes.add<HorizontalLayoutGroup>(set_order.playing_eleven_panel, "Content");
             Scenes.node(set_order.playing_eleven_panel, "Content/Extras");
             Transform opponent = Scenes.node(set_order.playing_eleven_panel, "Content/OpponentLineup/Row1");
             Scenes.node(opponent, "StarPlayerCard");
-            add<Button>(opponent, "LocalPlayerCard").gameObject.AddComponent<LocalPlayerCardController>();
+            Scenes.add<Button>(opponent, "LocalPlayerCard").gameObject.AddComponent<LocalPlayerCardController>();
             foreach (string text in new string[] { "PlayerName", "Type", "Ability" })
             {
-                add<Text>(opponent, "LocalPlayerCard/" + text);
+                Scenes.add<Text>(opponent, "LocalPlayerCard/" + text);
             }
-            add<Button>(opponent, "LocalPlayerCard/Info");
+            Scenes.add<Button>(opponent, "LocalPlayerCard/Info");
             Host.RunFrames(2);
 
             game_manager.gotoSetOrder("m1", "PRIMARY", false);
