@@ -65,9 +65,8 @@ public class CityPageController : BaseController
         renderTeam(transform.Find("Body/OpponentTeam"), city_page_data.opponent_team_data, city_page_data.opponent_city_name, city_page_data.opponent_wins);
         transform.Find("Body/NextTier").GetComponent<Text>().text = city_page_data.next_tier.ToString();
 
-        // Rows are the containers' children in order; data beyond the children is not shown.
         Transform match_days = transform.Find("Body/MatchDays");
-        for (int i = 0; i < city_page_data.match_day_data.Count && i < match_days.childCount; i++)
+        for (int i = 0; i < city_page_data.match_day_data.Count; i++)
         {
             match_days.GetChild(i).Find("Entry1").GetComponent<Text>().text = city_page_data.match_day_data[i].entry_1;
             match_days.GetChild(i).Find("Entry2").GetComponent<Text>().text = city_page_data.match_day_data[i].entry_2;
@@ -75,7 +74,7 @@ public class CityPageController : BaseController
         }
 
         Transform milestones = transform.Find("Body/Milestones");
-        for (int i = 0; i < city_page_data.milestones.Count && i < milestones.childCount; i++)
+        for (int i = 0; i < city_page_data.milestones.Count; i++)
         {
             milestones.GetChild(i).Find("Value").GetComponent<Text>().text = city_page_data.milestones[i].ToString();
             renderRewards(milestones.GetChild(i).Find("Rewards"), city_page_data.milestone_rewards[i]);
@@ -83,7 +82,7 @@ public class CityPageController : BaseController
         }
 
         Transform city_rewards = transform.Find("Body/CityRewards");
-        for (int i = 0; i < city_page_data.city_users_rewards.Count && i < city_rewards.childCount; i++)
+        for (int i = 0; i < city_page_data.city_users_rewards.Count; i++)
         {
             city_rewards.GetChild(i).Find("RankRange").GetComponent<Text>().text = city_page_data.city_users_rewards[i].rank_range;
             renderRewards(city_rewards.GetChild(i).Find("Rewards"), city_page_data.city_users_rewards[i].rewards);
@@ -161,7 +160,7 @@ public class CityPageController : BaseController
     void renderLeaderboard()
     {
         Transform users = transform.Find("Leaderboard/Users");
-        for (int i = 0; i < city_leaderboard_data.users_leaderboard_data.Count && i < users.childCount; i++)
+        for (int i = 0; i < city_leaderboard_data.users_leaderboard_data.Count; i++)
         {
             renderUserRow(users.GetChild(i), city_leaderboard_data.users_leaderboard_data[i]);
         }
@@ -169,7 +168,7 @@ public class CityPageController : BaseController
         renderUserRow(transform.Find("Leaderboard/UserRow"), city_leaderboard_data.user_leaderboard_data);
 
         Transform teams = transform.Find("Leaderboard/Teams");
-        for (int i = 0; i < city_leaderboard_data.leaderboard_data.Count && i < teams.childCount; i++)
+        for (int i = 0; i < city_leaderboard_data.leaderboard_data.Count; i++)
         {
             Leaderboard team = city_leaderboard_data.leaderboard_data[i];
             teams.GetChild(i).Find("Rank").GetComponent<Text>().text = team.rank.ToString();

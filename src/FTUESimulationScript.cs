@@ -754,7 +754,7 @@ public class FTUESimulationScript : BaseController
     }
 
     /// <summary>
-    /// Sets the banner text at the ball before an over boundary: index 4 shows the 5th over, 34 the
+    /// Sets the banner text at the ball before an over boundary: ball 4 shows the 5th over, 34 the
     /// 10th and 64 the 15th. At 94 the banner is hidden.
     /// </summary>
     private void setInterruptOverText()

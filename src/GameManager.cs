@@ -180,8 +180,7 @@ public partial class GameManager : BaseController
             Debug.Log(www.text);
             OrthoLayoutController ortho_layout = page_layout.GetComponent<OrthoLayoutController>();
             ortho_layout.dashboard_data = DashboardData.createFromJSON(www.text);
-            // AnnouncementPopupData is not a serializable type (it derives from the reply model
-            // that holds it), so the reply's announcement is read on its own, when it has one.
+            // AnnouncementPopupData is not [Serializable], so JsonUtility leaves it null inside DashboardData.
             JObject announcement = JObject.Parse(www.text)["announcement_popup_data"] as JObject;
             if (announcement != null)
             {

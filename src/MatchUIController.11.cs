@@ -26,8 +26,7 @@ public partial class MatchUIController : ActiveAbilityController
                 case "POST_INNINGS_EVENT": leaguePostInnings(match_event); break;
                 case "END_MATCH_EVENT":
                     leagueEndMatch(match_event);
-                    // Continue goes back to MainScene; the summary screen is for the matches the
-                    // client played (it wires its own Continue for those types only).
+                    // Continue goes back to MainScene.
                     continueToMatchSceneAfterMatchEnd(false);
                     break;
             }

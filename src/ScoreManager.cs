@@ -34,8 +34,9 @@ public class ScoreManager : BaseController
     /// The away side's bowler for each over of the chase, overs numbered from 0.
     /// </summary>
     public List<BowlingPosition> away_bowlers_by_over;
-    // ball_of_second_innings: the number of the ball being bowled, from 1, as FTUESimulationScript
-    // reads it (the over's ball slot, the bowler change, the overs text, total_balls on a result).
+    /// <summary>
+    /// The ball being bowled, counted from 1.
+    /// </summary>
     public int ball_of_second_innings, balls_remainning = max_balls;
     public int second_innings_current_runs, second_innings_wickets;
     public int run_on_current_ball;

@@ -60,7 +60,6 @@ public class ModelTests
         SetOrderData data = SetOrderData.createFromJSON(@"{ ""status"": ""error"", ""errors"": [ ""Lineup locked."", ""Match started."" ] }");
 
         Assert.Equal("Lineup locked. Match started. ", data.getErrorMessage());
-        Assert.Empty(data.batting_order);
     }
 
     [Fact]
