@@ -238,18 +238,10 @@ public class CreateTeamController : BaseController
                 
                 transform.Find("PopupSection/CitySelection").gameObject.SetActive(true);
             
-                // child_counter counts only filled containers, so a "LaterText" child skipped by
-                // index shifts the name shown onto the next container, while the click handler
-                // still passes the raw index i.
-                int child_counter = 0;
-                for(int i = 0; i < cities.Count; i++)
+                // Child 0 is the "LaterText"; city i-1 shows in child i, made from a city
+                // container when the list has too few.
+                for(int i = 1; i <= cities.Count; i++)
                 {
-
-                    // GetChild(i) runs before the childCount check below, so it throws once i
-                    // reaches the child count; the Instantiate branch is only reached if that
-                    // check is moved ahead of this one.
-                    if (transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(i).name == "LaterText")
-                        continue;
                     Transform city_container = null;
                     if (i < transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").childCount)
                     {
@@ -257,20 +249,18 @@ public class CreateTeamController : BaseController
                     }
                     else
                     {
-                        // The clone is created without a parent, so it does not join the Content
-                        // list and GetChild(j) in optionPressed cannot find it.
-                        city_container = Instantiate(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(0).transform, transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(0).transform.position, Quaternion.identity);
+                        city_container = Instantiate(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(1).transform, transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(1).transform.position, Quaternion.identity);
+                        city_container.SetParent(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content"), false);
                     }
                     city_container.gameObject.SetActive(true);
-                    city_container.GetComponent<Image>().sprite = GameManager.instance.getCityLogo(cities[child_counter]);
-                    city_container.Find("Name/Text").GetComponent<Text>().text = cities[child_counter];
+                    city_container.GetComponent<Image>().sprite = GameManager.instance.getCityLogo(cities[i - 1]);
+                    city_container.Find("Name/Text").GetComponent<Text>().text = cities[i - 1];
 
                     int temp=i;
                     city_container.GetComponent<Button>().onClick.AddListener(delegate
                         {
                             optionPressed(temp);
                         });
-                    child_counter++;
                 }
             });
 
@@ -281,11 +271,8 @@ public class CreateTeamController : BaseController
             transform.Find("PopupSection/CitySelection").gameObject.SetActive(true);
             // Each opening appends another listener to every reused container without clearing the
             // old ones, so repeated openings make one tap call optionPressed several times.
-            for (int i = 0; i < cities.Count; i++)
+            for (int i = 1; i <= cities.Count; i++)
             {
-              
-                if (transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(i).name == "LaterText")
-                    continue;
                 Transform city_container = null;
                 if (i < transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").childCount)
                 {
@@ -293,11 +280,12 @@ public class CreateTeamController : BaseController
                 }
                 else
                 {
-                    city_container = Instantiate(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(0).transform, transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(0).transform.position, Quaternion.identity);
+                    city_container = Instantiate(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(1).transform, transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content").GetChild(1).transform.position, Quaternion.identity);
+                    city_container.SetParent(transform.Find("PopupSection/CitySelection/CityList/ViewPort/Content"), false);
                 }
                 city_container.gameObject.SetActive(true);
-                city_container.GetComponent<Image>().sprite = GameManager.instance.getCityLogo(cities[i]);
-                city_container.Find("Name/Text").GetComponent<Text>().text = cities[i];
+                city_container.GetComponent<Image>().sprite = GameManager.instance.getCityLogo(cities[i - 1]);
+                city_container.Find("Name/Text").GetComponent<Text>().text = cities[i - 1];
 
                 int temp = i;
                 city_container.GetComponent<Button>().onClick.AddListener(delegate

@@ -155,9 +155,9 @@ public partial class GameManager : BaseController
     }
 
     /// <summary>
-    /// Loads users/dashboardData and renders the HUD and the map with it (renderOrthoLayout), opens
-    /// the announcement the reply carries, then calls close_callback. show_loader keeps the loader
-    /// up while the request runs.
+    /// Loads users/dashboardData and renders the HUD and the map with it (renderOrthoLayout), loads
+    /// users/features to lock the buildings, opens the announcement the reply carries, then calls
+    /// close_callback. show_loader keeps the loader up while the request runs.
     /// </summary>
     public IEnumerator setDashboardData(bool show_loader, Action close_callback)
     {
@@ -188,6 +188,7 @@ public partial class GameManager : BaseController
                 ortho_layout.dashboard_data.announcement_popup_data = AnnouncementPopupData.createFromJSON(announcement.ToString());
             }
             ortho_layout.renderOrthoLayout();
+            StartCoroutine(ortho_layout.renderDashboardLockedStates());
             processAnnouncementResponse(ortho_layout.dashboard_data);
             if (close_callback != null)
             {

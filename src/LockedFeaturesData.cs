@@ -8,7 +8,7 @@ using UnityEngine;
 [Serializable]
 public class LockedFeaturesData : _ResponseDataModel
 {
-    public List<LockedFeatures> unlocked_features;
+    public List<LockedFeatures> unlocked_features = new List<LockedFeatures>();
     public static LockedFeaturesData createFromJSON(string json_string)
     {
         return JsonUtility.FromJson<LockedFeaturesData>(json_string);

@@ -121,11 +121,12 @@ public class OrthoLayoutController : BaseController
         {
             Debug.Log(www.text);
             dashboard_data = DashboardData.createFromJSON(www.text);
+            renderOrthoLayout();
             StartCoroutine(renderDashboardLockedStates());
         }
     }
 
-    IEnumerator renderDashboardLockedStates()
+    public IEnumerator renderDashboardLockedStates()
     {
         var www = new WWW(ApiHelper.lockedFeatures(), null, ApiHelper.getHeader());
         yield return www;
@@ -138,7 +139,6 @@ public class OrthoLayoutController : BaseController
             GameManager.instance.stopLoader();
             Debug.Log(www.text);
             locked_features_data = LockedFeaturesData.createFromJSON(www.text);
-            renderOrthoLayout();
             lockAndUnlockFeatures();
         }
     }

@@ -23,7 +23,8 @@ public class OrthoMapController : BaseController
     public int ftue_step;
     public bool is_ftue;
     public bool is_in_league;
-    public LockedFeaturesData locked_features_data;
+    // No feature is locked until users/features has arrived.
+    public LockedFeaturesData locked_features_data = new LockedFeaturesData();
 
     public AudioSource background_sound_source;
 
@@ -35,6 +36,7 @@ public class OrthoMapController : BaseController
         is_ftue = bundle != null ? bundle.getBool("is_ftue", false) : false;
         getAllButtons();
         renderOrthoMap();
+        lockUnlockFeatures();
         checkAndSetStadium();
         // Deferred by five seconds, so the stadium effect is only changed after dashboard_data has
         // had time to be set.

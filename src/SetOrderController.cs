@@ -170,6 +170,8 @@ public class SetOrderController : BaseController
 
     void checkAndCreateOpponent()
     {
+        setOpponentsLineup();
+        opponent_batting_order.Clear();
         // The opponent header is shown only when the opponent has a batting order.
         if(set_order_data.opponent_batting_order.Count > 0){
             transform.Find("HeaderNew/Opponent").gameObject.SetActive(true);

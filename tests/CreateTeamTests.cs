@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -6,14 +7,18 @@ using Xunit;
 [Collection("engine")]
 public class CreateTeamTests
 {
+    /// <summary>
+    /// The city list is opened from the city (CityImg) and from its name (CityNameBg); the list
+    /// holds fewer cities than the catalogue.
+    /// </summary>
     [Fact]
-    public void TeamCreationSignsUpStoresTheServerTokenAndGoesOnAtDashboardStep5()
+    public void TeamCreationShowsEveryCitySignsUpWithTheChosenCityAndGoesOnAtDashboardStep5()
     {
         Host.Reset();
         using (TestServer server = new TestServer())
         {
             server.replies["catalogues/initialize"] = "{\"status\":\"success\",\"team_names\":{\"prefix\":[\"Royal\"],\"suffix\":[\"Strikers\"]},"
-                + "\"cities\":[{\"id\":1,\"name\":\"Mumbai\"},{\"id\":2,\"name\":\"Delhi\"},{\"id\":3,\"name\":\"Chennai\"},{\"id\":4,\"name\":\"Kolkata\"}]}";
+                + "\"cities\":[{\"id\":1,\"name\":\"Mumbai\"},{\"id\":2,\"name\":\"Delhi\"},{\"id\":3,\"name\":\"Chennai\"},{\"id\":4,\"name\":\"Kolkata\"},{\"id\":5,\"name\":\"Pune\"}]}";
             server.replies["site/signup"] = "{\"status\":\"success\",\"token\":\"server-token\",\"is_registered_user\":false}";
             server.replies["users/updateName"] = "{\"status\":\"success\"}";
             Transform page = null;
@@ -33,6 +38,14 @@ public class CreateTeamTests
             // name from the catalogue.
             game_manager.openCreateTeamPage();
             Assert.True(Host.RunUntil(() => page.Find("TeamName/Text").GetComponent<Text>().text == "Royal Strikers", 60 * 60));
+            Transform cities = page.Find("PopupSection/CitySelection/CityList/ViewPort/Content");
+            foreach (string button in new string[] { "CityImg", "CityNameBg" })
+            {
+                page.Find(button).GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(new string[] { "Mumbai", "Delhi", "Chennai", "Kolkata", "Pune" },
+                    cities.Cast<Transform>().Skip(1).Select(city => city.Find("Name/Text").GetComponent<Text>().text));
+            }
+            cities.GetChild(5).GetComponent<Button>().onClick.Invoke();
             page.Find("Next").GetComponent<Button>().onClick.Invoke();
             OrthoMapController ortho_map = game_manager.ortho_map.GetComponent<OrthoMapController>();
             // The sign-in answers on other threads, as Firebase's tasks do: frames pass quickly meanwhile.
@@ -40,7 +53,7 @@ public class CreateTeamTests
 
             Assert.DoesNotContain("id_token=&", server.bodies["site/signup"]);
             Assert.Equal("server-token", PlayerPrefs.GetString("auth_token", ""));
-            Assert.Contains(server.requests, request => request.StartsWith("PUT users/updateName"));
+            Assert.Contains("\"city_name\":\"PUNE\",\"city_id\":5", server.bodies["users/updateName"]);
             Assert.StartsWith("Hmmm Royal Strikers", game_manager.tutorial_canvas.Find("CharacterTutorial/TextBox/Text").GetComponent<Text>().text);
         }
     }
@@ -61,6 +74,16 @@ public class CreateTeamTests
             Scenes.node(page, button).gameObject.AddComponent<Button>();
         }
         Scenes.node(page, "NextGreyed");
+        Scenes.add<Text>(page, "CityName");
+        Scenes.add<Image>(page, "CityImg/Logo");
+        Scenes.node(page, "PopupSection/CitySelection/CityList/ViewPort/Content/LaterText");
+        for (int i = 1; i <= 4; i++)
+        {
+            Transform city = Scenes.node(page, "PopupSection/CitySelection/CityList/ViewPort/Content/City" + i);
+            city.gameObject.AddComponent<Image>();
+            city.gameObject.AddComponent<Button>();
+            Scenes.add<Text>(city, "Name/Text");
+        }
         page.gameObject.AddComponent<CreateTeamController>();
         page.gameObject.SetActive(false);
         main_scene.create_team_page = page;

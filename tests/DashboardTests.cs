@@ -85,7 +85,7 @@ public class DashboardTests
     }
 
     [Fact]
-    public void ALockedFeatureFromUsersFeaturesLocksItsBuildingOnceTheDashboardIsBack()
+    public void TheFeaturesLockTheirBuildingOnArrivalAndAgainAfterHomeFromAPage()
     {
         Host.Reset();
         using (TestServer server = new TestServer())
@@ -93,7 +93,7 @@ public class DashboardTests
             server.replies["users/dashboardData"] = DASHBOARD + "}";
             server.replies["users/features"] = "{\"unlocked_features\":[{\"type\":\"training_center\",\"title\":\"Training\","
                 + "\"description\":\"Train your players\",\"unlocked\":false}]}";
-            GameManager game_manager = dashboard();
+            GameManager game_manager = dashboard("PlayerPage");
             Transform training_center = game_manager.ortho_map.Find("Viewport/Content/Map/TrainingCenter");
             Transform training_center_lock = Scenes.node(training_center, "Lock");
             training_center_lock.gameObject.SetActive(false);
@@ -101,12 +101,23 @@ public class DashboardTests
             Scenes.node(training_center, "Image2");
             UIEffect effect = training_center.gameObject.AddComponent<UIEffect>();
             effect.enabled = false;
-            Host.RunUntil(() => game_manager.page_layout.Find("TopHUD/Profile/Name").GetComponent<Text>().text == "ARJUN", 60 * 10);
-
-            game_manager.page_layout.Find("BottomMenu/Home").GetComponent<Button>().onClick.Invoke();
+            Transform popup = Scenes.node(game_manager.popup_canvas, "LockedPopup");
+            LockedPopupController locked_popup = popup.gameObject.AddComponent<LockedPopupController>();
+            locked_popup.startPosition = locked_popup.originalPosition = locked_popup.startPositionOK = locked_popup.originalPositionOK = popup;
+            foreach (string text in new string[] { "Image/Header/Text", "Image/Body/Description" })
+            {
+                Scenes.add<Text>(popup, text).gameObject.AddComponent<CanvasGroup>();
+            }
+            Scenes.add<Button>(popup, "OKButton");
+            popup.gameObject.SetActive(false);
 
             Assert.True(Host.RunUntil(() => training_center_lock.gameObject.activeSelf, 60 * 10));
             Assert.True(effect.enabled);
+            game_manager.gotoPlayerPage(null);
+            game_manager.page_layout.Find("HUDTop/Home").GetComponent<Button>().onClick.Invoke();
+            training_center.GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal("TRAINING LOCKED", popup.Find("Image/Header/Text").GetComponent<Text>().text);
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -35,17 +36,15 @@ public class SetOrderTests
     }
 
     [Fact]
-    public void ALineupWithAnOpponentShowsTheOpponentsBattingOrder()
+    public void TheLineupOpensTwiceWithItsOpponentAndTheOpponentButtonShowsTheOpponentsLineupAndOvers()
     {
         Host.Reset();
         using (TestServer server = new TestServer())
         {
-            server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[],\"batting_order\":[],\"bowling_order\":[],"
-                + "\"opponent_players_data\":[{\"id\":\"o1\",\"name\":\"Kiran\",\"type\":\"LOCAL\",\"batting_style\":\"RHB\"}],"
-                + "\"opponent_batting_order\":[\"o1\"],\"opponent_bowling_order\":[\"o1\",\"o1\"]}";
             GameManager game_manager = DashboardTests.mainScene("offline");
             Scenes.node(game_manager.page_layout, "HUDTop/BackButtonSetOrder");
-            // The lineup page as the scene holds it, with one opponent strip.
+            // The lineup page as the scene holds it, with one opponent strip and one row in the
+            // opponent's lineup.
             Transform page = Scenes.node(game_manager.main_container, "SetOrderPage");
             page.gameObject.SetActive(false);
             page.gameObject.AddComponent<Animator>();
@@ -54,10 +53,19 @@ public class SetOrderTests
             {
                 Scenes.add<CanvasGroup>(page, part);
             }
-            foreach (string button in new string[] { "Header/Exit", "Header/BackButtonap", "Tabs/BattingOrder", "Tabs/BowlingOrder", "Footer/Next" })
+            foreach (string button in new string[] { "Header/Exit", "Header/BackButtonap", "Tabs/BattingOrder", "Tabs/BowlingOrder", "Footer/Next", "Footer/Opponent", "OpponentLineup/Close" })
             {
                 Scenes.add<Button>(page, button);
             }
+            Transform lineup = page.Find("OpponentLineup");
+            lineup.gameObject.SetActive(false);
+            Transform row = Scenes.node(lineup, "Container/ScrollView/Viewport/Content/PlayerRow1");
+            foreach (string part in new string[] { "Name", "Overs/1/No", "Overs/2/No" })
+            {
+                Scenes.add<Text>(row, part);
+            }
+            Scenes.node(row, "Star");
+            Scenes.node(row, "Batsman");
             SetOrderController set_order = page.gameObject.AddComponent<SetOrderController>();
             set_order.header = page.Find("Header");
             set_order.tabs = page.Find("Tabs");
@@ -79,9 +87,21 @@ public class SetOrderTests
             Scenes.add<Button>(opponent, "LocalPlayerCard/Info");
             Host.RunFrames(2);
 
-            game_manager.gotoSetOrder("m1", "PRIMARY", false);
+            // The opponent bowls the 1st and the 3rd of the 20 overs.
+            foreach (string name in new string[] { "Kiran", "Ravi" })
+            {
+                server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[],\"batting_order\":[],\"bowling_order\":[],"
+                    + "\"opponent_players_data\":[{\"id\":\"o1\",\"name\":\"" + name + "\",\"type\":\"LOCAL\",\"classification\":\"BOWLER\"}],"
+                    + "\"opponent_batting_order\":[\"o1\"],\"opponent_bowling_order\":[\"o1\",\"o2\",\"o1\"" + string.Concat(Enumerable.Repeat(",\"o2\"", 17)) + "]}";
+                game_manager.gotoSetOrder("m1", "PRIMARY", false);
+                Assert.True(Host.RunUntil(() => opponent.Find("LocalPlayerCard/PlayerName").GetComponent<Text>().text == name, 60 * 5));
+            }
+            page.Find("Footer/Opponent").GetComponent<Button>().onClick.Invoke();
 
-            Assert.True(Host.RunUntil(() => opponent.Find("LocalPlayerCard/PlayerName").GetComponent<Text>().text == "Kiran", 60 * 5));
+            Assert.True(lineup.gameObject.activeSelf);
+            Assert.Equal("Ravi", row.Find("Name").GetComponent<Text>().text);
+            Assert.Equal("1", row.Find("Overs/1/No").GetComponent<Text>().text);
+            Assert.Equal("3", row.Find("Overs/2/No").GetComponent<Text>().text);
         }
     }
 }

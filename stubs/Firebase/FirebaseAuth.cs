@@ -1,11 +1,14 @@
 // Plain stand-in for the Firebase Unity SDK's sign-in (Firebase.Auth): no sign-in service is rebuilt.
 // Anonymous sign-in and e-mail sign-up give a new user (a fresh user id, that e-mail or none, no
-// display name) who becomes CurrentUser; TokenAsync gives a fresh id token. Sign-ins with a provider's
-// credential (Facebook, Play Games, Google, phone) return a real Task that ends faulted with a
-// FirebaseException ("sign-in is not available here"), as nobody is logged in to those providers.
+// display name) who becomes CurrentUser; TokenAsync gives a fresh id token. As the service does,
+// e-mail sign-up faults for a malformed e-mail or a password shorter than 6 characters. Sign-ins
+// with a provider's credential (Facebook, Play Games, Google, phone) return a real Task that ends
+// faulted with a FirebaseException ("sign-in is not available here"), as nobody is logged in to
+// those providers.
 // Host.onReset clears the auth objects and their users.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -161,6 +164,14 @@ namespace Firebase.Auth
 
         public Task<FirebaseUser> CreateUserWithEmailAndPasswordAsync(string email, string password)
         {
+            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+            {
+                return signIn<FirebaseUser>("The email address is badly formatted.");
+            }
+            if (password.Length < 6)
+            {
+                return signIn<FirebaseUser>("The password must be 6 characters long or more.");
+            }
             CurrentUser = new FirebaseUser(email);
             return Task.FromResult(CurrentUser);
         }
@@ -170,11 +181,11 @@ namespace Firebase.Auth
             return signIn<SignInResult>();
         }
 
-        /// A credential sign-in faults: nobody is logged in to the providers here.
-        Task<T> signIn<T>()
+        /// A faulted sign-in; by default a credential's: nobody is logged in to the providers here.
+        Task<T> signIn<T>(string message = "sign-in is not available here")
         {
             TaskCompletionSource<T> source = new TaskCompletionSource<T>();
-            source.SetException(new FirebaseException((int)AuthError.Failure, "sign-in is not available here"));
+            source.SetException(new FirebaseException((int)AuthError.Failure, message));
             return source.Task;
         }
     }
