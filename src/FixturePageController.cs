@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The league's fixtures (teams/matches): the live, previous and upcoming matches, each row with
 /// the two teams' names, logos and scores and the time left to start. A row sets the lineup of a
-/// match that allows it, and opens a live or startable match in MatchScene.
+/// match that allows it, and opens a startable match or a live one of the user's team in MatchScene.
 /// </summary>
 public class FixturePageController : BaseController
 {
@@ -84,7 +84,10 @@ public class FixturePageController : BaseController
             GameManager.instance.gotoSetOrder(match.id, "QUICK_MATCH", false);
         });
 
-        row.Find("Play").gameObject.SetActive(is_live || match.can_start_match);
+        // The league match screen shows the user's side against its opponent: a live match of two
+        // other teams has no Play.
+        string team_id = GameManager.instance.current_user_data.team_id;
+        row.Find("Play").gameObject.SetActive(is_live && (match.home_team.id == team_id || match.away_team.id == team_id) || match.can_start_match);
         row.Find("Play").GetComponent<Button>().onClick.RemoveAllListeners();
         row.Find("Play").GetComponent<Button>().onClick.AddListener(() =>
         {

@@ -105,9 +105,10 @@ public class MatchClient : ActiveAbilityController
 
     /// <summary>
     /// A league match (bundle id, match_type "LEAGUE") is loaded with matches/view and, when the
-    /// server has no event of it yet, started with matches/play. Then each next event of the
-    /// server (matches/getNextEvent after the last one's id) goes to MatchUIController, whose league
-    /// handlers apply it to league_match_data, until the end of the match.
+    /// server has no event of it yet, started with matches/play. The view's events rebuild the
+    /// match so far, not animated. Then each next event of the server (matches/getNextEvent after
+    /// the last one's id) goes to MatchUIController, whose league handlers apply it to
+    /// league_match_data, until the end of the match.
     /// </summary>
     IEnumerator getLeagueMatchData()
     {
@@ -138,7 +139,21 @@ public class MatchClient : ActiveAbilityController
             }
         }
 
+        // The events rebuild the innings from the toss on, over any figures the view holds; the
+        // second innings is numbered 2 when it starts.
+        league_match_data.match_data.first_innings = new MatchInning { number = 1 };
+        league_match_data.match_data.second_innings = new MatchInning { number = 1 };
         MatchEvent match_event = new MatchEvent();
+        // MatchUIController, its panel shown above, starts on the next frame; the past events wait.
+        yield return null;
+        foreach (MatchEvent past_event in match_data.match.events)
+        {
+            match_event = past_event;
+            if (match_ui_controller != null)
+            {
+                match_ui_controller.renderEvent(match_event, league_match_data.match_data, false);
+            }
+        }
         while (match_event.type != "END_MATCH_EVENT")
         {
             www = new WWW(ApiHelper.getNextMatchEvent(match_event.id.ToString()), null, ApiHelper.getHeader());

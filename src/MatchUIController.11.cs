@@ -8,20 +8,21 @@ public partial class MatchUIController : ActiveAbilityController
 {
     /// <summary>
     /// Shows one event the match client has already applied to the match. League matches go to the
-    /// league handlers, which apply the event themselves. Otherwise only the second innings is
-    /// played on screen; the first one is simulated behind the toss page.
+    /// league handlers, which apply the event themselves, animated unless to_be_simulated is false
+    /// (an event the match view already held). Otherwise only the second innings is played on
+    /// screen; the first one is simulated behind the toss page.
     /// </summary>
-    public void renderEvent(MatchEvent match_event, Match match)
+    public void renderEvent(MatchEvent match_event, Match match, bool to_be_simulated = true)
     {
         if (isLeagueMatch())
         {
             switch (match_event.type)
             {
-                case "COIN_TOSS_EVENT": leagueMatchTossResult(match_event, true); break;
+                case "COIN_TOSS_EVENT": leagueMatchTossResult(match_event, to_be_simulated); break;
                 case "PRE_INNINGS_EVENT": leagueMatchPreinnings(match_event); break;
-                case "PRE_OVER_EVENT": leagueMatchPreOver(match_event, true); break;
-                case "RUN_EVENT": leagueMatchRun(match_event, true); break;
-                case "WICKET_EVENT": leagueMatchWicket(match_event, true); break;
+                case "PRE_OVER_EVENT": leagueMatchPreOver(match_event, to_be_simulated); break;
+                case "RUN_EVENT": leagueMatchRun(match_event, to_be_simulated); break;
+                case "WICKET_EVENT": leagueMatchWicket(match_event, to_be_simulated); break;
                 case "NEW_BATSMAN_EVENT": leagueMatchNewBatsman(match_event); break;
                 case "POST_INNINGS_EVENT": leaguePostInnings(match_event); break;
                 case "END_MATCH_EVENT":

@@ -385,7 +385,7 @@ public partial class MatchUIController : ActiveAbilityController
 
     /// <summary>
     /// This handles the toss event. It resets the match to the first innings, writes the toss
-    /// message, and starts the match with a flag that is true when the user's team bats first.
+    /// message, and starts the innings with the side the toss winner's choice sends in to bat.
     /// </summary>
     public void leagueMatchTossResult(MatchEvent match_event, bool to_be_simulated = false) {
         match_client_helper = match_client.GetComponent<MatchClient>();
@@ -409,32 +409,31 @@ public partial class MatchUIController : ActiveAbilityController
 		}
 
 		// The user's side bats first in two cases: the user won the toss and chose to bat, or the
-		// opponent won and chose to bowl. Only those two branches set home_team_bat_first and pass
-		// true to initializeMatch.
+		// opponent won and chose to bowl. Only those two branches set home_team_bat_first.
 		if (match_event.toss_winner == GameManager.instance.current_user_data.team_id)
 		{
 			if (match_event.toss_winner_selection == ((int)CricketEnums.TossSelection.Bat).ToString()) {
 				toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "YOU WON THE TOSS AND CHOSE TO BAT";
 				home_team_bat_first = true;
 				battingOrBowlingIconsAndTeamPower(team1, team2);
-                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
 			} else {
                 toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "YOU WON THE TOSS AND CHOSE TO BOWL";
 				battingOrBowlingIconsAndTeamPower(team2, team1);
-                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
 			}
 		} else {
 			if (match_event.toss_winner_selection == ((int)CricketEnums.TossSelection.Bat).ToString()) {
 				toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "OPPONENT WON THE TOSS AND CHOSE TO BAT";
 				battingOrBowlingIconsAndTeamPower(team2, team1);
-                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), false);
 			} else {
                 toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "OPPONENT WON THE TOSS AND CHOSE TO BOWL";
 				home_team_bat_first = true;
 				battingOrBowlingIconsAndTeamPower(team1, team2);
-                match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(), true);
 			}
 		}
+		// initializeMatch takes whether the home side bats: it does when it won the toss and chose
+		// to bat, or lost it and the winner chose to bowl.
+		match_client_helper.league_match_data.match_data.initializeMatch(match_client_helper.league_match_data.match_data.getCurrentInnings(),
+			(match_event.toss_winner == match_client_helper.league_match_data.match_data.home_team_id) == (match_event.toss_winner_selection == ((int)CricketEnums.TossSelection.Bat).ToString()));
 
         // The tweens run only in the simulated path. The teams and the result slide in together,
         // and the VS label scales up only once the result tween completes.
@@ -495,6 +494,13 @@ public partial class MatchUIController : ActiveAbilityController
 					hideMatchPanel(true);
 				});
             });
+        } else {
+            // A past over: the match screen shows at once.
+            startOfOver(false);
+            updateHeaderAndPlayerCardsLeague();
+            toss_panel.gameObject.SetActive(false);
+            hideOrShowPlayArea(1, false);
+            hideMatchPanel(true);
         }
     }
 
@@ -510,6 +516,11 @@ public partial class MatchUIController : ActiveAbilityController
 		// The runs are stored in the field before the handler call that follows.
 		run_on_current_ball_league = match_event.runs_scored;
         handleRunsOnBallLeague();
+        if (!to_be_simulated) {
+            // A past ball shows its figures at once, as the animated one does when it lands.
+            updateHeaderAndPlayerCardsLeague();
+            setScoreLeague(match_event);
+        }
     }
 
 	public void leagueMatchWicket(MatchEvent match_event, bool to_be_simulated = false) {
@@ -517,6 +528,8 @@ public partial class MatchUIController : ActiveAbilityController
 
         if (to_be_simulated) {
             StartCoroutine(play_area.GetComponent<PlayAreaController>().refreshBowler(match_event, match_client_helper.league_match_data.match_data, 0));
+        } else {
+            setScoreLeague(match_event);
         }
     }
 

@@ -40,7 +40,8 @@ public class FixturePageTests
         using (TestServer server = new TestServer())
         {
             server.replies["teams/matches"] = "{" +
-                "\"live_matches_data\":[{\"id\":\"m_live\",\"home_team\":{\"name\":\"Lions\",\"total\":87,\"wickets\":3,\"balls_faced\":62},\"away_team\":{\"name\":\"Tigers\"}}]," +
+                "\"live_matches_data\":[{\"id\":\"m_live\",\"home_team\":{\"name\":\"Lions\",\"total\":87,\"wickets\":3,\"balls_faced\":62},\"away_team\":{\"name\":\"Tigers\",\"id\":\"ftue_home_team\"}}," +
+                "{\"id\":\"m_others\",\"home_team\":{\"name\":\"Wolves\",\"id\":\"t1\"},\"away_team\":{\"name\":\"Bears\",\"id\":\"t2\"}}]," +
                 "\"previous_matches_data\":[{\"id\":\"m_old\",\"home_team\":{\"name\":\"Lions\",\"total\":150,\"wickets\":6,\"balls_faced\":120},\"away_team\":{\"name\":\"Hawks\",\"total\":151,\"wickets\":4,\"balls_faced\":110}}]," +
                 "\"upcoming_matches_data\":[{\"id\":\"m_next\",\"can_set_lineup\":true,\"time_left_to_start\":3600,\"home_team\":{\"name\":\"Lions\"},\"away_team\":{\"name\":\"Bears\"}}," +
                 "{\"id\":\"m_later\",\"time_left_to_start\":90000,\"home_team\":{\"name\":\"Wolves\"},\"away_team\":{\"name\":\"Lions\"}}]}";
@@ -57,6 +58,8 @@ public class FixturePageTests
             Assert.False(upcoming.GetChild(1).Find("SetLineup").gameObject.activeSelf);
             Assert.False(upcoming.GetChild(1).Find("Play").gameObject.activeSelf);
             Assert.True(live_row.Find("Play").gameObject.activeSelf);
+            // A live match of two other teams: the league screen shows the user's side, so no Play.
+            Assert.False(page.Find("LiveMatches/Rows").GetChild(1).Find("Play").gameObject.activeSelf);
 
             live_row.Find("Play").GetComponent<Button>().onClick.Invoke();
             Host.RunFrames(2);

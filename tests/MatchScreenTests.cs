@@ -103,8 +103,64 @@ public class MatchScreenTests
         }
     }
 
-    [Fact]
-    public void ALeagueMatchPlaysTheServersEventsToItsEnd()
+    /// A league match's events, ids from 100: the home side wins the toss and bats, 11 off an over
+    /// with a wicket, then the away side makes 7 off its over.
+    static List<MatchEvent> leagueEvents()
+    {
+        List<MatchEvent> events = new List<MatchEvent>
+        {
+            new MatchEvent { type = "COIN_TOSS_EVENT", toss_winner = HOME, toss_winner_selection = "0" },
+            new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "h0", off_strike_batsman = "h1" },
+            new MatchEvent { type = "PRE_OVER_EVENT", bowler = "a7" },
+            new MatchEvent { type = "RUN_EVENT", batsman = "h0", runs_scored = 4 },
+            new MatchEvent { type = "WICKET_EVENT", batsman = "h0", runs_scored = 7, wicket_type = "CAUGHT" },
+            new MatchEvent { type = "NEW_BATSMAN_EVENT", batsman = "h2" },
+            new MatchEvent { type = "RUN_EVENT", batsman = "h2", runs_scored = 1 },
+            new MatchEvent { type = "RUN_EVENT", batsman = "h1", runs_scored = 6 },
+            new MatchEvent { type = "POST_INNINGS_EVENT" },
+            new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "a0", off_strike_batsman = "a1" },
+            new MatchEvent { type = "PRE_OVER_EVENT", bowler = "h7" },
+            new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 6 },
+            new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 1 },
+            new MatchEvent { type = "POST_INNINGS_EVENT" },
+            new MatchEvent { type = "END_MATCH_EVENT", winner = HOME, description = "HOME XI WON BY 4 RUNS" },
+        };
+        for (int i = 0; i < events.Count; i++)
+        {
+            events[i].id = 100 + i;
+        }
+        return events;
+    }
+
+    /// Serves matches/getNextEvent for the events from the given one on, each after the one before
+    /// it (0 before the first), runs the match to its popup and checks the figures the events make.
+    static MatchUIController playLeagueMatch(TestServer server, MatchClient match_client, List<MatchEvent> events, int from)
+    {
+        for (int i = from; i < events.Count; i++)
+        {
+            server.replies["matches/getNextEvent/" + (i == 0 ? 0 : events[i - 1].id)] = JsonUtility.ToJson(events[i]);
+        }
+        MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+        Assert.True(Host.RunUntil(() => match_ui.victory_loss_panel.Find("Result").GetComponent<Text>().text != "", 5000, 0.05f));
+        Assert.Equal("HOME XI WON BY 4 RUNS", match_ui.victory_loss_panel.Find("Result").GetComponent<Text>().text);
+        Assert.Equal("GET matches/getNextEvent/113", server.requests.Last().Split('?')[0]);
+        Match match = match_client.league_match_data.match_data;
+        Assert.Equal(HOME, match.first_innings.batting_team_id);
+        Assert.Equal(11, match.first_innings.total_runs);
+        Assert.Equal(1, match.first_innings.total_wickets);
+        Assert.Equal(AWAY, match.second_innings.batting_team_id);
+        Assert.Equal(7, match.second_innings.total_runs);
+        Assert.Equal(2, match.second_innings.total_balls);
+        Assert.Equal("7-0", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
+        return match_ui;
+    }
+
+    /// With the user's team at home or away, the side the toss sends in bats, to the result and
+    /// back to MainScene.
+    [Theory]
+    [InlineData(HOME, "VICTORY")]
+    [InlineData(AWAY, "DEFEAT")]
+    public void ALeagueMatchPlaysTheServersEventsToItsEnd(string user_team, string result)
     {
         Host.Reset();
         try
@@ -113,53 +169,50 @@ public class MatchScreenTests
             {
                 server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE");
                 server.replies["matches/play/league-1"] = "{}";
-                // The home side (the user's) wins the toss and bats: 11 off an over with a wicket,
-                // then the away side makes 7 off its over.
-                List<MatchEvent> events = new List<MatchEvent>
-                {
-                    new MatchEvent { type = "COIN_TOSS_EVENT", toss_winner = HOME, toss_winner_selection = "0" },
-                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "h0", off_strike_batsman = "h1" },
-                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "a7" },
-                    new MatchEvent { type = "RUN_EVENT", batsman = "h0", runs_scored = 4 },
-                    new MatchEvent { type = "WICKET_EVENT", batsman = "h0", runs_scored = 7, wicket_type = "CAUGHT" },
-                    new MatchEvent { type = "NEW_BATSMAN_EVENT", batsman = "h2" },
-                    new MatchEvent { type = "RUN_EVENT", batsman = "h2", runs_scored = 1 },
-                    new MatchEvent { type = "RUN_EVENT", batsman = "h1", runs_scored = 6 },
-                    new MatchEvent { type = "POST_INNINGS_EVENT" },
-                    new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "a0", off_strike_batsman = "a1" },
-                    new MatchEvent { type = "PRE_OVER_EVENT", bowler = "h7" },
-                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 6 },
-                    new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 1 },
-                    new MatchEvent { type = "POST_INNINGS_EVENT" },
-                    new MatchEvent { type = "END_MATCH_EVENT", winner = HOME, description = "HOME XI WON BY 4 RUNS" },
-                };
-                for (int i = 0; i < events.Count; i++)
-                {
-                    events[i].id = 100 + i;
-                    server.replies["matches/getNextEvent/" + (i == 0 ? 0 : 100 + i - 1)] = JsonUtility.ToJson(events[i]);
-                }
                 MatchClient match_client = openMatchScene("league-1", "LEAGUE");
-                MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+                GameManager.instance.current_user_data.team_id = user_team;
+                Transform victory = playLeagueMatch(server, match_client, leagueEvents(), 0).victory_loss_panel;
 
-                Transform victory = match_ui.victory_loss_panel;
-                Assert.True(Host.RunUntil(() => victory.Find("Result").GetComponent<Text>().text != "", 5000, 0.05f));
-
-                Assert.Equal("VICTORY", victory.Find("Text").GetComponent<Text>().text);
-                Assert.Equal("HOME XI WON BY 4 RUNS", victory.Find("Result").GetComponent<Text>().text);
+                Assert.Equal(result, victory.Find("Text").GetComponent<Text>().text);
                 List<string> requests = server.requests.Select(request => request.Split('?')[0]).ToList();
                 Assert.Equal(new[] { "GET matches/view/league-1", "PUT matches/play/league-1", "GET matches/getNextEvent/0" }, requests.Take(3));
-                Assert.Equal("GET matches/getNextEvent/113", requests.Last());
-                Match match = match_client.league_match_data.match_data;
-                Assert.Equal(HOME, match.first_innings.batting_team_id);
-                Assert.Equal(11, match.first_innings.total_runs);
-                Assert.Equal(1, match.first_innings.total_wickets);
-                Assert.Equal(AWAY, match.second_innings.batting_team_id);
-                Assert.Equal(7, match.second_innings.total_runs);
-                Assert.Equal(2, match.second_innings.total_balls);
 
                 // Continue goes back to MainScene.
                 victory.Find("Button").GetComponent<Button>().onClick.Invoke();
                 Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 600, 0.05f));
+            }
+        }
+        finally
+        {
+            GameManager.instance = null;
+        }
+    }
+
+    /// A match whose view holds its events up to the first ball of the chase, and its figures: the
+    /// screen opens on that score and the match goes on from the next event.
+    [Fact]
+    public void ALeagueMatchUnderWayGoesOnFromItsViewsLastEvent()
+    {
+        Host.Reset();
+        try
+        {
+            using (TestServer server = new TestServer())
+            {
+                List<MatchEvent> events = leagueEvents();
+                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE").Replace("\"first_innings\":{\"number\":1},\"second_innings\":{\"number\":1}",
+                    "\"events\":[" + string.Join(",", events.Take(12).Select(e => JsonUtility.ToJson(e))) + "],\"first_innings\":{\"number\":1,\"started\":true,\"batting_team_id\":\"" + HOME
+                    + "\",\"total_runs\":11,\"total_wickets\":1,\"total_balls\":4},\"second_innings\":{\"number\":2,\"started\":true,\"batting_team_id\":\"" + AWAY + "\",\"total_runs\":6,\"total_balls\":1}");
+                MatchClient match_client = openMatchScene("league-1", "LEAGUE");
+                MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+                server.replies["matches/getNextEvent/111"] = JsonUtility.ToJson(events[12]);
+                Assert.True(Host.RunUntil(() => server.requests.Count == 2, 600, 0.05f));
+
+                Assert.Equal("GET matches/getNextEvent/111", server.requests.Last().Split('?')[0]);
+                Assert.Equal("11-1", match_ui.transform.Find("TeamDetails/Team1/Score").GetComponent<Text>().text);
+                Assert.Equal("6-0", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
+                Assert.Equal("TARGET\n12", match_ui.transform.Find("Scores/Target").GetComponent<Text>().text);
+                Assert.False(match_ui.toss_panel.gameObject.activeSelf);
+                playLeagueMatch(server, match_client, events, 12);
             }
         }
         finally
