@@ -402,11 +402,20 @@ public static class Scenes
             add<Text>(in_game, "Text");
         }
 
+        // The tutorial overlay: its dialogue, its hand pointer (with the untouched copy it restores
+        // the arrow from) and the panels that the first tutorial match's fourth step lets taps through.
         Transform tutorial_canvas = new GameObject("TutorialCanvas").transform;
         tutorial_canvas.gameObject.SetActive(false);
         add<Button>(tutorial_canvas, "ClickPanel");
-        add<Image>(tutorial_canvas, "HighLightPanel");
-        tutorial_canvas.gameObject.AddComponent<TutorialController>();
+        adds<Image>(tutorial_canvas, "ClickPanel", "HighLightPanel", "CharaterTutorial", "CharacterTutorial/CharacterMask/Character",
+            "CharacterTutorial/CharacterMask2/Character");
+        add<Button>(tutorial_canvas, "CharacterTutorial");
+        adds<Text>(tutorial_canvas, "CharacterTutorial/CharacterName/Text", "CharacterTutorial/CharacterName2/Text", "CharacterTutorial/TextBox/Text",
+            "CharacterTutorial/TextBox2/Text");
+        nodes(tutorial_canvas, "CharacterTutorial/CharacterMask/PlayerPosition", "CharacterTutorial/CharacterMask/OriginalPos",
+            "HandPointer/BackupArrowPanel/Arrow", "HandPointer/TrainingArrow");
+        add<Animator>(tutorial_canvas, "HandPointer/ArrowPanel/Arrow");
+        tutorial_canvas.gameObject.AddComponent<TutorialController>().character_type_list = new List<Sprite> { null, null };
 
         // The full scorecard's prefab: the two teams' lines, the batting and bowling rows, the
         // innings tabs and Close.

@@ -133,15 +133,26 @@ public partial class GameManager
     public void startMatchvsAnimation()
     {
         QuickMatchController quick_match_page = main_container.Find("QuickMatchPage").GetComponent<QuickMatchController>();
-        RivalsClashController rivals_clash_controller = rivals_clash.GetComponent<RivalsClashController>();
-        rivals_clash_controller.home_players = quick_match_page.quick_match_page_data.home_team_star_players;
-        rivals_clash_controller.home_ability = quick_match_page.quick_match_page_data.home_team_ability;
-        rivals_clash_controller.away_players = quick_match_page.quick_match_opp_team.top_players;
-        rivals_clash_controller.away_team_name = quick_match_page.quick_match_opp_team.name;
-        rivals_clash_controller.away_ability = quick_match_page.quick_match_opp_team.ability;
-        rivals_clash.gameObject.SetActive(true);
-        rivals_clash.GetComponent<Animator>().SetTrigger("entry");
+        openRivalsClash(quick_match_page.quick_match_page_data.home_team_star_players, quick_match_page.quick_match_page_data.home_team_ability,
+            quick_match_page.quick_match_opp_team.top_players, quick_match_page.quick_match_opp_team.name, quick_match_page.quick_match_opp_team.ability);
         StartCoroutine(getMatchIdForQuickMatch(quick_match_page.quick_match_opp_team.id, "QUICK_MATCH", null, false));
+    }
+
+    /// <summary>
+    /// The versus animation of the two sides on a copy of the rivals_clash template (it fills
+    /// itself in its Start), so each match shows its own; the copy goes once MatchScene loads.
+    /// </summary>
+    public void openRivalsClash(List<PlayerData> home_players, int home_ability, List<PlayerData> away_players, string away_team_name, int away_ability)
+    {
+        RivalsClashController rivals_clash_controller = Instantiate(rivals_clash, rivals_clash.parent).GetComponent<RivalsClashController>();
+        rivals_clash_controller.home_players = home_players;
+        rivals_clash_controller.home_ability = home_ability;
+        rivals_clash_controller.away_players = away_players;
+        rivals_clash_controller.away_team_name = away_team_name;
+        rivals_clash_controller.away_ability = away_ability;
+        rivals_clash_instance = rivals_clash_controller.gameObject;
+        rivals_clash_instance.SetActive(true);
+        rivals_clash_instance.GetComponent<Animator>().SetTrigger("entry");
     }
 
     /// <summary>

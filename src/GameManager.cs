@@ -73,6 +73,8 @@ public partial class GameManager : BaseController
     private bool main_scene_is_ftue;
     private int main_scene_ftue_step = -1;
     private bool main_scene_redirect_to_dashboard;
+    // The clash of the match being opened (openRivalsClash).
+    private GameObject rivals_clash_instance;
 
     void Awake()
     {
@@ -312,6 +314,7 @@ public partial class GameManager : BaseController
         if (scene.name == "MatchScene")
         {
             FindObjectOfType<MatchClient>().setBundle(bundle);
+            Destroy(rivals_clash_instance);
             return;
         }
         if (scene.name != "MainScene" || !main_scene_requested)

@@ -79,6 +79,9 @@ public class MatchClient : ActiveAbilityController
     // match 5, LocalMatchEngine no longer keeps STAR batsmen in.
     private const int LATER_MATCH_NUMBER = 6;
 
+    // What the match earned, from the matches/endQuickMatch reply (nothing until it comes).
+    private MatchRewardsData match_rewards = new MatchRewardsData();
+
     private int partnership_runs;
     private int next_partnership_milestone = PARTNERSHIP_MILESTONE;
     private const int PARTNERSHIP_MILESTONE = 50;
@@ -369,9 +372,25 @@ public class MatchClient : ActiveAbilityController
                 // result (and the summary). Tutorial and league matches are not reported.
                 if (ftue_match_step >= 4 && match_type != "LEAGUE")
                 {
-                    StartCoroutine(callURL(ApiHelper.endQuickMatch(), getMatchResult(match)));
+                    StartCoroutine(endQuickMatch(match));
                 }
                 break;
+        }
+    }
+
+    /// <summary>
+    /// Sends the result to matches/endQuickMatch; the reply's rewards (the XP the match earned)
+    /// go to the summary (matchSummary).
+    /// </summary>
+    private IEnumerator endQuickMatch(Match match)
+    {
+        UnityWebRequest www = UnityWebRequest.Put(ApiHelper.endQuickMatch(), getMatchResult(match).getRequestData());
+        www.SetRequestHeader("x-auth-token", GameManager.instance.getExistingAuthToken());
+        www.SetRequestHeader("Content-Type", "application/json");
+        yield return www.SendWebRequest();
+        if (checkServerResponseAndHandleErrors(www))
+        {
+            match_rewards = EndQuickMatchData.createFromJSON(www.downloadHandler.text).rewards;
         }
     }
 
@@ -639,6 +658,7 @@ public class MatchClient : ActiveAbilityController
         MatchSummaryController match_summary = getMatchUIController().match_summary_popup.GetComponent<MatchSummaryController>();
         match_summary.match_id = match_data.match.id;
         match_summary.match_data = match_summary_data;
+        match_summary.rewards = match_rewards;
         match_summary.redirect_to_dashboard = bundle.getBool("redirect_to_dashboard");
         match_summary.gameObject.SetActive(true);
     }

@@ -229,7 +229,8 @@ public partial class MatchUIController : ActiveAbilityController
 					toss_panel.gameObject.SetActive(false);
 					hideOrShowPlayArea(1, false);
 					startOfOver();
-					updateHeaderAndPlayerCards(match, true);
+					// The bowler card waits for the chase's first over (PRE_OVER_EVENT).
+					updateHeaderAndPlayerCards(match, false);
 				});
 				// This starts right away, while the fade is still running, not after it ends.
 				match_client_helper.startOrStopGeneratingMatchEvents(true);

@@ -11,7 +11,7 @@ public class OfflineServer
     // The two stars: the "Master Blaster" recruited at scout step 0 and the left-handed batsman
     // recruited at scout step 1, whose fragments the first World Tour win gives.
     const string PLAYER_1 = @"{ ""id"": ""ftue_player_1"", ""name"": ""#player_1_name#"", ""nickname"": ""Master Blaster"",
-        ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"",
+        ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"",
         ""image_id"": 1, ""strength"": 250, ""age"": 24, ""salary"": 5000, ""level"": 1, ""max_level_in_rank"": 10,
         ""star"": 5, ""current_star"": 1, ""rarity_level"": 3, ""rarity_title"": ""Epic"", ""current_training_progress"": 0,
         ""hitcoins_needed_per_training_point"": 1, ""finance_to_training_points_factor"": 40, ""can_upgrade"": true,
@@ -24,7 +24,7 @@ public class OfflineServer
               ""performance_modifier"": 8, ""impacts"": { ""campaign"": 12, ""city"": 18 }, ""level"": 1 } ] }";
 
     const string PLAYER_2 = @"{ ""id"": ""ftue_player_2"", ""name"": ""#player_2_name#"", ""nickname"": ""Southpaw"",
-        ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""LHB"", ""bowling_style"": ""SEAM"",
+        ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""LHB"", ""bowling_style"": ""Seam"",
         ""image_id"": 2, ""strength"": 200, ""age"": 21, ""salary"": 4000, ""level"": 1, ""max_level_in_rank"": 10,
         ""star"": 5, ""current_star"": 1, ""rarity_level"": 3, ""rarity_title"": ""Epic"", ""current_training_progress"": 0,
         ""hitcoins_needed_per_training_point"": 1, ""finance_to_training_points_factor"": 40, ""can_upgrade"": true,
@@ -36,10 +36,10 @@ public class OfflineServer
 
     const string LOCAL_PLAYERS = @"
         { ""id"": ""ftue_local_1"", ""name"": ""Ravi Kumar"", ""nickname"": ""Ravi"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 5, ""strength"": 150, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 5, ""strength"": 150, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Technical"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_local_2"", ""name"": ""Sunil Yadav"", ""nickname"": ""Sunil"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 6, ""strength"": 140, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 6, ""strength"": 140, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Unpredictable"" }, ""passive_abilities"": [] }";
 
     // The other stars on the recruit page, still short of fragments.
@@ -84,46 +84,46 @@ public class OfflineServer
 
     const string OPPONENT_1_PLAYERS = @"""players"": [
         { ""id"": ""ftue_opp_1_1"", ""name"": ""Manoj Tiwari"", ""nickname"": ""Manoj"", ""type"": ""STAR"", ""classification"": ""BATSMAN"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 7, ""strength"": 220, ""star"": 5, ""current_star"": 1,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 7, ""strength"": 220, ""star"": 5, ""current_star"": 1,
           ""persona"": { ""name"": ""Technical"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_1_2"", ""name"": ""Pankaj Singh"", ""nickname"": ""Pankaj"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 5, ""strength"": 130, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 5, ""strength"": 130, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Balanced"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_1_3"", ""name"": ""Ajay Negi"", ""nickname"": ""Ajay"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 6, ""strength"": 120, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 6, ""strength"": 120, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Unpredictable"" }, ""passive_abilities"": [] } ]";
 
     const string OPPONENT_2_PLAYERS = @"""players"": [
         { ""id"": ""ftue_opp_2_1"", ""name"": ""Srinivas Reddy"", ""nickname"": ""Srini"", ""type"": ""STAR"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 3, ""strength"": 260, ""star"": 5, ""current_star"": 1,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 3, ""strength"": 260, ""star"": 5, ""current_star"": 1,
           ""persona"": { ""name"": ""Powerful"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_2_2"", ""name"": ""Bala Murugan"", ""nickname"": ""Bala"", ""type"": ""LOCAL"", ""classification"": ""BATSMAN"",
-          ""batting_style"": ""LHB"", ""bowling_style"": ""SPIN"", ""image_id"": 5, ""strength"": 140, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""LHB"", ""bowling_style"": ""Spin"", ""image_id"": 5, ""strength"": 140, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Technical"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_2_3"", ""name"": ""Karthik Raman"", ""nickname"": ""Karthik"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 6, ""strength"": 130, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 6, ""strength"": 130, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Balanced"" }, ""passive_abilities"": [] } ]";
 
     const string OPPONENT_3_PLAYERS = @"""players"": [
         { ""id"": ""ftue_opp_3_1"", ""name"": ""Sourav Das"", ""nickname"": ""Dada"", ""type"": ""STAR"", ""classification"": ""BATSMAN"",
-          ""batting_style"": ""LHB"", ""bowling_style"": ""SEAM"", ""image_id"": 8, ""strength"": 300, ""star"": 5, ""current_star"": 2,
+          ""batting_style"": ""LHB"", ""bowling_style"": ""Seam"", ""image_id"": 8, ""strength"": 300, ""star"": 5, ""current_star"": 2,
           ""persona"": { ""name"": ""Unpredictable"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_3_2"", ""name"": ""Abhishek Bose"", ""nickname"": ""Abhi"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 5, ""strength"": 150, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 5, ""strength"": 150, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Powerful"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_3_3"", ""name"": ""Tanmay Sen"", ""nickname"": ""Tanmay"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 6, ""strength"": 140, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 6, ""strength"": 140, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Technical"" }, ""passive_abilities"": [] } ]";
 
     const string OPPONENT_4_PLAYERS = @"""players"": [
         { ""id"": ""ftue_opp_4_1"", ""name"": ""Prasanna Hegde"", ""nickname"": ""Prasi"", ""type"": ""STAR"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SPIN"", ""image_id"": 4, ""strength"": 340, ""star"": 5, ""current_star"": 2,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Spin"", ""image_id"": 4, ""strength"": 340, ""star"": 5, ""current_star"": 2,
           ""persona"": { ""name"": ""Balanced"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_4_2"", ""name"": ""Girish Shetty"", ""nickname"": ""Giri"", ""type"": ""LOCAL"", ""classification"": ""BATSMAN"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 5, ""strength"": 160, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 5, ""strength"": 160, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Powerful"" }, ""passive_abilities"": [] },
         { ""id"": ""ftue_opp_4_3"", ""name"": ""Mahesh Gowda"", ""nickname"": ""Mahesh"", ""type"": ""LOCAL"", ""classification"": ""BOWLER"",
-          ""batting_style"": ""RHB"", ""bowling_style"": ""SEAM"", ""image_id"": 6, ""strength"": 150, ""star"": 0, ""current_star"": 0,
+          ""batting_style"": ""RHB"", ""bowling_style"": ""Seam"", ""image_id"": 6, ""strength"": 150, ""star"": 0, ""current_star"": 0,
           ""persona"": { ""name"": ""Unpredictable"" }, ""passive_abilities"": [] } ]";
 
     const string OPPONENT_1 = @"""id"": ""ftue_team_1"", ""name"": ""Delhi Falcons"", ""city_name"": ""Delhi"", ""logo_url"": """", ""team_strength"": 900, ""top_players"": [], ""open_to_challenge"": true, ""campaign"": {}";
@@ -237,31 +237,31 @@ public class OfflineServer
             ""home_team_id"": ""ftue_home_team"", ""home_team_name"": ""YOUR TEAM"", ""away_team_id"": ""ftue_team_1"", ""away_team_name"": ""Delhi Falcons"",
             ""home_team_players"": [
                 { ""id"": ""ftue_player_1"", ""name"": ""#player_1_name#"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"",
-                  ""bowling_style"": ""SPIN"", ""image_id"": 1, ""strength"": 250, ""rarity_level"": 3, ""persona"": { ""name"": ""Powerful"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                  ""bowling_style"": ""Spin"", ""image_id"": 1, ""strength"": 250, ""rarity_level"": 3, ""persona"": { ""name"": ""Powerful"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
                 { ""id"": ""ftue_player_2"", ""name"": ""#player_2_name#"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""LHB"",
-                  ""bowling_style"": ""SEAM"", ""image_id"": 2, ""strength"": 200, ""rarity_level"": 3, ""persona"": { ""name"": ""Balanced"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
-                { ""id"": ""ftue_local_1"", ""name"": ""Ravi Kumar"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_2"", ""name"": ""Sunil Yadav"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_3"", ""name"": ""Deepak Joshi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_4"", ""name"": ""Imran Qureshi"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_5"", ""name"": ""Nitin Patil"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_6"", ""name"": ""Vikas Rana"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_7"", ""name"": ""Arun Pillai"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_8"", ""name"": ""Harish Nair"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_local_9"", ""name"": ""Mohit Sharma"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @" ],
+                  ""bowling_style"": ""Seam"", ""image_id"": 2, ""strength"": 200, ""rarity_level"": 3, ""persona"": { ""name"": ""Balanced"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                { ""id"": ""ftue_local_1"", ""name"": ""Ravi Kumar"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_2"", ""name"": ""Sunil Yadav"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_3"", ""name"": ""Deepak Joshi"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_4"", ""name"": ""Imran Qureshi"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_5"", ""name"": ""Nitin Patil"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_6"", ""name"": ""Vikas Rana"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_7"", ""name"": ""Arun Pillai"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_8"", ""name"": ""Harish Nair"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_local_9"", ""name"": ""Mohit Sharma"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @" ],
             ""away_team_players"": [
                 { ""id"": ""ftue_opp_1_1"", ""name"": ""Manoj Tiwari"", ""type"": ""STAR"", ""classification"": ""BATSMAN"", ""batting_style"": ""RHB"",
-                  ""bowling_style"": ""SPIN"", ""image_id"": 7, ""strength"": 220, ""rarity_level"": 2, ""persona"": { ""name"": ""Technical"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
-                { ""id"": ""ftue_opp_1_2"", ""name"": ""Pankaj Singh"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_3"", ""name"": ""Ajay Negi"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_4"", ""name"": ""Rahul Bisht"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_5"", ""name"": ""Sanjay Rawat"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_6"", ""name"": ""Aman Gill"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_7"", ""name"": ""Kunal Jain"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_8"", ""name"": ""Vivek Tyagi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_9"", ""name"": ""Rohit Chauhan"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_10"", ""name"": ""Gaurav Sethi"", ""bowling_style"": ""SEAM"", " + MATCH_LOCAL + @",
-                { ""id"": ""ftue_opp_1_11"", ""name"": ""Nikhil Kapoor"", ""bowling_style"": ""SPIN"", " + MATCH_LOCAL + @" ],
+                  ""bowling_style"": ""Spin"", ""image_id"": 7, ""strength"": 220, ""rarity_level"": 2, ""persona"": { ""name"": ""Technical"" }, " + SIX_HITTER + MATCH_ABILITIES + @",
+                { ""id"": ""ftue_opp_1_2"", ""name"": ""Pankaj Singh"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_3"", ""name"": ""Ajay Negi"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_4"", ""name"": ""Rahul Bisht"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_5"", ""name"": ""Sanjay Rawat"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_6"", ""name"": ""Aman Gill"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_7"", ""name"": ""Kunal Jain"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_8"", ""name"": ""Vivek Tyagi"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_9"", ""name"": ""Rohit Chauhan"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_10"", ""name"": ""Gaurav Sethi"", ""bowling_style"": ""Seam"", " + MATCH_LOCAL + @",
+                { ""id"": ""ftue_opp_1_11"", ""name"": ""Nikhil Kapoor"", ""bowling_style"": ""Spin"", " + MATCH_LOCAL + @" ],
             ""home_team_match_order"": {
                 ""batting_order"": [ { ""position"": 1, ""player_id"": ""ftue_player_1"" }, { ""position"": 2, ""player_id"": ""ftue_player_2"" },
                     { ""position"": 3, ""player_id"": ""ftue_local_1"" }, { ""position"": 4, ""player_id"": ""ftue_local_2"" }, { ""position"": 5, ""player_id"": ""ftue_local_3"" },

@@ -707,6 +707,7 @@ public class QuickMatchController : BaseController
                 last_bot_team_index = count;
                 single_team.Find("Locked").gameObject.SetActive(false);
                 single_team.Find("Completed").gameObject.SetActive(false);
+                single_team.Find("Play").gameObject.SetActive(true);
             }
             else
             {
@@ -733,13 +734,8 @@ public class QuickMatchController : BaseController
                             // The clash screen is filled and shown before the match request goes
                             // out, so it covers the network wait. Both dialog branches do the same
                             // work.
-                            GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().home_players = quick_match_page_data.home_team_star_players;
-                            GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_players = team.top_players;
-                            GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_team_name = team.name;
-                            GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().home_ability = quick_match_page_data.home_team_ability;
-                            GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_ability = team.team_strength;
-                            GameManager.instance.rivals_clash.gameObject.SetActive(true);
-                            GameManager.instance.rivals_clash.GetComponent<Animator>().SetTrigger("entry");
+                            GameManager.instance.openRivalsClash(quick_match_page_data.home_team_star_players, quick_match_page_data.home_team_ability,
+                                team.top_players, team.name, team.team_strength);
 
                             //Pausing mapscene background_sound_track
                             GameObject.Find("MapCanvas/OrthoScroll").GetComponent<OrthoMapController>().background_sound_source.Pause();
@@ -753,13 +749,8 @@ public class QuickMatchController : BaseController
                     else
                     {
 
-                        GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().home_players = quick_match_page_data.home_team_star_players;
-                        GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_players = team.top_players;
-                        GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_team_name = team.name;
-                        GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().home_ability = quick_match_page_data.home_team_ability;
-                        GameManager.instance.rivals_clash.GetComponent<RivalsClashController>().away_ability = team.team_strength;
-                        GameManager.instance.rivals_clash.gameObject.SetActive(true);
-                        GameManager.instance.rivals_clash.GetComponent<Animator>().SetTrigger("entry");
+                        GameManager.instance.openRivalsClash(quick_match_page_data.home_team_star_players, quick_match_page_data.home_team_ability,
+                            team.top_players, team.name, team.team_strength);
 
                         //Pausing mapscene background_sound_track
                         GameObject.Find("MapCanvas/OrthoScroll").GetComponent<OrthoMapController>().background_sound_source.Pause();

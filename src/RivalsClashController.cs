@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// Fills the match-up screen once in Start, so values set on the fields after the object has
-/// started are never shown.
+/// Fills the match-up screen once in Start; GameManager.openRivalsClash opens each clash on a new
+/// copy of the template.
 /// </summary>
 public class RivalsClashController : BaseController
 {

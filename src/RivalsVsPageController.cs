@@ -59,6 +59,11 @@ public class RivalsVsPageController : BaseController
                 break;
             }
         }
+        // The slots beyond this team's players are hidden, as the page is kept from its last team.
+        while (panel.Find("Player" + count) != null)
+        {
+            panel.Find("Player" + count++).gameObject.SetActive(false);
+        }
     }
 
     private void setButtons()

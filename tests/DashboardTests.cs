@@ -21,7 +21,7 @@ public class DashboardTests
     /// MainScene for a signed-in player as far as the dashboard reaches: the bottom menu and the
     /// shop that the dashboard renders, and the pages main_container holds, named after them.
     /// </summary>
-    static GameManager dashboard(params string[] pages)
+    internal static GameManager dashboard(params string[] pages)
     {
         GameManager game_manager = mainScene("token");
         Transform hud = game_manager.page_layout;
@@ -48,7 +48,7 @@ public class DashboardTests
         return game_manager;
     }
 
-    const string DASHBOARD = "{\"user_data\":{\"user_id\":\"u1\",\"team_name\":\"Mumbai Tigers\",\"user_name\":\"arjun\"},"
+    internal const string DASHBOARD = "{\"user_data\":{\"user_id\":\"u1\",\"team_name\":\"Mumbai Tigers\",\"user_name\":\"arjun\"},"
         + "\"chest_data\":[],\"match\":{\"id\":\"\"},\"universal_popup_data\":{},\"hard_currency_package\":[],"
         + "\"training_center_data\":{\"is_in_idle_state\":true}";
 

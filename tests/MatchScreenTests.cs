@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,8 +65,34 @@ public class MatchScreenTests
         return part.gameObject.activeInHierarchy;
     }
 
+    /// <summary>
+    /// Taps what the match screen asks for: the tutorial's dialogue or the button it points at,
+    /// the toss call, the next batsman or bowler.
+    /// </summary>
+    static void tap(MatchUIController match_ui)
+    {
+        Transform tutorial = match_ui.tutorial_canvas;
+        Button heads = match_ui.toss_panel.Find("Choice/Heads").GetComponent<Button>();
+        if (shown(tutorial.Find("CharacterTutorial")))
+        {
+            tutorial.Find("CharacterTutorial").GetComponent<Button>().onClick.Invoke();
+        }
+        else if (shown(tutorial.Find("HandPointer")))
+        {
+            tutorial.Find("HandPointer").GetChild(0).GetComponent<Button>().onClick.Invoke();
+        }
+        else if (shown(heads.transform) && heads.interactable)
+        {
+            heads.onClick.Invoke();
+        }
+        else if (shown(match_ui.next_player_panel))
+        {
+            match_ui.next_player_panel.Find("Batsmen/Batsman1").GetComponent<Button>().onClick.Invoke();
+        }
+    }
+
     [Fact]
-    public void SimulateInAMatchPastTheTutorialsReachesTheChase()
+    public void AMatchPastTheTutorialsPlaysToItsSummaryWithTheXPOfTheEndReply()
     {
         Host.Reset();
         try
@@ -72,6 +100,10 @@ public class MatchScreenTests
             using (TestServer server = new TestServer())
             {
                 server.replies["matches/quickMatchData/match-1"] = matchReply("match-1", "QUICK_MATCH");
+                server.replies["matches/endQuickMatch"] = "{\"status\":\"success\",\"rewards\":{\"points\":35}}";
+                server.replies["matches/loadInnings/match-1"] = "{}";
+                SceneManager.LoadScene("MatchScene");
+                Host.Tick();
                 MatchClient match_client = openMatchScene("match-1", "QUICK_MATCH");
                 MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
                 Transform toss = match_ui.toss_panel;
@@ -95,10 +127,75 @@ public class MatchScreenTests
                 Assert.True(Host.RunUntil(() => chase.total_balls == 2, 2000, 0.05f));
                 Assert.Equal(AWAY, chase.batting_team_id);
                 Assert.Equal("TARGET\n" + (first_innings.total_runs + 1), match_ui.transform.Find("Scores/Target").GetComponent<Text>().text);
+
+                // The user picks each next bowler until the result, whose Continue opens the
+                // summary that the game server gives of this match.
+                Transform victory = match_ui.victory_loss_panel;
+                Assert.True(Host.RunUntil(() => { tap(match_ui); return victory.Find("Button").GetComponent<CanvasGroup>().alpha == 1; }, 20000, 0.05f));
+                Func<MatchInning, MatchInning, string> side = (batted, bowled) => "{\"batsman\":[" + JsonUtility.ToJson(batted.batting_score_card[0]) + ","
+                    + JsonUtility.ToJson(batted.batting_score_card[1]) + "],\"bowlers\":[" + JsonUtility.ToJson(bowled.bowling_score_card[0]) + ","
+                    + JsonUtility.ToJson(bowled.bowling_score_card[1]) + "]}";
+                server.replies["matches/matchSummary/match-1"] = "{\"match\":{\"id\":\"match-1\",\"type\":\"QUICK_MATCH\",\"home_team_id\":\"" + HOME
+                    + "\",\"first_batting_team_id\":\"" + HOME + "\",\"result_message\":\"RESULT\",\"home_team_performance\":\"" + first_innings.total_runs + "/"
+                    + first_innings.total_wickets + "\"},\"match_summary_data\":[" + side(first_innings, chase) + "," + side(chase, first_innings) + "],\"chest_data\":[]}";
+                victory.Find("Button").GetComponent<Button>().onClick.Invoke();
+                Transform summary = match_ui.match_summary_popup.Find("MainPanel");
+                Assert.True(Host.RunUntil(() => summary.Find("Heading").GetComponent<Text>().text == "RESULT", 600, 0.05f));
+
+                Assert.Equal(first_innings.total_runs + "/" + first_innings.total_wickets, summary.Find("FirstInnings/InningHeader/Score").GetComponent<Text>().text);
+                MatchBattingRecord opener = first_innings.batting_score_card[0];
+                Assert.Equal(opener.runs_scored + " (" + opener.balls_faced + ")", summary.Find("FirstInnings/Batsman1/Score").GetComponent<Text>().text);
+                Assert.Equal("35", summary.Find("KitPanel/XP/Text").GetComponent<Text>().text);
             }
         }
         finally
         {
+            GameManager.instance = null;
+        }
+    }
+
+    [Fact]
+    public void TheFirstAndThirdTutorialMatchesStartTheirChaseWithNoError()
+    {
+        TextWriter error_output = Console.Error;
+        try
+        {
+            // Tutorial match 1 is the offline one (OfflineServer's data); match 3 comes from the server.
+            foreach (int ftue_match_step in new[] { 1, 3 })
+            {
+                Host.Reset();
+                using (TestServer server = new TestServer())
+                {
+                    server.replies["matches/quickMatchData/tutorial-3"] = matchReply("tutorial-3", "CAMPAIGN");
+                    SceneManager.LoadScene("MatchScene");
+                    Host.Tick();
+                    MatchClient match_client = openMatchScene("tutorial-" + ftue_match_step, "CAMPAIGN");
+                    match_client.ftue_match_step = ftue_match_step;
+                    if (ftue_match_step == 1)
+                    {
+                        GameManager.instance.is_offline_ftue = true;
+                        GameManager.instance.current_user_data.team_id = "ftue_home_team";
+                    }
+                    MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
+                    StringWriter errors = new StringWriter();
+                    Console.SetError(errors);
+
+                    // Until the chase's first ball has been bowled.
+                    Assert.True(Host.RunUntil(() =>
+                    {
+                        tap(match_ui);
+                        return match_client.match_data != null && match_client.match_data.match.second_innings.total_balls == 1;
+                    }, 6000, 0.05f));
+                    Host.RunFrames(40, 0.05f);
+                    Console.SetError(error_output);
+
+                    Assert.Equal("", errors.ToString());
+                }
+            }
+        }
+        finally
+        {
+            Console.SetError(error_output);
             GameManager.instance = null;
         }
     }
