@@ -157,6 +157,9 @@ public class MatchClient : ActiveAbilityController
                 match_ui_controller.renderEvent(match_event, league_match_data.match_data, false);
             }
         }
+        // The play area shows 0.7 s after the panel starts (waitForPlayArea); the next event, which
+        // may be a ball it bowls, waits for it, and the reply comes on a later frame, after its Start.
+        yield return new WaitUntil(() => match_ui_controller == null || match_ui_controller.play_area.gameObject.activeInHierarchy);
         while (match_event.type != "END_MATCH_EVENT")
         {
             www = new WWW(ApiHelper.getNextMatchEvent(match_event.id.ToString()), null, ApiHelper.getHeader());

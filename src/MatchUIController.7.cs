@@ -529,6 +529,10 @@ public partial class MatchUIController : ActiveAbilityController
         if (to_be_simulated) {
             StartCoroutine(play_area.GetComponent<PlayAreaController>().refreshBowler(match_event, match_client_helper.league_match_data.match_data, 0));
         } else {
+            // A past wicket shows its figures at once, as a past run does; the batsman cards wait
+            // for the new batsman, as the striker is out.
+            updateLeagueHeader(match_client_helper.league_match_data.match_data);
+            renderBowlerCardLeague(match_client_helper.league_match_data.match_data);
             setScoreLeague(match_event);
         }
     }

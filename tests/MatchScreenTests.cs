@@ -285,35 +285,53 @@ public class MatchScreenTests
         }
     }
 
-    /// A match whose view holds its events up to the first ball of the chase, and its figures: the
-    /// screen opens on that score and the match goes on from the next event.
+    /// A match whose view holds its events up to a wicket, and its figures: the screen opens on
+    /// that score, the match goes on from the next event, and nothing is logged as an error from
+    /// the panel's start to the popup and Continue.
     [Fact]
     public void ALeagueMatchUnderWayGoesOnFromItsViewsLastEvent()
     {
         Host.Reset();
+        TextWriter error_output = Console.Error;
         try
         {
             using (TestServer server = new TestServer())
             {
                 List<MatchEvent> events = leagueEvents();
-                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE").Replace("\"first_innings\":{\"number\":1},\"second_innings\":{\"number\":1}",
-                    "\"events\":[" + string.Join(",", events.Take(12).Select(e => JsonUtility.ToJson(e))) + "],\"first_innings\":{\"number\":1,\"started\":true,\"batting_team_id\":\"" + HOME
-                    + "\",\"total_runs\":11,\"total_wickets\":1,\"total_balls\":4},\"second_innings\":{\"number\":2,\"started\":true,\"batting_team_id\":\"" + AWAY + "\",\"total_runs\":6,\"total_balls\":1}");
+                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE").Replace("\"first_innings\":{\"number\":1}",
+                    "\"events\":[" + string.Join(",", events.Take(5).Select(e => JsonUtility.ToJson(e))) + "],\"first_innings\":{\"number\":1,\"started\":true,\"batting_team_id\":\"" + HOME
+                    + "\",\"total_runs\":4,\"total_wickets\":1,\"total_balls\":2}");
+                // The new batsman comes in at once, and the frames are short, so the replies would
+                // bring the next ball well within the 0.7 s the panel takes to show its play area.
+                events[5].duration = 0;
+                server.replies["matches/getNextEvent/104"] = JsonUtility.ToJson(events[5]);
+                server.replies["matches/getNextEvent/105"] = JsonUtility.ToJson(events[6]);
+                StringWriter errors = new StringWriter();
+                Console.SetError(errors);
                 MatchClient match_client = openMatchScene("league-1", "LEAGUE");
                 MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
-                server.replies["matches/getNextEvent/111"] = JsonUtility.ToJson(events[12]);
-                Assert.True(Host.RunUntil(() => server.requests.Count == 2, 600, 0.05f));
+                Assert.True(Host.RunUntil(() => server.requests.Count == 2, 30000, 0.001f));
 
-                Assert.Equal("GET matches/getNextEvent/111", server.requests.Last().Split('?')[0]);
-                Assert.Equal("11-1", match_ui.transform.Find("TeamDetails/Team1/Score").GetComponent<Text>().text);
-                Assert.Equal("6-0", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
-                Assert.Equal("TARGET\n12", match_ui.transform.Find("Scores/Target").GetComponent<Text>().text);
+                Assert.Equal("GET matches/getNextEvent/104", server.requests.Last().Split('?')[0]);
+                Assert.Equal("4-1", match_ui.transform.Find("TeamDetails/Team1/Score").GetComponent<Text>().text);
+                Assert.Equal("0.2 OVERS", match_ui.transform.Find("TeamDetails/Team1/Overs").GetComponent<Text>().text);
+                Assert.Equal("4/1 (0.2)", match_ui.players_panel.Find("Opponent/Bowler/Score").GetComponent<Text>().text);
                 Assert.False(match_ui.toss_panel.gameObject.activeSelf);
-                playLeagueMatch(server, match_client, events, 12);
+
+                // The first live ball waits for the play area.
+                Assert.True(Host.RunUntil(() => match_client.league_match_data.match_data.first_innings.total_balls == 3, 30000, 0.001f));
+                Assert.True(shown(match_ui.play_area));
+                Transform victory = playLeagueMatch(server, match_client, events, 7).victory_loss_panel;
+                victory.Find("Button").GetComponent<Button>().onClick.Invoke();
+                Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 600, 0.05f));
+                Console.SetError(error_output);
+
+                Assert.Equal("", errors.ToString());
             }
         }
         finally
         {
+            Console.SetError(error_output);
             GameManager.instance = null;
         }
     }
