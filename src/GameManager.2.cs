@@ -16,8 +16,8 @@ public partial class GameManager
     /// <summary>
     /// Shows the dashboard map. With a bundle ({dashboard_step, is_ftue}) the map runs that
     /// tutorial step. load_dashboard_data fetches the dashboard data first and renders the map
-    /// with it; otherwise the map renders with the data it has. from_in_game_hud plays the exit of
-    /// the pages' HUD (HUDTop).
+    /// with it, then the users/features it loads; otherwise the map renders with the data and the
+    /// features it has. from_in_game_hud plays the exit of the pages' HUD (HUDTop).
     /// </summary>
     public void gotoDashboard(bool load_dashboard_data = false, Bundle bundle = null, bool from_in_game_hud = false)
     {
@@ -41,6 +41,7 @@ public partial class GameManager
         else
         {
             ortho_map_controller.DashboardStart();
+            ortho_map_controller.lockUnlockFeatures();
         }
     }
 

@@ -140,10 +140,12 @@ public partial class GameManager
 
     /// <summary>
     /// The versus animation of the two sides on a copy of the rivals_clash template (it fills
-    /// itself in its Start), so each match shows its own; the copy goes once MatchScene loads.
+    /// itself in its Start), so each match shows its own; the copy goes once MatchScene loads, or
+    /// when the next clash opens (after a failed match request).
     /// </summary>
     public void openRivalsClash(List<PlayerData> home_players, int home_ability, List<PlayerData> away_players, string away_team_name, int away_ability)
     {
+        Destroy(rivals_clash_instance);
         RivalsClashController rivals_clash_controller = Instantiate(rivals_clash, rivals_clash.parent).GetComponent<RivalsClashController>();
         rivals_clash_controller.home_players = home_players;
         rivals_clash_controller.home_ability = home_ability;

@@ -36,7 +36,6 @@ public class OrthoMapController : BaseController
         is_ftue = bundle != null ? bundle.getBool("is_ftue", false) : false;
         getAllButtons();
         renderOrthoMap();
-        lockUnlockFeatures();
         checkAndSetStadium();
         // Deferred by five seconds, so the stadium effect is only changed after dashboard_data has
         // had time to be set.

@@ -25,7 +25,7 @@ public class PlayerData
     /// </summary>
     public string batting_style;
     /// <summary>
-    /// "SEAM" or "SPIN"; the engine upper-cases and compares it. Empty, not null, on a player made in
+    /// "Seam" or "Spin"; the engine upper-cases and compares it. Empty, not null, on a player made in
     /// code: the league play area reads it from a blank PlayerData when no squad player matches.
     /// </summary>
     public string bowling_style = "";

@@ -34,9 +34,7 @@ public class ScoreManager : BaseController
     /// The away side's bowler for each over of the chase, overs numbered from 0.
     /// </summary>
     public List<BowlingPosition> away_bowlers_by_over;
-    /// <summary>
-    /// The ball being bowled, counted from 1.
-    /// </summary>
+    // ball_of_second_innings: the ball being bowled, counted from 1.
     public int ball_of_second_innings, balls_remainning = max_balls;
     public int second_innings_current_runs, second_innings_wickets;
     public int run_on_current_ball;

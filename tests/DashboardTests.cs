@@ -95,12 +95,17 @@ public class DashboardTests
                 + "\"description\":\"Train your players\",\"unlocked\":false}]}";
             GameManager game_manager = dashboard("PlayerPage");
             Transform training_center = game_manager.ortho_map.Find("Viewport/Content/Map/TrainingCenter");
-            Transform training_center_lock = Scenes.node(training_center, "Lock");
-            training_center_lock.gameObject.SetActive(false);
-            Scenes.node(training_center, "Image");
-            Scenes.node(training_center, "Image2");
-            UIEffect effect = training_center.gameObject.AddComponent<UIEffect>();
-            effect.enabled = false;
+            Transform city_hq = game_manager.ortho_map.Find("Viewport/Content/Map/CityHQ");
+            foreach (Transform building in new Transform[] { training_center, city_hq })
+            {
+                Scenes.node(building, "Lock").gameObject.SetActive(false);
+                Scenes.node(building, "Image");
+                Scenes.node(building, "Image2");
+                building.gameObject.AddComponent<UIEffect>().enabled = false;
+            }
+            Transform training_center_lock = training_center.Find("Lock");
+            UIEffect effect = training_center.GetComponent<UIEffect>();
+            Scenes.node(game_manager.popup_canvas, "TrainingCenter").gameObject.SetActive(false);
             Transform popup = Scenes.node(game_manager.popup_canvas, "LockedPopup");
             LockedPopupController locked_popup = popup.gameObject.AddComponent<LockedPopupController>();
             locked_popup.startPosition = locked_popup.originalPosition = locked_popup.startPositionOK = locked_popup.originalPositionOK = popup;
@@ -118,6 +123,17 @@ public class DashboardTests
             training_center.GetComponent<Button>().onClick.Invoke();
 
             Assert.Equal("TRAINING LOCKED", popup.Find("Image/Header/Text").GetComponent<Text>().text);
+
+            // Home brings another set: the training centre opens now, City HQ locks.
+            server.replies["users/features"] = "{\"unlocked_features\":[{\"type\":\"training_center\",\"unlocked\":true},"
+                + "{\"type\":\"city\",\"title\":\"City HQ\",\"description\":\"Run your city\",\"unlocked\":false}]}";
+            game_manager.page_layout.Find("BottomMenu/Home").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Host.RunUntil(() => city_hq.Find("Lock").gameObject.activeSelf && !training_center_lock.gameObject.activeSelf, 60 * 10));
+            training_center.GetComponent<Button>().onClick.Invoke();
+            city_hq.GetComponent<Button>().onClick.Invoke();
+
+            Assert.True(game_manager.popup_canvas.Find("TrainingCenter").gameObject.activeSelf);
+            Assert.Equal("CITY HQ LOCKED", popup.Find("Image/Header/Text").GetComponent<Text>().text);
         }
     }
 

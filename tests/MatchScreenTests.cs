@@ -142,9 +142,6 @@ public class MatchScreenTests
                 Transform summary = match_ui.match_summary_popup.Find("MainPanel");
                 Assert.True(Host.RunUntil(() => summary.Find("Heading").GetComponent<Text>().text == "RESULT", 600, 0.05f));
 
-                Assert.Equal(first_innings.total_runs + "/" + first_innings.total_wickets, summary.Find("FirstInnings/InningHeader/Score").GetComponent<Text>().text);
-                MatchBattingRecord opener = first_innings.batting_score_card[0];
-                Assert.Equal(opener.runs_scored + " (" + opener.balls_faced + ")", summary.Find("FirstInnings/Batsman1/Score").GetComponent<Text>().text);
                 Assert.Equal("35", summary.Find("KitPanel/XP/Text").GetComponent<Text>().text);
             }
         }

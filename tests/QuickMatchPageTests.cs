@@ -25,18 +25,20 @@ public class QuickMatchPageTests
     }
 
     /// <summary>
-    /// The clash shown over the pages, if any.
+    /// The clash shown over the pages, if any; never more than one.
     /// </summary>
     static Transform shownClash(GameManager game_manager)
     {
+        Transform shown = null;
         foreach (Transform part in game_manager.page_layout)
         {
             if (part.gameObject.activeSelf && part.GetComponent<RivalsClashController>() != null)
             {
-                return part;
+                Assert.Null(shown);
+                shown = part;
             }
         }
-        return null;
+        return shown;
     }
 
     [Fact]
@@ -49,7 +51,6 @@ public class QuickMatchPageTests
             {
                 server.replies["users/dashboardData"] = DashboardTests.DASHBOARD + "}";
                 server.replies["users/quickMatchPage"] = page("\"open_to_challenge\":true", "\"open_to_challenge\":false");
-                server.replies["matches/createQuickMatch/bot1"] = "{\"match\":{\"id\":\"m1\"}}";
                 server.replies["matches/createQuickMatch/bot2"] = "{\"match\":{\"id\":\"m2\"}}";
                 GameManager game_manager = DashboardTests.dashboard("QuickMatchPage", "RivalsVsPage");
                 Host.buildScene = name =>
@@ -126,6 +127,11 @@ public class QuickMatchPageTests
                 game_manager.gotoQuickMatchPage();
                 Assert.True(Host.RunUntil(() => second.Find("TeamName").GetComponent<Text>().text == "Bot Team 2", 600));
                 Assert.False(second.Find("Play").gameObject.activeSelf);
+                // The first Play's match request fails (404); the second is served.
+                first.Find("Play").GetComponent<Button>().onClick.Invoke();
+                Assert.True(Host.RunUntil(() => game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text
+                    == "Something went wrong, please check your Internet connection", 600));
+                server.replies["matches/createQuickMatch/bot1"] = "{\"match\":{\"id\":\"m1\"}}";
                 first.Find("Play").GetComponent<Button>().onClick.Invoke();
                 Host.RunFrames(1);
 

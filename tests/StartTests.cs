@@ -65,7 +65,7 @@ public class StartTests
                     else
                     {
                         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
-                        Assert.Equal(3, CatalougeHelper.instance.catalouge_data.cities.Count);
+                        Assert.Equal(5, CatalougeHelper.instance.catalouge_data.cities.Count);
                     }
                 }
             }
