@@ -17,7 +17,7 @@ using WebSocketSharp;
 /// </summary>
 public class ChatServer : MonoBehaviour
 {
-    private string chat_socket_base_url = "wss://chat.game.example/";
+    public static string chat_socket_base_url = "wss://chat.game.example/";
     private WebSocket ws;
     private Action<ChatResponseData> callback;
     public void startServer(string channel_name, System.Action<ChatResponseData> callback)
