@@ -199,19 +199,19 @@ public class OrthoLayoutController : BaseController
         store_button.GetComponent<Button>().onClick.RemoveAllListeners();
         store_button.GetComponent<Button>().onClick.AddListener(() => {
             addTracker("BOTTOM_MENU","STORE","CLICKED");
-            transform.Find("PopupCanvas/Shop").gameObject.SetActive(true);
+            popup_canvas.Find("Shop").gameObject.SetActive(true);
         });
 
         transform.Find("HUDTop/Data/Hitcoins").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("HUDTop/Data/Hitcoins").GetComponent<Button>().onClick.AddListener(() => {
             addTracker("HUD","HITCOINS","CLICKED");
-            transform.Find("PopupCanvas/Shop").gameObject.SetActive(true);
+            popup_canvas.Find("Shop").gameObject.SetActive(true);
         });
 
         transform.Find("TopHUD/Data/Hitcoins").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("TopHUD/Data/Hitcoins").GetComponent<Button>().onClick.AddListener(() => {
             addTracker("HUD","HITCOINS","CLICKED");
-            transform.Find("PopupCanvas/Shop").gameObject.SetActive(true);
+            popup_canvas.Find("Shop").gameObject.SetActive(true);
         });
 
         transform.Find("TopHUD/Profile").GetComponent<Button>().onClick.RemoveAllListeners();

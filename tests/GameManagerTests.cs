@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -81,5 +82,52 @@ public class GameManagerTests
         OrthoMapController ortho_map = game_manager.ortho_map.GetComponent<OrthoMapController>();
         Assert.True(ortho_map.is_ftue);
         Assert.Equal(3, ortho_map.ftue_step);
+    }
+
+    [Fact]
+    public void TheNetworkErrorDialogToastsWhileOfflineAndItsRetryOnlineLoadsTheDashboard()
+    {
+        Host.Reset();
+        using (TestServer server = new TestServer())
+        {
+            server.replies["users/dashboardData"] = DashboardTests.DASHBOARD + "}";
+            PlayerPrefs.SetInt("is_ftue_ended", 1);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            GameManager game_manager = DashboardTests.dashboard();
+            Transform dialog = Scenes.node(game_manager.popup_canvas, "NetworkError");
+            dialog.gameObject.SetActive(false);
+            Button retry = Scenes.add<Button>(dialog, "Dialog/Button");
+            dialog.gameObject.AddComponent<NetwrokError>();
+            Host.RunFrames(1);
+            Assert.True(dialog.gameObject.activeSelf);
+
+            retry.onClick.Invoke();
+            Assert.Equal("Please Connect To Internet", game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text);
+            Assert.True(dialog.gameObject.activeSelf);
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            retry.onClick.Invoke();
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.True(Host.RunUntil(() => game_manager.current_user_data.team_name == "Mumbai Tigers", 600));
+        }
+    }
+
+    [Fact]
+    public void ATrackedTapReachesTheTrackerWithItsPageElementAndAction()
+    {
+        Host.Reset();
+        using (TestServer server = new TestServer())
+        {
+            server.replies["users/dashboardData"] = DashboardTests.DASHBOARD + "}";
+            GameManager game_manager = DashboardTests.dashboard();
+            Assert.True(Host.RunUntil(() => game_manager.current_user_data.team_name == "Mumbai Tigers", 600));
+
+            game_manager.page_layout.Find("BottomMenu/Chat").GetComponent<Button>().onClick.Invoke();
+            string body = null;
+            Assert.True(Host.RunUntil(() => server.bodies.TryGetValue("analytics/", out body) && body.Contains("CHAT"), 600));
+
+            JObject tracked = JObject.Parse(body);
+            Assert.Equal(new string[] { "BOTTOM_MENU", "CHAT", "CLICKED" }, new string[] { (string)tracked["page"], (string)tracked["element"], (string)tracked["action"] });
+        }
     }
 }
