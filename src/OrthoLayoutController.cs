@@ -193,7 +193,7 @@ public class OrthoLayoutController : BaseController
         settings_button.GetComponent<Button>().onClick.RemoveAllListeners();
         settings_button.GetComponent<Button>().onClick.AddListener(() => {
             addTracker("HUD","SETTINGS","CLICKED");
-            transform.Find("PopupCanvas/SettingsPage").gameObject.SetActive(true);
+            popup_canvas.Find("SettingsPage").gameObject.SetActive(true);
         });
 
         store_button.GetComponent<Button>().onClick.RemoveAllListeners();
