@@ -215,7 +215,9 @@ public class MatchScreenTests
             new MatchEvent { type = "PRE_INNINGS_EVENT", on_strike_batsman = "a0", off_strike_batsman = "a1" },
             new MatchEvent { type = "PRE_OVER_EVENT", bowler = "h7" },
             new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 6 },
-            new MatchEvent { type = "RUN_EVENT", batsman = "a0", runs_scored = 1 },
+            new MatchEvent { type = "WICKET_EVENT", batsman = "a0", runs_scored = 6, wicket_type = "BOWLED" },
+            new MatchEvent { type = "NEW_BATSMAN_EVENT", batsman = "a2" },
+            new MatchEvent { type = "RUN_EVENT", batsman = "a2", runs_scored = 1 },
             new MatchEvent { type = "POST_INNINGS_EVENT" },
             new MatchEvent { type = "END_MATCH_EVENT", winner = HOME, description = "HOME XI WON BY 4 RUNS" },
         };
@@ -237,15 +239,16 @@ public class MatchScreenTests
         MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
         Assert.True(Host.RunUntil(() => match_ui.victory_loss_panel.Find("Result").GetComponent<Text>().text != "", 5000, 0.05f));
         Assert.Equal("HOME XI WON BY 4 RUNS", match_ui.victory_loss_panel.Find("Result").GetComponent<Text>().text);
-        Assert.Equal("GET matches/getNextEvent/113", server.requests.Last().Split('?')[0]);
+        Assert.Equal("GET matches/getNextEvent/115", server.requests.Last().Split('?')[0]);
         Match match = match_client.league_match_data.match_data;
         Assert.Equal(HOME, match.first_innings.batting_team_id);
         Assert.Equal(11, match.first_innings.total_runs);
         Assert.Equal(1, match.first_innings.total_wickets);
         Assert.Equal(AWAY, match.second_innings.batting_team_id);
         Assert.Equal(7, match.second_innings.total_runs);
-        Assert.Equal(2, match.second_innings.total_balls);
-        Assert.Equal("7-0", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
+        Assert.Equal(1, match.second_innings.total_wickets);
+        Assert.Equal(3, match.second_innings.total_balls);
+        Assert.Equal("7-1", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
         return match_ui;
     }
 
@@ -282,8 +285,8 @@ public class MatchScreenTests
         }
     }
 
-    /// A match whose view holds its events up to a wicket, and its figures: the screen opens on
-    /// that score, the match goes on from the next event, and nothing is logged as an error from
+    /// A match whose view holds its events up to a wicket of the chase, and its figures: the screen
+    /// opens on that score, the match goes on from the next event, and nothing is logged as an error from
     /// the panel's start to the popup and Continue.
     [Fact]
     public void ALeagueMatchUnderWayGoesOnFromItsViewsLastEvent()
@@ -295,30 +298,33 @@ public class MatchScreenTests
             using (TestServer server = new TestServer())
             {
                 List<MatchEvent> events = leagueEvents();
-                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE").Replace("\"first_innings\":{\"number\":1}",
-                    "\"events\":[" + string.Join(",", events.Take(5).Select(e => JsonUtility.ToJson(e))) + "],\"first_innings\":{\"number\":1,\"started\":true,\"batting_team_id\":\"" + HOME
-                    + "\",\"total_runs\":4,\"total_wickets\":1,\"total_balls\":2}");
+                server.replies["matches/view/league-1"] = matchReply("league-1", "LEAGUE").Replace("\"first_innings\":{\"number\":1},\"second_innings\":{\"number\":1}",
+                    "\"events\":[" + string.Join(",", events.Take(13).Select(e => JsonUtility.ToJson(e))) + "],\"first_innings\":{\"number\":1,\"started\":true,\"batting_team_id\":\"" + HOME
+                    + "\",\"total_runs\":11,\"total_wickets\":1,\"total_balls\":4},\"second_innings\":{\"number\":2,\"started\":true,\"batting_team_id\":\"" + AWAY
+                    + "\",\"total_runs\":6,\"total_wickets\":1,\"total_balls\":2}");
                 // The new batsman comes in at once, and the frames are short, so the replies would
                 // bring the next ball well within the 0.7 s the panel takes to show its play area.
-                events[5].duration = 0;
-                server.replies["matches/getNextEvent/104"] = JsonUtility.ToJson(events[5]);
-                server.replies["matches/getNextEvent/105"] = JsonUtility.ToJson(events[6]);
+                events[13].duration = 0;
+                server.replies["matches/getNextEvent/112"] = JsonUtility.ToJson(events[13]);
+                server.replies["matches/getNextEvent/113"] = JsonUtility.ToJson(events[14]);
                 StringWriter errors = new StringWriter();
                 Console.SetError(errors);
                 MatchClient match_client = openMatchScene("league-1", "LEAGUE");
                 MatchUIController match_ui = match_client.match_panel.GetComponent<MatchUIController>();
                 Assert.True(Host.RunUntil(() => server.requests.Count == 2, 30000, 0.001f));
 
-                Assert.Equal("GET matches/getNextEvent/104", server.requests.Last().Split('?')[0]);
-                Assert.Equal("4-1", match_ui.transform.Find("TeamDetails/Team1/Score").GetComponent<Text>().text);
-                Assert.Equal("0.2 OVERS", match_ui.transform.Find("TeamDetails/Team1/Overs").GetComponent<Text>().text);
-                Assert.Equal("4/1 (0.2)", match_ui.players_panel.Find("Opponent/Bowler/Score").GetComponent<Text>().text);
+                Assert.Equal("GET matches/getNextEvent/112", server.requests.Last().Split('?')[0]);
+                Assert.Equal("11-1", match_ui.transform.Find("TeamDetails/Team1/Score").GetComponent<Text>().text);
+                Assert.Equal("TARGET\n12", match_ui.transform.Find("Scores/Target").GetComponent<Text>().text);
+                Assert.Equal("6-1", match_ui.transform.Find("TeamDetails/Team2/Score").GetComponent<Text>().text);
+                Assert.Equal("0.2 OVERS", match_ui.transform.Find("TeamDetails/Team2/Overs").GetComponent<Text>().text);
+                Assert.Equal("6/1 (0.2)", match_ui.players_panel.Find("Home/Bowler/Score").GetComponent<Text>().text);
                 Assert.False(match_ui.toss_panel.gameObject.activeSelf);
 
                 // The first live ball waits for the play area.
-                Assert.True(Host.RunUntil(() => match_client.league_match_data.match_data.first_innings.total_balls == 3, 30000, 0.001f));
+                Assert.True(Host.RunUntil(() => match_client.league_match_data.match_data.second_innings.total_balls == 3, 30000, 0.001f));
                 Assert.True(shown(match_ui.play_area));
-                Transform victory = playLeagueMatch(server, match_client, events, 7).victory_loss_panel;
+                Transform victory = playLeagueMatch(server, match_client, events, 15).victory_loss_panel;
                 victory.Find("Button").GetComponent<Button>().onClick.Invoke();
                 Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 600, 0.05f));
                 Console.SetError(error_output);
