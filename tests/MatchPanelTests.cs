@@ -68,7 +68,7 @@ public class MatchPanelTests
         match_panel.players_panel = Scenes.node(panel, "Players");
         foreach (string card in new string[] { "Bowler/Card", "Batsman/Card1", "Batsman/Card2" })
         {
-            ScoutTests.starPlayerCard(match_panel.players_panel, card);
+            SquadTests.starPlayerCard(match_panel.players_panel, card);
         }
         foreach (string text in new string[] { "Scores/Team1/Batsman1", "Scores/Team1/Batsman2", "Scores/Team2/Bowler" })
         {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,68 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class PersonaPopupTests
 {
-    /// <summary>
-    /// The player profile page in main_container, hidden, with the objects its controller renders
-    /// a player's row, stats bar and training panel into.
-    /// </summary>
-    internal static PlayerProfilePageController profilePage(GameManager game_manager)
-    {
-        Transform page = Scenes.node(game_manager.main_container, "PlayerProfilePage");
-        page.gameObject.SetActive(false);
-        page.gameObject.AddComponent<TweenController>();
-        page.gameObject.AddComponent<Animator>();
-        PlayerProfilePageController profile = page.gameObject.AddComponent<PlayerProfilePageController>();
-        profile.player_class_images = new List<Sprite> { null, null, null, null };
-        Scenes.add<CanvasGroup>(page, "Scroll View");
-        foreach (string button in new string[] { "StatsInactive", "SpecialSkillsInactive", "LevelUpInactive" })
-        {
-            Scenes.add<Button>(page, "Scroll View/Viewport/Content/BottomPanel/Left/" + button);
-        }
-        Transform row = profile.player_row = Scenes.node(page, "Scroll View/Viewport/Content/PlayerRow");
-        Scenes.add<CanvasGroup>(row, "Players");
-        Scenes.node(row, "Players/Player1");
-        foreach (string text in new string[] { "PlayerBottom/Type", "PlayerBottom/Salary", "PlayerBottom/Age", "Name", "Nickname",
-            "AbilityContainer/Ability", "Classification", "PlayerType/Text" })
-        {
-            Scenes.add<Text>(row, text);
-        }
-        foreach (string button in new string[] { "AbilityPlaceHolderBg", "PlayerType", "ChokeButton", "Share" })
-        {
-            Scenes.add<Button>(row, button);
-        }
-        Scenes.add<Image>(row, "PlayerType");
-        Scenes.add<Image>(row, "PlayerType/Icon");
-        Scenes.node(row, "TraitsData/ScrollView/Viewport/Content");
-        Scenes.node(row, "AnimCommon");
-        Scenes.node(row, "PlayerImage");
-        Transform right = Scenes.node(page, "Scroll View/Viewport/Content/BottomPanel/Right");
-        profile.bottom_panel = right.parent;
-        foreach (string text in new string[] { "StatsNew/ClosedPanel/BasicInfo/Number", "StatsNew/ClosedPanel/BasicInfo/Text",
-            "TrainingNew/LevelBox/Level", "AbilityPanel/AbilityContainer/Ability", "StarText" })
-        {
-            Scenes.add<Text>(right, text);
-        }
-        Scenes.add<Image>(right, "Bar/Fill");
-        for (int i = 1; i <= 5; i++)
-        {
-            Scenes.add<Image>(row, "StarsPanel/Star" + i);
-            Scenes.node(row, "StarsPanel/Star" + i + "/Border");
-            Scenes.add<Image>(right, "StarPanel/Star" + i);
-            Scenes.node(right, "StarPanel/Star" + i + "/Border");
-        }
-        profile.training_slider_panel = Scenes.node(page, "TrainingSlider");
-        profile.training_expand_panel = Scenes.node(page, "TrainingExpand");
-        Scenes.add<Button>(profile.training_slider_panel, "TrainButton");
-        Scenes.add<Text>(profile.training_slider_panel, "TrainButton/Text");
-        Scenes.add<Text>(profile.training_slider_panel, "Bar/Text");
-        Scenes.add<Image>(profile.training_slider_panel, "Bar/Fill");
-        Scenes.node(profile.training_slider_panel, "UsingGems/ChokeCard");
-        Scenes.node(profile.training_slider_panel, "UsingGems/MaxedOut");
-        Scenes.add<Text>(profile.training_slider_panel, "UsingGems/Finance/Amount");
-        Scenes.add<Text>(profile.training_slider_panel, "UsingGems/TrainingPoints/Amount");
-        return profile;
-    }
-
     /// <summary>
     /// The persona popup on the popup canvas, hidden: a backdrop button over its box's Close.
     /// </summary>
@@ -88,7 +25,7 @@ public class PersonaPopupTests
     {
         Host.Reset();
         GameManager game_manager = DashboardTests.mainScene("offline");
-        PlayerProfilePageController profile = profilePage(game_manager);
+        PlayerProfilePageController profile = SquadTests.profilePage(game_manager);
         Transform popup = personaPopup(game_manager);
         Host.RunFrames(2);
         Transform badge = profile.player_row.Find("PlayerType");

@@ -150,21 +150,7 @@ public class QuickMatchPageTests
                 Assert.Equal("BOT TEAM 2", shownClash(game_manager).Find("TopBlue/Name").GetComponent<Text>().text);
 
                 // The World Tour's rivals page, opened for a side of three and then for a side of one.
-                Transform rivals = game_manager.main_container.Find("RivalsVsPage");
-                RivalsVsPageController rivals_page = rivals.gameObject.AddComponent<RivalsVsPageController>();
-                rivals_page.home_panel = Scenes.node(rivals, "Opponent");
-                rivals_page.away_panel = Scenes.node(rivals, "You");
-                foreach (Transform panel in new Transform[] { rivals_page.home_panel, rivals_page.away_panel })
-                {
-                    Scenes.add<Text>(panel, "TeamName");
-                    Scenes.add<Text>(panel, "Power");
-                    Scenes.add<Button>(panel, "EditLineup");
-                    Scenes.add<Button>(panel, "Play");
-                    foreach (string image in new string[] { "Logo", "Player1", "Player2", "Player3" })
-                    {
-                        Scenes.add<Image>(panel, image);
-                    }
-                }
+                RivalsVsPageController rivals_page = WorldTourTests.rivalsPage(game_manager);
                 foreach (string players in new string[] { "{},{},{}", "{}" })
                 {
                     rivals_page.self_wt_team = rivals_page.opp_wt_team = JsonUtility.FromJson<WorldTourTeam>("{\"team\":{\"city_name\":\"delhi\"},\"players\":[" + players + "]}");

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,35 +9,12 @@ using Xunit;
 [Collection("engine")]
 public class ScoutTests
 {
-    /// <summary>
-    /// A player card (StarPlayerCardController) at path under parent with the parts renderStarPlayer
-    /// fills for a player of no persona and no stars.
-    /// </summary>
-    internal static Transform starPlayerCard(Transform parent, string path)
-    {
-        Transform card = Scenes.add<Button>(parent, path).transform;
-        card.gameObject.AddComponent<StarPlayerCardController>().player_style_images = new List<Sprite> { null, null, null, null };
-        foreach (string image in new string[] { "InnerPanel/PlayerImageMask/PlayerImage", "InnerPanel/PlayerImageMask2/StarBg", "Style" })
-        {
-            Scenes.add<Image>(card, image);
-        }
-        foreach (string text in new string[] { "Style/Text", "Name", "Ability" })
-        {
-            Scenes.add<Text>(card, text);
-        }
-        foreach (string part in new string[] { "Selected/Image", "Type/Icon", "InnerPanel/StarPanel", "InnerPanel/StarBarMask/StarBar" })
-        {
-            Scenes.node(card, part);
-        }
-        return card;
-    }
-
     [Fact]
     public void AStarWithAllItsFragmentsIsRecruitedAndOpensAndOneShortSaysHowManyMore()
     {
         Host.Reset();
         GameManager game_manager = DashboardTests.mainScene("offline");
-        PlayerProfilePageController profile = PersonaPopupTests.profilePage(game_manager);
+        PlayerProfilePageController profile = SquadTests.profilePage(game_manager);
         Transform page = Scenes.node(game_manager.main_container, "ScoutPage");
         page.gameObject.SetActive(false);
         page.gameObject.AddComponent<ScoutController>().back_images = new Sprite[5];
@@ -98,7 +74,7 @@ public class ScoutTests
         Host.Reset();
         GameManager game_manager = DashboardTests.mainScene("offline");
         game_manager.youth_player_animation = Scenes.node(game_manager.ortho_map, "YouthPlayerAnimation");
-        PlayerProfilePageController profile = PersonaPopupTests.profilePage(game_manager);
+        PlayerProfilePageController profile = SquadTests.profilePage(game_manager);
         Transform page = Scenes.node(game_manager.main_container, "ScoutPage");
         page.gameObject.SetActive(false);
         page.gameObject.AddComponent<Animator>();
@@ -111,7 +87,7 @@ public class ScoutTests
         Scenes.add<Text>(scout.fragments_container, "Jersey1/Points");
         scout.new_player_popup = Scenes.add<Button>(page, "NewPlayerPopup").transform;
         scout.new_player_popup.gameObject.SetActive(false);
-        Transform card = starPlayerCard(scout.new_player_popup, "StarPlayerCard");
+        Transform card = SquadTests.starPlayerCard(scout.new_player_popup, "StarPlayerCard");
         Host.RunFrames(2);
         Transform jersey = scout.fragments_container.Find("Jersey1");
         using (TestServer server = new TestServer())

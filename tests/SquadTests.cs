@@ -33,7 +33,7 @@ public class SquadTests
         squad.locked_star_panel = Scenes.node(page, "Body/ViewPort/Content/LockedStars");
         Scenes.node(page, "Body/ViewPort/Content/Header1");
         Scenes.node(page, "Body/ViewPort/Content/Header2");
-        starCard(squad.star_panel, "Card1");
+        starPlayerCard(squad.star_panel, "Card1");
         foreach (string card_path in new string[] { "Card1", "Card2" })
         {
             Transform card = playerCard(squad.local_panel, card_path);
@@ -60,16 +60,15 @@ public class SquadTests
     }
 
     /// <summary>
-    /// A star player's card (StarPlayerCardController): a player card with the star's type, stars
-    /// and star bar.
+    /// A star player's card (StarPlayerCardController) at path under parent: a player card with the
+    /// star's type, stars and star bar, the parts renderStarPlayer fills.
     /// </summary>
-    internal static Transform starCard(Transform parent, string path)
+    internal static Transform starPlayerCard(Transform parent, string path)
     {
         Transform card = playerCard(parent, path);
         card.gameObject.AddComponent<StarPlayerCardController>().player_style_images = new List<Sprite> { null, null, null, null };
         card.Find("InnerPanel/PlayerImageMask/PlayerImage").gameObject.AddComponent<Animator>();
-        Scenes.add<Image>(card, "Type/Icon");
-        card.Find("Type").gameObject.AddComponent<Image>();
+        Scenes.node(card, "Type/Icon");
         Scenes.add<Image>(card, "InnerPanel/PlayerImageMask2/StarBg");
         Scenes.node(card, "InnerPanel/StarPanel");
         Scenes.node(card, "InnerPanel/StarBarMask/StarBar");
@@ -77,16 +76,18 @@ public class SquadTests
     }
 
     /// <summary>
-    /// The player profile page with what it shows of a player and his training: the player row,
-    /// the stats, the training bar with its Upgrade button and the training cards of two tiers.
+    /// The player profile page in main_container, hidden, with what it shows of a player and his
+    /// training: the player row, the stats, the training bar with its Upgrade button and the
+    /// training cards of two tiers.
     /// </summary>
-    static Transform profilePage(GameManager game_manager)
+    internal static PlayerProfilePageController profilePage(GameManager game_manager)
     {
         Transform page = Scenes.node(game_manager.main_container, "PlayerProfilePage");
         page.gameObject.SetActive(false);
         page.gameObject.AddComponent<Animator>();
         Scenes.add<CanvasGroup>(page, "Scroll View");
         PlayerProfilePageController profile = page.gameObject.AddComponent<PlayerProfilePageController>();
+        profile.player_class_images = new List<Sprite> { null, null, null, null };
         profile.ease_in_curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
         Transform content = page.Find("Scroll View");
         profile.player_row = Scenes.node(content, "Viewport/Content/PlayerRow");
@@ -100,7 +101,7 @@ public class SquadTests
             Scenes.add<Button>(content, "Viewport/Content/" + button);
         }
         List<string> texts = new List<string> { "PlayerRow/PlayerBottom/Type", "PlayerRow/PlayerBottom/Salary", "PlayerRow/PlayerBottom/Age",
-            "PlayerRow/Name", "PlayerRow/Nickname", "PlayerRow/Classification", "PlayerRow/AbilityContainer/Ability",
+            "PlayerRow/Name", "PlayerRow/Nickname", "PlayerRow/Classification", "PlayerRow/AbilityContainer/Ability", "PlayerRow/PlayerType/Text",
             "BottomPanel/Right/StatsNew/ClosedPanel/BasicInfo/Number", "BottomPanel/Right/StatsNew/ClosedPanel/BasicInfo/Text",
             "BottomPanel/Right/TrainingNew/LevelBox/Level", "BottomPanel/Right/AbilityPanel/AbilityContainer/Ability", "BottomPanel/Right/StarText" };
         for (int i = 1; i <= 6; i++)
@@ -120,10 +121,11 @@ public class SquadTests
             Scenes.add<Text>(content, "Viewport/Content/" + path);
         }
         profile.player_row.Find("PlayerType").gameObject.AddComponent<Image>();
+        Scenes.add<Image>(profile.player_row, "PlayerType/Icon");
         Scenes.add<Image>(profile.bottom_panel, "Right/Bar/Fill");
+        Scenes.node(profile.player_row, "Players/Player1");
         Scenes.node(profile.player_row, "Players/Player2");
         Scenes.node(profile.player_row, "AnimCommon");
-        Scenes.node(profile.player_row, "PlayerImage");
         foreach (Transform panel in new Transform[] { profile.training_slider_panel, profile.training_expand_panel })
         {
             Scenes.add<Button>(panel, "TrainButton");
@@ -150,7 +152,7 @@ public class SquadTests
             Scenes.add<Image>(card, "Bg").gameObject.AddComponent<UIEffect>();
             Scenes.add<UIEffect>(card, "TrainingIcon");
         }
-        return page;
+        return profile;
     }
 
     static string text(Transform card, string path)
@@ -228,8 +230,7 @@ public class SquadTests
             server.replies["players/train/s2"] = "{\"status\":\"success\",\"current_user_data\":{\"net_worth\":2450000,\"finance\":49400}}";
             GameManager game_manager = DashboardTests.dashboard("PlayerPage");
             Transform squad = squadPage(game_manager);
-            Transform page = profilePage(game_manager);
-            PlayerProfilePageController profile = page.GetComponent<PlayerProfilePageController>();
+            PlayerProfilePageController profile = profilePage(game_manager);
             game_manager.page_layout.Find("BottomMenu/Squad").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => squad.Find("SetLineup").gameObject.activeSelf, 600));
 

@@ -34,7 +34,7 @@ public class TrainingCenterTests
             }
             Scenes.add<Image>(popup, panel + "SelectedPlayer/Details/Type");
             Scenes.node(popup, panel + "SelectedPlayer/Details/StarPanel");
-            Transform card = SquadTests.starCard(popup, panel + "Body/ViewPort/Content/Card1");
+            Transform card = SquadTests.starPlayerCard(popup, panel + "Body/ViewPort/Content/Card1");
             Scenes.add<Shadow>(card, "Panel");
             Scenes.add<Outline>(card, "Panel");
             for (int i = 1; i <= 3; i++)

@@ -17,6 +17,30 @@ public class WorldTourTests
         return game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text;
     }
 
+    /// <summary>
+    /// The rivals page (RivalsVsPage in main_container) with the opponent's side (home_panel) and
+    /// the player's own, each with its name, power, logo, three players and buttons.
+    /// </summary>
+    internal static RivalsVsPageController rivalsPage(GameManager game_manager)
+    {
+        Transform rivals = game_manager.main_container.Find("RivalsVsPage");
+        RivalsVsPageController rivals_page = rivals.gameObject.AddComponent<RivalsVsPageController>();
+        rivals_page.home_panel = Scenes.node(rivals, "Opponent");
+        rivals_page.away_panel = Scenes.node(rivals, "You");
+        foreach (Transform panel in new Transform[] { rivals_page.home_panel, rivals_page.away_panel })
+        {
+            Scenes.add<Text>(panel, "TeamName");
+            Scenes.add<Text>(panel, "Power");
+            Scenes.add<Button>(panel, "EditLineup");
+            Scenes.add<Button>(panel, "Play");
+            foreach (string image in new string[] { "Logo", "Player1", "Player2", "Player3" })
+            {
+                Scenes.add<Image>(panel, image);
+            }
+        }
+        return rivals_page;
+    }
+
     [Fact]
     public void TheCampaignShowsItsProgressAndOpponentsAndPlayOpensTheRivalsPageWithTheCurrentOne()
     {
@@ -55,19 +79,7 @@ public class WorldTourTests
                 Scenes.add<Image>(stadium, "StadiumImage");
                 Scenes.node(stadium, "Pointer").gameObject.SetActive(false);
             }
-            // The rivals page, with the opponent's side (home_panel) and the player's own.
-            Transform rivals = game_manager.main_container.Find("RivalsVsPage");
-            RivalsVsPageController rivals_page = rivals.gameObject.AddComponent<RivalsVsPageController>();
-            rivals_page.home_panel = Scenes.node(rivals, "Opponent");
-            rivals_page.away_panel = Scenes.node(rivals, "You");
-            foreach (Transform panel in new Transform[] { rivals_page.home_panel, rivals_page.away_panel })
-            {
-                Scenes.add<Text>(panel, "TeamName");
-                Scenes.add<Text>(panel, "Power");
-                Scenes.add<Image>(panel, "Logo");
-                Scenes.add<Button>(panel, "EditLineup");
-                Scenes.add<Button>(panel, "Play");
-            }
+            RivalsVsPageController rivals_page = rivalsPage(game_manager);
             Assert.True(Host.RunUntil(() => game_manager.ortho_map.GetComponent<OrthoMapController>().background_sound_source != null, 600));
 
             game_manager.ortho_map.Find("Viewport/Content/Map/WorldTour").GetComponent<Button>().onClick.Invoke();
@@ -88,7 +100,7 @@ public class WorldTourTests
 
             world_tour.rewards_container.Find("BG/Play/Button").GetComponent<Button>().onClick.Invoke();
 
-            Assert.True(rivals.gameObject.activeSelf);
+            Assert.True(rivals_page.gameObject.activeSelf);
             Assert.Equal("Pune Panthers", rivals_page.home_panel.Find("TeamName").GetComponent<Text>().text);
             Assert.Equal("420", rivals_page.home_panel.Find("Power").GetComponent<Text>().text);
             Assert.Equal("wt2", rivals_page.opp_id);
