@@ -8,7 +8,7 @@ public class CityPageTests
 {
     const string NO_CARDS = "'kit_keys':[],'choke_cards':[],'training_cards':[],'player_fragments':[]";
 
-    static string json(string text)
+    internal static string json(string text)
     {
         return text.Replace('\'', '"');
     }
@@ -57,7 +57,7 @@ public class CityPageTests
         return game_manager;
     }
 
-    static string text(Transform page, string path)
+    internal static string text(Transform page, string path)
     {
         return page.Find(path).GetComponent<Text>().text;
     }

@@ -7,16 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class LeagueTests
 {
-    static string json(string text)
-    {
-        return text.Replace('\'', '"');
-    }
-
-    static string text(Transform parent, string path)
-    {
-        return parent.Find(path).GetComponent<Text>().text;
-    }
-
     /// <summary>
     /// A signed-in player's MainScene with its dashboard shown.
     /// </summary>
@@ -34,13 +24,13 @@ public class LeagueTests
         Host.Reset();
         using (TestServer server = new TestServer())
         {
-            server.replies["league/show"] = json("{'league_joined_yet':true,'current_user_data':{'team_id':'t1'},'league_rows_data':["
+            server.replies["league/show"] = CityPageTests.json("{'league_joined_yet':true,'current_user_data':{'team_id':'t1'},'league_rows_data':["
                 + "{'position':'1','team_name':'Delhi Dynamos','team':'t2','matches_played':4,'wins':3,'ties':0,'loss':1,'points':6,'run_rate':1.234},"
                 + "{'position':'2','team_name':'Mumbai Tigers','team':'t1','matches_played':4,'wins':2,'ties':1,'loss':1,'points':5,'run_rate':-0.5}]}");
-            server.replies["league/orangeAndPurpleCap"] = json("{'orange_cap_player_data':{'id':'p1','name':'Virat','team_name':'Delhi Dynamos'},"
+            server.replies["league/orangeAndPurpleCap"] = CityPageTests.json("{'orange_cap_player_data':{'id':'p1','name':'Virat','team_name':'Delhi Dynamos'},"
                 + "'purple_cap_player_data':{'id':'p2','name':'Bumrah','team_name':'Mumbai Tigers'},"
                 + "'orange_cap_stats_data':{'matches':4,'runs_scored':210},'purple_cap_stats_data':{'matches':4,'wickets':9}}");
-            server.replies["users/profilePage/t2"] = json("{'user_name':'vik','team_name':'Delhi Dynamos','city_name':'Delhi'}");
+            server.replies["users/profilePage/t2"] = CityPageTests.json("{'user_name':'vik','team_name':'Delhi Dynamos','city_name':'Delhi'}");
             GameManager game_manager = dashboardShown(server, "LeaguePage");
             Transform profile = ProfileTests.profilePage(game_manager);
             // The page: its header, the rows panel with two rows, the caps and the empty text.
@@ -77,24 +67,24 @@ public class LeagueTests
             Assert.True(Host.RunUntil(() => league.orange_purple_cap.gameObject.activeSelf, 600));
             Transform first = league.league_rows_container.GetChild(0);
             Transform second = league.league_rows_container.GetChild(1);
-            Assert.Equal("Delhi Dynamos", text(first, "TeamName"));
-            Assert.Equal("6", text(first, "Points"));
-            Assert.Equal("1.23", text(first, "Nrr"));
-            Assert.Equal("1", text(second, "Ties"));
-            Assert.Equal("-0.50", text(second, "Nrr"));
+            Assert.Equal("Delhi Dynamos", CityPageTests.text(first, "TeamName"));
+            Assert.Equal("6", CityPageTests.text(first, "Points"));
+            Assert.Equal("1.23", CityPageTests.text(first, "Nrr"));
+            Assert.Equal("1", CityPageTests.text(second, "Ties"));
+            Assert.Equal("-0.50", CityPageTests.text(second, "Nrr"));
             Assert.Same(league.user_league_row, second.GetComponent<Image>().sprite);
             Assert.Null(first.GetComponent<Image>().sprite);
-            Assert.Equal("VIRAT", text(league.orange_purple_cap, "Batsman/PlayerName"));
-            Assert.Equal("210 RUNS", text(league.orange_purple_cap, "Batsman/Runs"));
-            Assert.Equal("9 WICKETS", text(league.orange_purple_cap, "Bowler/Wickets"));
+            Assert.Equal("VIRAT", CityPageTests.text(league.orange_purple_cap, "Batsman/PlayerName"));
+            Assert.Equal("210 RUNS", CityPageTests.text(league.orange_purple_cap, "Batsman/Runs"));
+            Assert.Equal("9 WICKETS", CityPageTests.text(league.orange_purple_cap, "Bowler/Wickets"));
             first.GetComponent<Button>().onClick.Invoke();
-            Assert.True(Host.RunUntil(() => text(profile, "Content/TopPanel/TeamName/Name") == "Delhi Dynamos", 600));
+            Assert.True(Host.RunUntil(() => CityPageTests.text(profile, "Content/TopPanel/TeamName/Name") == "Delhi Dynamos", 600));
 
             // A user not in a league gets the reason in place of the table.
-            server.replies["league/show"] = json("{'league_joined_yet':false,'league_not_joined_reason':'Win 3 quick matches to join the league','league_rows_data':[]}");
+            server.replies["league/show"] = CityPageTests.json("{'league_joined_yet':false,'league_not_joined_reason':'Win 3 quick matches to join the league','league_rows_data':[]}");
             league_button.GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => page.Find("EmptyText").gameObject.activeSelf, 600));
-            Assert.Equal("Win 3 quick matches to join the league", text(page, "EmptyText"));
+            Assert.Equal("Win 3 quick matches to join the league", CityPageTests.text(page, "EmptyText"));
             Assert.False(page.Find("LeagueRowsPanel").gameObject.activeSelf);
         }
     }
@@ -105,7 +95,7 @@ public class LeagueTests
         Host.Reset();
         using (TestServer server = new TestServer())
         {
-            server.replies["users/leaderBoard"] = json("{'user_rank':5,'current_user_data':{'net_worth':45999},'teams_data':["
+            server.replies["users/leaderBoard"] = CityPageTests.json("{'user_rank':5,'current_user_data':{'net_worth':45999},'teams_data':["
                 + "{'rank':1,'team_name':'Delhi Dynamos','strength':900},{'rank':2,'team_name':'Pune Panthers','strength':850},"
                 + "{'rank':3,'team_name':'Goa Gulls','strength':800},{'rank':4,'team_name':'Kochi Kings','strength':700},"
                 + "{'rank':5,'team_name':'Someone','strength':650}]}");
@@ -142,13 +132,13 @@ public class LeagueTests
             page.gameObject.SetActive(true);
 
             Assert.True(Host.RunUntil(() => page.Find("MainPanel/Bronze").gameObject.activeSelf, 60 * 10));
-            Assert.Equal("Delhi Dynamos", text(page, "MainPanel/Gold/Name"));
-            Assert.Equal("850", text(page, "MainPanel/Silver/Points"));
-            Assert.Equal("Goa Gulls", text(page, "MainPanel/Bronze/Name"));
-            Assert.Equal("Kochi Kings", text(rows, "Row1/Name"));
+            Assert.Equal("Delhi Dynamos", CityPageTests.text(page, "MainPanel/Gold/Name"));
+            Assert.Equal("850", CityPageTests.text(page, "MainPanel/Silver/Points"));
+            Assert.Equal("Goa Gulls", CityPageTests.text(page, "MainPanel/Bronze/Name"));
+            Assert.Equal("Kochi Kings", CityPageTests.text(rows, "Row1/Name"));
             Assert.Same(leaderboard.blue_row, rows.Find("Row1").GetComponent<Image>().sprite);
-            Assert.Equal("Mumbai Tigers", text(rows, "Row2/Name"));
-            Assert.Equal("45", text(rows, "Row2/Points"));
+            Assert.Equal("Mumbai Tigers", CityPageTests.text(rows, "Row2/Name"));
+            Assert.Equal("45", CityPageTests.text(rows, "Row2/Points"));
             Assert.Same(leaderboard.yellow_row, rows.Find("Row2").GetComponent<Image>().sprite);
             Assert.False(rows.Find("Row8").gameObject.activeSelf);
 
@@ -158,7 +148,7 @@ public class LeagueTests
             page.gameObject.SetActive(false);
             page.gameObject.SetActive(true);
             Assert.True(Host.RunUntil(() => game_manager.toast_panel.gameObject.activeSelf, 600));
-            Assert.Equal("Cannot fetch rankings at this moment!", text(game_manager.toast_panel, "Toast/Text"));
+            Assert.Equal("Cannot fetch rankings at this moment!", CityPageTests.text(game_manager.toast_panel, "Toast/Text"));
         }
     }
 }

@@ -155,11 +155,6 @@ public class SquadTests
         return profile;
     }
 
-    static string text(Transform card, string path)
-    {
-        return card.Find(path).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void SquadListsTheStarsByPowerAndTheLocalPlayersAndSetLineupOpensTheLineup()
     {
@@ -176,14 +171,14 @@ public class SquadTests
 
             Transform stars = page.Find("Body/ViewPort/Content/Stars");
             Assert.Equal(2, stars.childCount);
-            Assert.Equal("J. BUMRAH", text(stars.GetChild(0), "Name"));
-            Assert.Equal("91", text(stars.GetChild(0), "Ability"));
-            Assert.Equal("FAST", text(stars.GetChild(0), "Style/Text"));
-            Assert.Equal("VIRAT KOHLI", text(stars.GetChild(1), "Name"));
+            Assert.Equal("J. BUMRAH", CityPageTests.text(stars.GetChild(0), "Name"));
+            Assert.Equal("91", CityPageTests.text(stars.GetChild(0), "Ability"));
+            Assert.Equal("FAST", CityPageTests.text(stars.GetChild(0), "Style/Text"));
+            Assert.Equal("VIRAT KOHLI", CityPageTests.text(stars.GetChild(1), "Name"));
             Transform locals = page.Find("Body/ViewPort/Content/Locals");
-            Assert.Equal("Ravi Teja", text(locals.GetChild(0), "Name"));
-            Assert.Equal("40", text(locals.GetChild(0), "Ability"));
-            Assert.Equal("Spin", text(locals.GetChild(1), "Style/Text"));
+            Assert.Equal("Ravi Teja", CityPageTests.text(locals.GetChild(0), "Name"));
+            Assert.Equal("40", CityPageTests.text(locals.GetChild(0), "Ability"));
+            Assert.Equal("Spin", CityPageTests.text(locals.GetChild(1), "Style/Text"));
 
             page.Find("SetLineup").GetComponent<Button>().onClick.Invoke();
             Assert.True(game_manager.main_container.Find("SetOrderPage").gameObject.activeSelf);
@@ -204,7 +199,7 @@ public class SquadTests
             game_manager.page_layout.Find("BottomMenu/Squad").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => game_manager.toast_panel.gameObject.activeSelf, 600));
 
-            Assert.Equal("Cannot get players data, please check Internet connection", text(game_manager.toast_panel, "Toast/Text"));
+            Assert.Equal("Cannot get players data, please check Internet connection", CityPageTests.text(game_manager.toast_panel, "Toast/Text"));
             Assert.False(page.Find("SetLineup").gameObject.activeSelf);
         }
     }
@@ -236,21 +231,21 @@ public class SquadTests
 
             // The star's card opens his profile; Upgrade opens his training cards.
             squad.Find("Body/ViewPort/Content/Stars").GetChild(0).GetComponent<Button>().onClick.Invoke();
-            Assert.True(Host.RunUntil(() => text(profile.training_slider_panel, "TrainButton/Text") == "UPGRADE", 600));
+            Assert.True(Host.RunUntil(() => CityPageTests.text(profile.training_slider_panel, "TrainButton/Text") == "UPGRADE", 600));
             profile.training_slider_panel.Find("TrainButton").GetComponent<Button>().onClick.Invoke();
             Transform cards = profile.training_expand_panel.Find("Cards/ScrollView/Viewport/Content");
             cards.Find("Card (2)").GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("You dont have cards", text(game_manager.toast_panel, "Toast/Text"));
+            Assert.Equal("You dont have cards", CityPageTests.text(game_manager.toast_panel, "Toast/Text"));
             cards.Find("Card (1)").GetComponent<Button>().onClick.Invoke();
             cards.Find("Card (1)").GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("80/100", text(profile.training_expand_panel, "Bar/Text"));
-            Assert.Equal("600", text(profile.training_expand_panel, "TrainButton/Text (1)"));
+            Assert.Equal("80/100", CityPageTests.text(profile.training_expand_panel, "Bar/Text"));
+            Assert.Equal("600", CityPageTests.text(profile.training_expand_panel, "TrainButton/Text (1)"));
             profile.training_expand_panel.Find("TrainButton").GetComponent<Button>().onClick.Invoke();
             Text power = game_manager.page_layout.Find("HUDTop/Data/Energy/Text").GetComponent<Text>();
             Assert.True(Host.RunUntil(() => power.text == "2450", 600));
 
             Assert.Equal("{\"user_rewards_ids\":[\"r1\",\"r2\"]}", server.bodies["players/train/s2"]);
-            Assert.Equal("49.4k", text(game_manager.page_layout, "TopHUD/Data/Finance/Text"));
+            Assert.Equal("49.4k", CityPageTests.text(game_manager.page_layout, "TopHUD/Data/Finance/Text"));
         }
     }
 }

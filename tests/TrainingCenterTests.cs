@@ -61,11 +61,6 @@ public class TrainingCenterTests
         return popup;
     }
 
-    static string text(Transform panel, string path)
-    {
-        return panel.Find(path).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void AStarSentToASlotGoesWithItsIdsAndAnotherWhileHeTrainsGetsTheToast()
     {
@@ -88,11 +83,11 @@ public class TrainingCenterTests
             building.onClick.Invoke();
             Transform panel = popup.Find("MainPanel");
             Assert.True(Host.RunUntil(() => panel.gameObject.activeSelf, 600));
-            Assert.Equal("Virat Kohli", text(panel, "SelectedPlayer/Details/Name"));
-            Assert.Equal("Boot Camp", text(panel, "Mask/Slots/Slot2/Header"));
-            Assert.Equal("4H", text(panel, "Mask/Slots/Slot2/TimeToTrain"));
+            Assert.Equal("Virat Kohli", CityPageTests.text(panel, "SelectedPlayer/Details/Name"));
+            Assert.Equal("Boot Camp", CityPageTests.text(panel, "Mask/Slots/Slot2/Header"));
+            Assert.Equal("4H", CityPageTests.text(panel, "Mask/Slots/Slot2/TimeToTrain"));
             panel.Find("Body/ViewPort/Content").GetChild(1).GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("91", text(panel, "SelectedPlayer/Details/Power"));
+            Assert.Equal("91", CityPageTests.text(panel, "SelectedPlayer/Details/Power"));
             panel.Find("Mask/Slots/Slot2").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => server.bodies.ContainsKey("users/sendPlayerToTrainingCenter"), 600));
             Assert.Equal("{\"slot_id\":2,\"player_id\":\"p2\"}", server.bodies["users/sendPlayerToTrainingCenter"]);
@@ -102,10 +97,10 @@ public class TrainingCenterTests
                 + "\"player_in_training\":{\"id\":\"p2\",\"name\":\"Jasprit Bumrah\",\"strength\":91}," + PLAYERS + ",\"slots\":[{\"id\":2,\"title\":\"Boot Camp\"}]}";
             Transform training = popup.Find("MainPanel3");
             Assert.True(Host.RunUntil(() => training.gameObject.activeSelf, 600));
-            Assert.Equal("Jasprit Bumrah", text(training, "SelectedPlayer/Details/Name"));
+            Assert.Equal("Jasprit Bumrah", CityPageTests.text(training, "SelectedPlayer/Details/Name"));
             training.Find("Body/ViewPort/Content").GetChild(1).GetComponent<Button>().onClick.Invoke();
 
-            Assert.Equal("Only One player can be trained at a time", text(game_manager.toast_panel, "Toast/Text"));
+            Assert.Equal("Only One player can be trained at a time", CityPageTests.text(game_manager.toast_panel, "Toast/Text"));
         }
     }
 }

@@ -7,11 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class WorldTourTests
 {
-    static string json(string text)
-    {
-        return text.Replace('\'', '"');
-    }
-
     static string toast(GameManager game_manager)
     {
         return game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text;
@@ -48,7 +43,7 @@ public class WorldTourTests
         using (TestServer server = new TestServer())
         {
             server.replies["users/dashboardData"] = DashboardTests.DASHBOARD + "}";
-            server.replies["campaigns"] = json("{'home_team':{'team':{'name':'Mumbai Tigers'},'players':[]},'campaigns':["
+            server.replies["campaigns"] = CityPageTests.json("{'home_team':{'team':{'name':'Mumbai Tigers'},'players':[]},'campaigns':["
                 + "{'name':'India','is_active':true,'current_progress':1,'max_progress':3,'opponents':["
                 + "{'team':{'id':'wt1','name':'Delhi Dynamos','already_conquered':true}},"
                 + "{'team':{'id':'wt2','name':'Pune Panthers','team_strength':420,'is_current_opponent':true},'players':[]},"
