@@ -81,6 +81,8 @@ public class MatchClient : ActiveAbilityController
 
     // What the match earned, from the matches/endQuickMatch reply (nothing until it comes).
     private MatchRewardsData match_rewards = new MatchRewardsData();
+    // The matches/endQuickMatch request, if one was sent; the summary opens once it is over.
+    private Coroutine end_quick_match;
 
     private int partnership_runs;
     private int next_partnership_milestone = PARTNERSHIP_MILESTONE;
@@ -390,7 +392,7 @@ public class MatchClient : ActiveAbilityController
                 // result (and the summary). Tutorial and league matches are not reported.
                 if (ftue_match_step >= 4 && match_type != "LEAGUE")
                 {
-                    StartCoroutine(endQuickMatch(match));
+                    end_quick_match = StartCoroutine(endQuickMatch(match));
                 }
                 break;
         }
@@ -668,11 +670,18 @@ public class MatchClient : ActiveAbilityController
     }
 
     /// <summary>
-    /// Opens the match summary of this match (MatchSummaryController loads it when enabled); from
-    /// there the player leaves the scene as the match bundle asked (redirect_to_dashboard).
+    /// Opens the match summary of this match (MatchSummaryController loads it when enabled), after
+    /// the matches/endQuickMatch reply, if one is awaited; from there the player leaves the scene
+    /// as the match bundle asked (redirect_to_dashboard).
     /// </summary>
     public void matchSummary(MatchSummaryData match_summary_data, MatchViewPage match_data)
     {
+        StartCoroutine(openMatchSummary(match_summary_data, match_data));
+    }
+
+    private IEnumerator openMatchSummary(MatchSummaryData match_summary_data, MatchViewPage match_data)
+    {
+        yield return end_quick_match;
         MatchSummaryController match_summary = getMatchUIController().match_summary_popup.GetComponent<MatchSummaryController>();
         match_summary.match_id = match_data.match.id;
         match_summary.match_data = match_summary_data;

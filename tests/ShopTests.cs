@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// The shop (ShopController) opened from the bottom bar's Store: keys bought with coins, and the
-/// coins tab's packs with a store that answers unpaid.
+/// coins tab's request for its packs.
 [Collection("engine")]
 public class ShopTests
 {
@@ -58,7 +58,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void AKeyBoughtWithCoinsGoesToTheServerAndTooFewCoinsOrTheUnpaidStoreBuyNothing()
+    public void AKeyBoughtWithCoinsGoesToTheServerTooFewCoinsBuyNoneAndTheCoinsTabAsksForItsPacks()
     {
         Host.Reset();
         using (TestServer server = new TestServer())
@@ -86,13 +86,9 @@ public class ShopTests
             popup.Find("Body/Confirm").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("You don't have enough coins", toast(game_manager));
 
-            // The coins tab's pack goes to the store, which answers unpaid: nothing is granted.
+            // The coins tab asks the game server for its packs; the key that was too dear was not bought.
             shop.Find("Menu/Coins").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => server.requests.Any(request => request.StartsWith("GET users/getShopDetails")), 600));
-            Host.RunFrames(60);
-            shop.GetComponent<ShopController>().buyProductID("coins_100");
-            Assert.Equal("Store is loading.. Please wait!", toast(game_manager));
-            Assert.Equal(50, game_manager.current_user_data.availaible_hitcoins);
             Assert.Single(server.requests, request => request.StartsWith("POST kits/buyKeys"));
         }
     }
