@@ -348,7 +348,7 @@ public class ApiHelper : MonoBehaviour {
     }
 
     public static string getF5CaptainModeSimulationData(int id) {
-        return getUrl("/f5Pool/captainModeF5PoolMatchData");
+        return getUrl("f5Pool/captainModeF5PoolMatchData", new List<string> { id.ToString() });
     }
 
     /// <summary>
