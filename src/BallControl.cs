@@ -157,8 +157,8 @@ public class BallControl : MonoBehaviour
             lastScores[totalBalls] = (curScore < 7) ? curScore : 0;
         else
             AddScoreToLast((curScore < 7) ? curScore : 0);
-        // Code 7 takes a wicket one time in three. After six balls, W is pushed behind the 0
-        // already recorded, using two slots.
+        // Code 7 takes a wicket one time in three. After six balls, W replaces the 0
+        // already recorded in the last slot.
         if (curScore == 7 && Random.Range(0, 3) == 0)
         {
 
@@ -167,7 +167,7 @@ public class BallControl : MonoBehaviour
             if (totalBalls < 6)
                 lastScores[totalBalls] = -1;
             else
-                AddScoreToLast(-1);
+                lastScores[5] = -1;
         }
         totalBalls++;
         yield return new WaitForSeconds(0.5f);
