@@ -165,9 +165,9 @@ public class BaseController : MonoBehaviour
    			yield return enumerator.Current;
   		}
 		// The texture is the final value yielded by downloadTextureAndSave. If the download failed
-		// it may be null, and it is still passed on to renderImage.
+		// it may be null, and then it is not passed on to renderImage.
 		Texture2D texture = enumerator.Current as Texture2D;
-		if(view != null)
+		if(view != null && texture != null)
 		{
 			renderImage(view, texture);
 		}
