@@ -164,13 +164,15 @@ public class BattingControlls : BaseController
         }
         SceneManager.LoadScene("MainScene");
         // The handler is added after LoadScene is requested. Loading completes on a later frame,
-        // so it still fires for MainScene. It is never removed, so each call adds one more
-        // handler.
+        // so it still fires for MainScene. It is bound at most once and removes itself after it
+        // has run.
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         GameManager.instance.gotoDashboard(false);
     }
 

@@ -82,6 +82,18 @@ public class GameManagerTests
         OrthoMapController ortho_map = game_manager.ortho_map.GetComponent<OrthoMapController>();
         Assert.True(ortho_map.is_ftue);
         Assert.Equal(3, ortho_map.ftue_step);
+
+        // The batting tutorial goes back by BattingControlls.loadMainScene, to the dashboard. A later
+        // load that opens a page leaves that page open.
+        new GameObject("BattingControlls").AddComponent<BattingControlls>().loadMainScene();
+        Host.RunFrames(1);
+        Assert.True(game_manager.is_on_dashboard);
+        Transform quick_match_page = Scenes.node(game_manager.main_container, "QuickMatchPage");
+        quick_match_page.gameObject.SetActive(false);
+        game_manager.loadMainScene("quick_match_page");
+        Host.RunFrames(1);
+        Assert.True(quick_match_page.gameObject.activeSelf);
+        Assert.False(game_manager.is_on_dashboard);
     }
 
     [Fact]
