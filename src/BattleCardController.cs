@@ -12,8 +12,8 @@ public class BattleCardController : MonoBehaviour
     public Transform match_client;
     public Transform match_panel;
     public void renderBattleCard(PlayerData player, bool is_from_match , bool is_locked_player = false){
-        // A player already held on the card wins over the argument, so a second call without
-        // is_from_match keeps showing the first player's id.
+        // The argument becomes the held player, so a reused card shows the requested player.
+        current_player = player;
         if(current_player != null){
             player_id = current_player.id;
         }else{
@@ -40,6 +40,7 @@ public class BattleCardController : MonoBehaviour
         // every other case hides them in the else branch.
         if(!is_locked_player && current_player.type.ToUpper() == "STAR"){
             transform.Find("BG/PlayerDetails/PlayerName/PlayerNickName").GetComponent<Text>().text = "\"" + current_player.nickname + "\"";
+            transform.Find("BG/PlayerDetails/PlayerName/PlayerNickName").gameObject.SetActive(true);
             // All five stars are switched on first so that a star hidden by an earlier render can
             // be shown again.
             for(int i=1;i<=5;i++){
