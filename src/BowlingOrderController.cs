@@ -102,8 +102,8 @@ public class BowlingOrderController : BaseController
             if(counter< bowler_list_panel.childCount){
                 player_panel = bowler_list_panel.GetChild(counter);    
             }else{
-                // The clone gets no parent here, so it is not a child of bowler_list_panel.
-                player_panel = Instantiate<Transform>(bowler_list_panel.GetChild(0).transform,bowler_list_panel.GetChild(0).transform.position,Quaternion.identity);
+                // The clone is parented to bowler_list_panel so it shows in the list.
+                player_panel = Instantiate<Transform>(bowler_list_panel.GetChild(0).transform,bowler_list_panel.GetChild(0).transform.position,Quaternion.identity,bowler_list_panel);
             }
             renderCard(player_panel,_player);
             if(counter == 0){
@@ -114,6 +114,9 @@ public class BowlingOrderController : BaseController
                 }
             }
             counter++;
+        }
+        for(int i = counter; i < bowler_list_panel.childCount; i++){
+            bowler_list_panel.GetChild(i).gameObject.SetActive(false);
         }
     }
      void renderCard(Transform player_panel, PlayerData player){

@@ -80,6 +80,11 @@ namespace UnityEngine
             return clone(original, true, position, rotation);
         }
 
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)clone(original, true, position, rotation, parent);
+        }
+
         /// The copy goes under parent with the original's local values.
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
