@@ -144,12 +144,15 @@ public class ChatController : BaseController
         }
         else
         {
-            // The socket starts before the history is parsed. Anything it delivers before
-            // renderPreviousMessages sets the flag goes to stacked_messages.
-            server = new ChatServer();
-            server.startServer(channel_name, on_message_received_callback);
-            Debug.Log("channel_name" + channel_name);
-            server.joinRoom(channel_name);
+            // The socket starts before the history is parsed, unless one is still open. Anything
+            // it delivers before renderPreviousMessages sets the flag goes to stacked_messages.
+            if (server == null || !server.isOpen())
+            {
+                server = new ChatServer();
+                server.startServer(channel_name, on_message_received_callback);
+                Debug.Log("channel_name" + channel_name);
+                server.joinRoom(channel_name);
+            }
             renderInput();
             Debug.Log(www.downloadHandler.text);
             old_messages = ChatOldData.createFromJSON(www.downloadHandler.text);
@@ -179,7 +182,7 @@ public class ChatController : BaseController
     /// </summary>
     void renderStackedMessages(List<ChatResponseData> old_message_data)
     {
-        if (stacked_messages != null)
+        if (stacked_messages != null && !old_messages_rendered)
         {
             old_message_data.AddRange(stacked_messages);
 

@@ -39,6 +39,10 @@ public class ChatServer : MonoBehaviour
         ws.Connect();
 
     }
+    public bool isOpen()
+    {
+        return ws != null && ws.ReadyState == WebSocketState.Open;
+    }
     /// <summary>
     /// Join and chat frames share one shape. A join sets join, a chat message sets room, and both
     /// are prefixed with "/".

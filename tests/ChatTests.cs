@@ -111,6 +111,16 @@ public class ChatTests
                 room.WebSocketServices["/mumbai"].Sessions.Broadcast("{\"_id\":\"m9\",\"user\":{\"id\":\"u2\"},\"message\":{\"value\":\"Good luck\"}}");
                 Assert.True(runUntil(() => bubbles(page).Length == 4));
                 Assert.Equal(new[] { "own:Morning all", "other:Ready for the derby?", "own:Toss at six", "other:Good luck" }, bubbles(page));
+                // Hidden and shown again, the page keeps its one socket and draws the history once.
+                page.gameObject.SetActive(false);
+                page.gameObject.SetActive(true);
+                Assert.True(runUntil(() => bubbles(page).Last() == "other:Ready for the derby?"));
+                room.WebSocketServices["/mumbai"].Sessions.Broadcast("{\"_id\":\"m10\",\"user\":{\"id\":\"u2\"},\"message\":{\"value\":\"Full house\"}}");
+                Assert.True(runUntil(() => bubbles(page).Last() == "other:Full house"));
+                foreach (string text in new[] { "own:Morning all", "other:Ready for the derby?", "other:Full house" })
+                {
+                    Assert.Single(bubbles(page), text);
+                }
             }
         }
         finally
