@@ -29,6 +29,8 @@ public class LeaguePageController : BaseController {
 	[Space(20f)]
 	public Sprite user_league_row;
 
+	private Dictionary<Transform, Sprite> default_row_sprites = new Dictionary<Transform, Sprite>();
+
 	public bool is_ftue = false;
 
 	void OnEnable () {
@@ -166,6 +168,9 @@ public class LeaguePageController : BaseController {
 
 	void renderLeagueRow(Transform row_panel,LeagueRowData row_data){
 		row_panel.gameObject.SetActive (true);
+		if (!default_row_sprites.ContainsKey (row_panel)) {
+			default_row_sprites [row_panel] = row_panel.GetComponent<Image> ().sprite;
+		}
 		// Listeners are cleared first because rows are reused, so each click opens only the
 		// current team's profile.
 		row_panel.GetComponent<Button> ().onClick.RemoveAllListeners ();
@@ -182,7 +187,7 @@ public class LeaguePageController : BaseController {
 		row_panel.Find("Nrr").GetComponent<Text>().text = (row_data.run_rate).ToString("0.00") == null ? "" : (row_data.run_rate).ToString("0.00");
 
 		// The user's own row gets a special sprite and dark text. Every other row gets white text
-		// but keeps whatever sprite it already has.
+		// and the sprite it had before it was first rendered.
 		if (row_data.team == GameManager.instance.current_user_data.team_id) {
 			row_panel.GetComponent<Image> ().sprite = user_league_row;
 			row_panel.GetComponent<Image>().color=GameManager.instance.hexToColor("#FFFFFF");
@@ -195,6 +200,7 @@ public class LeaguePageController : BaseController {
 			row_panel.Find("Points").GetComponent<Text>().color=GameManager.instance.hexToColor("#410000");
 			row_panel.Find("Nrr").GetComponent<Text>().color=GameManager.instance.hexToColor("#410000");
 		} else {
+			row_panel.GetComponent<Image> ().sprite = default_row_sprites [row_panel];
 			row_panel.GetComponent<Image>().color=GameManager.instance.hexToColor("#FFFFFF");
 			row_panel.Find("Pos").GetComponent<Text>().color=GameManager.instance.hexToColor("#FFFFFF");
 			row_panel.Find("TeamName").GetComponent<Text>().color=GameManager.instance.hexToColor("#FFFFFF");
