@@ -33,6 +33,8 @@ public class LocalMatchEngine : MonoBehaviour
     float bowling_card_boost;
     float total_batting_boost;
     float total_bowling_boost;
+    float batting_pressure_boost;
+    float bowling_pressure_boost;
     float prob_w;
     float prob_4_6;
     float aggression;
@@ -82,6 +84,8 @@ public class LocalMatchEngine : MonoBehaviour
 
     public void calculatePressure()    //done
     {
+        batting_pressure_boost = 0f;
+        bowling_pressure_boost = 0f;
         if(!is_first_innings)
         {
             // In a chase, pressure is the current run rate minus the required rate. Negative means
@@ -94,6 +98,7 @@ public class LocalMatchEngine : MonoBehaviour
                 // 5 percent.
                 if(batsman.player_abilities.batting.pressure_threshold < Mathf.Floor(current_match_pressure))  //curr - req
                 {   
+                    batting_pressure_boost = PRESSURE_DEBUFF;
                     applySkillLevelBoost(batsman,PRESSURE_DEBUFF,returnStyleOfBatOrBall(bowler,true));
                 }
             }
@@ -103,6 +108,7 @@ public class LocalMatchEngine : MonoBehaviour
                 // batsman's handedness.
                 if(bowler.player_abilities.bowling.pressure_threshold < Mathf.Floor(current_match_pressure))  //curr - req
                 {   
+                    bowling_pressure_boost = PRESSURE_DEBUFF;
                     applySkillLevelBoost(bowler,PRESSURE_DEBUFF,returnStyleOfBatOrBall(batsman,false));
                 }
             }
@@ -237,6 +243,10 @@ public class LocalMatchEngine : MonoBehaviour
     {
         // Persona match-ups count only when both players are STAR. Each persona beats exactly one
         // other, in a cycle of four, so at most one of the two checks below can pass.
+        batsman_rps_boost = 0f;
+        bowling_rps_boost = 0f;
+        batting_card_boost = 0f;
+        bowling_card_boost = 0f;
         if(batsman.type == "STAR" && bowler.type == "STAR")
         {
             if(checkForRPSBoost(batsman, bowler))   //bat - rps boost 10%       ball - rps boost -5%
@@ -317,6 +327,10 @@ public class LocalMatchEngine : MonoBehaviour
         // The over number is the ball number divided by 6 using whole-number division. Example:
         // ball 13 is over 2.
         val = (getRunsForCurrentBall(ball_number/6));
+        applySkillLevelBoost(batsman,-100f * total_batting_boost / (100 + total_batting_boost),returnStyleOfBatOrBall(bowler,true));
+        applySkillLevelBoost(bowler,-100f * total_bowling_boost / (100 + total_bowling_boost),returnStyleOfBatOrBall(batsman,false));
+        applySkillLevelBoost(batsman,-100f * batting_pressure_boost / (100 + batting_pressure_boost),returnStyleOfBatOrBall(bowler,true));
+        applySkillLevelBoost(bowler,-100f * bowling_pressure_boost / (100 + bowling_pressure_boost),returnStyleOfBatOrBall(batsman,false));
     }
     public int getRunsForCurrentBall(int current_over )
     {
@@ -1069,8 +1083,8 @@ public class LocalMatchEngine : MonoBehaviour
     {
         if(boost_value != 0)
         {
-            // Any classification other than BATSMAN is treated as a bowler.
-            if(player.classification == "BATSMAN")
+            // A boost against a bowling style changes batting values; one against a batting hand changes bowling values.
+            if(against != "LHB" && against != "RHB")
             {
                 if( against == "SEAM")
                 {

@@ -77,6 +77,18 @@ public class MatchTests
         return match;
     }
 
+    /// The players' abilities, to two decimals.
+    static double[] abilityValues(Match match)
+    {
+        return match.home_team_players.Concat(match.away_team_players).SelectMany(p => new[]
+        {
+            p.player_abilities.batting.attack_vs_fast_bowlers, p.player_abilities.batting.attack_vs_spin_bowlers,
+            p.player_abilities.batting.defence_vs_fast_bowlers, p.player_abilities.batting.defence_vs_spin_bowlers,
+            p.player_abilities.bowling.attack_vs_lhb, p.player_abilities.bowling.attack_vs_rhb,
+            p.player_abilities.bowling.defence_vs_lhb, p.player_abilities.bowling.defence_vs_rhb
+        }).Select(value => Math.Round(value, 2)).ToArray();
+    }
+
     static MatchClient startMatch(Match match, string toss_winner, string toss_choice, int ftue_match_step = 4)
     {
         GameManager.instance = new GameManager();
@@ -101,10 +113,13 @@ public class MatchTests
         try
         {
             Match match = buildMatch();
+            double[] abilities = abilityValues(match);
             MatchClient match_client = startMatch(match, "home", "BAT");
 
             Assert.True(Host.RunUntil(() => matchEnded(match_client), 100000, 0.05f));
 
+            // Each ball's boosts and pressure are taken off again, so the players end as they began.
+            Assert.Equal(abilities, abilityValues(match));
             List<MatchEvent> events = match_client.local_match_server.processed_match_events;
             Assert.Equal("COIN_TOSS_EVENT", events[0].type);
             Assert.Equal(HOME, match.first_innings.batting_team_id);
