@@ -177,15 +177,16 @@ public class LocalMatchServer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when the second innings is level on its final ball (ball index 59), or level with nine
-	/// down and this ball is a wicket (code 7).
+	/// True when the second innings is level on its final ball (ball index 59) or would be left level
+	/// by it, or level with nine down and this ball is a wicket (code 7).
 	/// </summary>
 	private bool isTieHappening(int wicket_ball)
 	{
 		if (match.getCurrentInnings().number == 2)
 		{
 			if (match.getCurrentInnings().total_balls == LocalMatchServer.MAX_BALLS - 1 &&
-			match.first_innings.total_runs == match.getCurrentInnings().total_runs)
+			(match.first_innings.total_runs == match.getCurrentInnings().total_runs
+			|| match.first_innings.total_runs == match.getCurrentInnings().total_runs + (wicket_ball == 7 ? 0 : wicket_ball)))
 			{
 				return true;
 			}
