@@ -304,6 +304,7 @@ public class LocalSimulationMatchEngine  {
                 // Runs still needed against a notional target of 12 per over. For 5 overs that is
                 // 60 minus the current score.
                 requied_runs_to_win = (total_overs * 12) - current_innings_total_score;//how many run required n current innings
+                required_run_rate = requiredRunRate((int)requied_runs_to_win, total_ball_number);
                 current_run_rate = currentRunRate(current_innings_total_score, total_ball_number);
                 switch (score)
                 {
@@ -1234,7 +1235,7 @@ public class LocalSimulationMatchEngine  {
             runs_scored_on_current_ball = 7; // out
             // After a wicket on the previous ball, a second one stands about half the time and
             // otherwise becomes a dot.
-            if (runs_scored_on_previous_ball == 7 && (new System.Random().Next(1, 100) >= 50))
+            if (runs_scored_on_previous_ball == 7 && (random.Next(1, 100) >= 50))
             {
                 runs_scored_on_current_ball = 7;
             }
@@ -1262,7 +1263,7 @@ public class LocalSimulationMatchEngine  {
         else if (random_num <= prob_w + prob_0 + prob_1 + prob_2 + prob_4_and_6)
         {
             // Next(1, 100) gives 1 to 99, so 69 in 99 boundaries are fours.
-            if (new System.Random().Next(1, 100) < 70) // 4 Run
+            if (random.Next(1, 100) < 70) // 4 Run
             {
                 runs_scored_on_current_ball = 4;
             }
@@ -1272,7 +1273,7 @@ public class LocalSimulationMatchEngine  {
                 // to 0, 1 or 2 with roughly equal chance.
                 if (runs_scored_on_previous_ball == 6)
                 {
-                    int random_num_check = new System.Random().Next(1, 100);
+                    int random_num_check = random.Next(1, 100);
                     if (random_num_check < 20)
                     {
                         runs_scored_on_current_ball = 0;
