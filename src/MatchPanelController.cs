@@ -362,6 +362,7 @@ public class MatchPanelController : BaseController
         mCanvasGroup.alpha = 0;
 
         tactics_panel.gameObject.SetActive(false);
+        mCanvasGroup.alpha = 1;
 
         // Restoring the play area also flips tactics_panel_active back.
         HideOrShowPlayArea(1);

@@ -530,7 +530,8 @@ public class TacticsPageController : MonoBehaviour
 	/// <summary>
 	/// Over 0.3 s of scaled time the canvas alpha follows fadeout_curve sampled on 0 to 1. For
 	/// example, at 0.15 s it takes the curve's value at 0.5. The panel is then forced to alpha 0
-	/// and deactivated, whatever the curve's last value was.
+	/// and deactivated, whatever the curve's last value was, and set back to alpha 1 for its next
+	/// opening.
 	/// </summary>
 	IEnumerator fadeOut()
 	{
@@ -553,6 +554,7 @@ public class TacticsPageController : MonoBehaviour
 		// panel is hidden.
 		mCanvasGroup.alpha = 0f;
 		this.transform.gameObject.SetActive(false);
+		mCanvasGroup.alpha = 1f;
 		match_panel.GetComponent<MatchUIController>().hideOrShowPlayArea(1, false);
 
 		match_panel.Find("Scores/Target").gameObject.SetActive(true);

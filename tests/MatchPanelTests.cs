@@ -51,6 +51,18 @@ public class MatchPanelTests
         }
         Scenes.add<Button>(match_panel.tactics_panel, "Header/OkayButton");
         Scenes.add<Button>(match_panel.tactics_panel, "Header/CloseButton");
+        CanvasGroup tactics_group = match_panel.tactics_panel.gameObject.AddComponent<CanvasGroup>();
+        match_panel.fadeout_curve = new AnimationCurve();
+        // What the play area fades behind the tactics panel.
+        foreach (string sprite in new string[] { "BG", "Bowler", "Ball" })
+        {
+            Scenes.add<SpriteRenderer>(match_panel.play_area, sprite);
+        }
+        foreach (string part in new string[] { "Players/Fielding/Neutral", "Players/Batsman", "Wicket", "Boundary" })
+        {
+            Scenes.node(match_panel.play_area, part);
+        }
+        match_panel.trail = Scenes.add<TrailRenderer>(match_panel.play_area, "Ball/Trail").transform;
         match_panel.cards_panel = Scenes.node(panel, "Cards");
         foreach (string button in new string[] { "Tactics", "ScrollView/Viewport/Content/Card1", "ScrollView/Viewport/Content/Card2" })
         {
@@ -100,6 +112,14 @@ public class MatchPanelTests
         Assert.Equal("Rashid Khan", panel.Find("Scores/Team2/Bowler").GetComponent<Text>().text);
         Assert.Equal("ROHIT SHARMA", match_panel.players_panel.Find("Batsman/Card1/Name").GetComponent<Text>().text);
         Assert.True(match_panel.play_area.gameObject.activeSelf);
+
+        // Tactics closed with Okay (which fades the panel out) and opened again shows the panel whole.
+        match_panel.cards_panel.Find("Tactics").GetComponent<Button>().onClick.Invoke();
+        match_panel.tactics_panel.Find("Header/OkayButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(60);
+        match_panel.cards_panel.Find("Tactics").GetComponent<Button>().onClick.Invoke();
+        Assert.True(match_panel.tactics_panel.gameObject.activeSelf);
+        Assert.Equal(1f, tactics_group.alpha);
     }
 
     [Fact]
