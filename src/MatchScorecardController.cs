@@ -49,12 +49,17 @@ public class MatchScorecardController : MonoBehaviour
         {
             // Rows are found by a 1-based index, so the prefab must have PlayerRow1..PlayerRowN
             // for at least as many entries as the list holds, or Find returns null and the call
-            // throws. Rows are never hidden here, so a shorter second list leaves the extra rows
-            // from the first innings showing.
+            // throws. Rows past the list are hidden after the loop.
             renderBatsmanRow(content_panel.Find("TeamOneScores/Content/PlayerRow"+ player_counter), bat, t_colors);
             // Every row's NotOut marker gets the batting team's highlight colour, but
             // renderBatsmanRow decides whether it is shown.
             content_panel.Find("TeamOneScores/Content/PlayerRow" + player_counter + "/NotOut").GetComponent<Image>().color = t_colors.highlight;
+            player_counter++;
+        }
+        Transform extra_row;
+        while ((extra_row = content_panel.Find("TeamOneScores/Content/PlayerRow" + player_counter)) != null)
+        {
+            extra_row.gameObject.SetActive(false);
             player_counter++;
         }
     }
@@ -64,6 +69,12 @@ public class MatchScorecardController : MonoBehaviour
         foreach (BowlingScoreCard bowl in bowling_score_card)
         {
             renderBowlerRow(content_panel.Find("TeamTwoScores/Content/PlayerRow" + player_counter), bowl);
+            player_counter++;
+        }
+        Transform extra_row;
+        while ((extra_row = content_panel.Find("TeamTwoScores/Content/PlayerRow" + player_counter)) != null)
+        {
+            extra_row.gameObject.SetActive(false);
             player_counter++;
         }
     }
