@@ -310,8 +310,9 @@ public partial class MatchUIController : ActiveAbilityController
                 battle_card.gameObject.SetActive(true);
             });
 
-            // This listener is added without first removing old ones, so each render of the home
-            // bowler card adds another handler to the slider.
+            // Old listeners are removed before adding, so each render of the home bowler card
+            // leaves a single handler on the slider.
+            players_panel.Find("Home/Bowler/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
             players_panel.Find("Home/Bowler/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate (float a) {
                 aggression_level_bowler_changed = true;
                 // The slider cannot go below 1; a lower value snaps back to 1, and that assignment
@@ -454,10 +455,9 @@ public partial class MatchUIController : ActiveAbilityController
                     }
                 }
 
-                // This also runs right after the clamp above, so on the ball that completes level
-                // 1 the same fill_amount is added to level 2 on top of the carried excess. In the
-                // example, level 2 ends at 0.5, not 0.2.
-                if(match.getCurrentInnings().batting_score_card[i].level_1_fill_amount == 1f){
+                // This runs only when level 1 was already full before this ball, so the carried
+                // excess is not added twice. In the example, level 2 ends at 0.2.
+                else if(match.getCurrentInnings().batting_score_card[i].level_1_fill_amount == 1f){
                     match.getCurrentInnings().batting_score_card[i].level_2_fill_amount += fill_amount;
                 }
                 // Only the level-1 value drives the meter image. The level_2 amount is kept in the
