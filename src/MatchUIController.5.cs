@@ -133,7 +133,7 @@ public partial class MatchUIController : ActiveAbilityController
             }
             else
             {
-                if( onStrikeBatsmanRecordForRendering.level_1_fill_amount < 1 )
+                if( offStrikeBatsmanRecordForRendering.level_1_fill_amount < 1 )
                 {
                     increaseFillAmountInMatchRecord(batsman1.id, match, increaseFillAmount(offStrikeBatsmanRecordForRendering, batsman1, 1, is_pre_over), 1, is_pre_over);
                 }
@@ -148,6 +148,7 @@ public partial class MatchUIController : ActiveAbilityController
             // Clamps the slider to a minimum of 1. Writing value back raises onValueChanged again,
             // so the handler runs once more with 1 and then goes on to setAggressionText; the
             // early return stops the below-1 value from ever reaching it.
+            players_panel.Find("Home/Batsman1/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
             players_panel.Find("Home/Batsman1/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate(float a)
             {
                 // Set before the clamp so that any touch, even one that gets clamped, stops later
@@ -232,7 +233,7 @@ public partial class MatchUIController : ActiveAbilityController
             }
             else
             {
-                if( onStrikeBatsmanRecordForRendering.level_1_fill_amount < 1 )
+                if( offStrikeBatsmanRecordForRendering.level_1_fill_amount < 1 )
                 {
                     increaseFillAmountInMatchRecord(batsman2.id, match, increaseFillAmount(offStrikeBatsmanRecordForRendering, batsman2, 1, is_pre_over), 2, is_pre_over);
                 }
@@ -243,6 +244,7 @@ public partial class MatchUIController : ActiveAbilityController
                 
                 players_panel.Find("Home/Batsman2/Score").GetComponent<Text>().text = offStrikeBatsmanRecordForRendering.runs_scored + " (" + offStrikeBatsmanRecordForRendering.balls_faced + ")";
             }
+            players_panel.Find("Home/Batsman2/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
             players_panel.Find("Home/Batsman2/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate(float a)
             {
                 this.aggression_level_batsman_2_changed = true;
