@@ -440,7 +440,7 @@ public partial class MatchUIController : ActiveAbilityController
 				if (runs == 4)
 				{
 					overs.Find("Ball" + (balls % 6) + "/Fill").gameObject.SetActive(true);
-					setBallScoreAndColor((balls % 6).ToString(), runs.ToString(), "0077fc", "white");
+					setBallScoreAndColor((balls % 6).ToString(), runs.ToString(), "0077fc", "FFFFFF");
 				}
 				else if (runs == 6)
 				{
@@ -455,7 +455,7 @@ public partial class MatchUIController : ActiveAbilityController
 			else
 			{
 				overs.Find("Ball" + (balls % 6) + "/Fill").gameObject.SetActive(true);
-				setBallScoreAndColor((balls % 6).ToString(), "W", "FF0000", "white");
+				setBallScoreAndColor((balls % 6).ToString(), "W", "FF0000", "FFFFFF");
 			}
 			// The two flags tell the header whether this was a mid-over ball or the ball that
 			// closed the over.
@@ -480,7 +480,7 @@ public partial class MatchUIController : ActiveAbilityController
 				if (runs == 4)
 				{
 					overs.Find("Ball6/Fill").gameObject.SetActive(true);
-					setBallScoreAndColor("6", runs.ToString(), "0077fc", "white");
+					setBallScoreAndColor("6", runs.ToString(), "0077fc", "FFFFFF");
 				}
 				else if (runs == 6)
 				{
@@ -495,7 +495,7 @@ public partial class MatchUIController : ActiveAbilityController
 			else
 			{
 				overs.Find("Ball6/Fill").gameObject.SetActive(true);
-				setBallScoreAndColor("6", "W", "FF0000", "white");
+				setBallScoreAndColor("6", "W", "FF0000", "FFFFFF");
 			}
 			updateHeaderAndPlayerCards(match, false, true);
 		}

@@ -39,7 +39,7 @@ public partial class MatchUIController : ActiveAbilityController
 			else {
 				// A wicket also turns on Fill, which is drawn in red FF0A00 with a "W" label.
 				overs.Find("Ball" + total_balls_this_innings % 6 + "/Fill").gameObject.SetActive(true);
-                setBallScoreAndColor((total_balls_this_innings % 6).ToString(), "W", "FF0A00", "white");
+                setBallScoreAndColor((total_balls_this_innings % 6).ToString(), "W", "FF0A00", "FFFFFF");
 				AppHelper.hexToColor("FF0A00");
 			}
 		}
@@ -69,7 +69,7 @@ public partial class MatchUIController : ActiveAbilityController
 				}
 			} else {
 				overs.Find("Ball6/Fill").gameObject.SetActive(true);
-                setBallScoreAndColor("6", "W", "FF0A00", "white");
+                setBallScoreAndColor("6", "W", "FF0A00", "FFFFFF");
 			}
 		}
 	}
