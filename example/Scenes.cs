@@ -407,7 +407,7 @@ public static class Scenes
         Transform tutorial_canvas = new GameObject("TutorialCanvas").transform;
         tutorial_canvas.gameObject.SetActive(false);
         add<Button>(tutorial_canvas, "ClickPanel");
-        adds<Image>(tutorial_canvas, "ClickPanel", "HighLightPanel", "CharaterTutorial", "CharacterTutorial/CharacterMask/Character",
+        adds<Image>(tutorial_canvas, "ClickPanel", "HighLightPanel", "CharacterTutorial", "CharacterTutorial/CharacterMask/Character",
             "CharacterTutorial/CharacterMask2/Character");
         add<Button>(tutorial_canvas, "CharacterTutorial");
         adds<Text>(tutorial_canvas, "CharacterTutorial/CharacterName/Text", "CharacterTutorial/CharacterName2/Text", "CharacterTutorial/TextBox/Text",

@@ -54,7 +54,7 @@ public partial class MatchUIController : ActiveAbilityController
 		// These raycasts are switched off so that taps reach the highlighted special ability
 		// underneath the tutorial canvas instead of being swallowed by its overlay panels.
 		tutorial_canvas.Find("ClickPanel").GetComponent<Image>().raycastTarget = false;
-		tutorial_canvas.Find("CharaterTutorial").GetComponent<Image>().raycastTarget = false;
+		tutorial_canvas.Find("CharacterTutorial").GetComponent<Image>().raycastTarget = false;
 		tutorial_canvas.Find("HighLightPanel").GetComponent<Image>().raycastTarget = false;
 	}
 
