@@ -311,9 +311,10 @@ public class OldPlayerProfilePageController : BaseController {
                                                {
                                                    // On the level-up path, the callback plays the
                                                    // player animation and the floating ability text. It
-                                                   // calls playerAnimation, not trainPlayer, so this
-                                                   // path sends no training request.
+                                                   // also calls trainPlayer, so this path sends the
+                                                   // training request.
                                                    StartCoroutine(playerAnimation(card_data._id));
+                                                   StartCoroutine(trainPlayer(card_data._id));
 
                                                    //*****Ability Animation Start*******
                                                    Transform abilityTextObject = Instantiate(AbilityAnimationText);

@@ -529,6 +529,7 @@ public class PlayerProfilePageController : BaseController
                     StartCoroutine(fillSkillBar(bottom_panel.Find("Right/Bar/Fill"), (float)player_profile_page_data.player.current_training_progress / (float)player_profile_page_data.higher_abilities[0].req_points, (((float)card_data.points - (float)(player_profile_page_data.higher_abilities[0].req_points - player_profile_page_data.player.current_training_progress))) / (float)player_profile_page_data.higher_abilities[1].req_points, () => {
 
                         StartCoroutine(playerAnimation(card_data._id));
+                        StartCoroutine(trainPlayer(card_data._id));
                     
                     
                         Transform ability = Instantiate(AbilityAnimationText);
