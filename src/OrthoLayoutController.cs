@@ -115,6 +115,7 @@ public class OrthoLayoutController : BaseController
         yield return www;
         if (www.error != null)
         {
+            GameManager.instance.stopLoader();
             GameManager.instance.showToast("Something went wrong, please check your Internet connection");
         }
         else
@@ -132,6 +133,7 @@ public class OrthoLayoutController : BaseController
         yield return www;
         if (www.error != null)
         {
+            GameManager.instance.stopLoader();
             GameManager.instance.showToast("Something went wrong, please check your Internet connection");
         }
         else

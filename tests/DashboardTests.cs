@@ -134,6 +134,13 @@ public class DashboardTests
 
             Assert.True(game_manager.popup_canvas.Find("TrainingCenter").gameObject.activeSelf);
             Assert.Equal("CITY HQ LOCKED", popup.Find("Image/Header/Text").GetComponent<Text>().text);
+
+            // Home with the dashboard failing shows the toast and takes the loader down.
+            server.replies.TryRemove("users/dashboardData", out _);
+            game_manager.page_layout.Find("BottomMenu/Home").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Host.RunUntil(() => game_manager.toast_panel.gameObject.activeSelf, 60 * 10));
+
+            Assert.False(game_manager.loader.gameObject.activeSelf);
         }
     }
 
