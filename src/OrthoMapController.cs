@@ -185,8 +185,7 @@ public class OrthoMapController : BaseController
     }
 
     /// <summary>
-    /// Any type that is not listed falls back to the tournament button, so the stadium type also
-    /// locks and unlocks the tournament building.
+    /// Any type that is not listed falls back to the tournament button.
     /// </summary>
     private Transform getTransformByType(string type)
     {
@@ -194,6 +193,10 @@ public class OrthoMapController : BaseController
         if (type == "training_center")
         {
             building_object = training_center;
+        }
+        else if (type == "stadium")
+        {
+            building_object = stadium_button;
         }
         else if (type == "city")
         {
