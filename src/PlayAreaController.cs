@@ -640,10 +640,6 @@ public class PlayAreaController : MonoBehaviour {
 
         ball_instance.GetComponent<SpriteRenderer>().color = AppHelper.hexToColor("FFFFFF00");
 
-        // The target position is read after the switch changes sector. Otherwise sector 1 or 6
-        // would look up a child that may not exist.
-        Vector3 sector_line_position = transform.Find("SixSector/Sector" + sector).GetComponent<Transform>().position;
-
         switch (sector) {
             case 2:
                 ball_instance.Find("Particle6").eulerAngles = new Vector3(-50, -90, 90);
@@ -677,6 +673,10 @@ public class PlayAreaController : MonoBehaviour {
                 sector = 5;
                 break;
         }
+
+        // The target position is read after the switch changes sector. Otherwise sector 1 or 6
+        // would look up a child that may not exist.
+        Vector3 sector_line_position = transform.Find("SixSector/Sector" + sector).GetComponent<Transform>().position;
 
         boundary_sounds.Play();
 
