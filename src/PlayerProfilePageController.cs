@@ -1053,9 +1053,12 @@ public class PlayerProfilePageController : BaseController
             count += 1;
         }
         // After the loop, count is one past the last card, so count-1 is the last filled slot,
-        // whose Forward arrow is hidden. With no required cards this looks for "Card0".
+        // whose Forward arrow is hidden. With no required cards there is no slot to hide.
         card_name = "Card"+(count-1);
-        card_container.Find(card_name + "/Forward").gameObject.SetActive(false);
+        if (count > 1)
+        {
+            card_container.Find(card_name + "/Forward").gameObject.SetActive(false);
+        }
 
         choke_card_popup.Find("Close").GetComponent<Button>().onClick.RemoveAllListeners();
         choke_card_popup.Find("Close").GetComponent<Button>().onClick.AddListener(() =>
