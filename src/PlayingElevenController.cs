@@ -43,6 +43,12 @@ public class PlayingElevenController : BaseController
         transform.gameObject.SetActive(true);
         playing_eleven_list = playing_eleven;
         players_data_map = players_map;
+        // A selection from an earlier render is dropped with its highlight.
+        if(selected_player != "")
+        {
+            player_transform_map[selected_player].Find("Selected").gameObject.SetActive(false);
+        }
+        selected_player = "";
         players_card_list = new PlayersTransformList();
         players_card_list.batsmen = new List<Transform>();
         players_card_list.bowlers = new List<Transform>();
@@ -225,7 +231,7 @@ public class PlayingElevenController : BaseController
             }
             else
             {
-                player_panel = Instantiate(transform.Find("Content/Extras/Players/ViewPort/Content").GetChild(0).transform, transform.Find("Content/Extras/Players/ViewPort/Content").GetChild(0).transform.position, Quaternion.identity);
+                player_panel = Instantiate(transform.Find("Content/Extras/Players/ViewPort/Content").GetChild(0).transform, transform.Find("Content/Extras/Players/ViewPort/Content").GetChild(0).transform.position, Quaternion.identity, transform.Find("Content/Extras/Players/ViewPort/Content"));
             }
 
             player_transform_map[player.id] = player_panel;
@@ -235,6 +241,11 @@ public class PlayingElevenController : BaseController
             renderCard(player_panel, player);
             
             index++;
+        }
+
+        for(int i = index; substitute_players.Count > 0 && i < transform.Find("Content/Extras/Players/ViewPort/Content").childCount; i++)
+        {
+            transform.Find("Content/Extras/Players/ViewPort/Content").GetChild(i).gameObject.SetActive(false);
         }
 
         StartCoroutine(waitAndAddTutorial());

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Coffee.UIExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -77,6 +78,30 @@ public class SetOrderTests
             set_order.playing_eleven_panel = Scenes.add<PlayingElevenController>(page, "Container/PlayingEleven").transform;
             Scenes.add<HorizontalLayoutGroup>(set_order.playing_eleven_panel, "Content");
             Scenes.node(set_order.playing_eleven_panel, "Content/Extras");
+            // One card in the eleven, one on the bench, and the details of the picked player.
+            Transform top = Scenes.node(set_order.playing_eleven_panel, "Content/SelectedPlayers/TopPanel/Card");
+            Transform bench = Scenes.node(set_order.playing_eleven_panel, "Content/Extras/Players/ViewPort/Content/Card");
+            foreach (Transform card in new Transform[] { top, bench })
+            {
+                card.gameObject.AddComponent<Button>();
+                card.gameObject.AddComponent<StarPlayerCardController>();
+                Scenes.add<Text>(card, "Details/Name");
+                Scenes.add<Text>(card, "Details/Ability");
+                Scenes.add<Image>(card, "ImageMask/PlayerImage");
+                Scenes.add<Image>(card, "Rarity/Image").gameObject.AddComponent<UIEffect>();
+                Scenes.node(card, "Details/Type");
+                Scenes.node(card, "Shadow");
+                Scenes.node(card, "Selected");
+            }
+            Transform details = Scenes.node(set_order.playing_eleven_panel, "Content/SelectedPlayer/Content/Details");
+            Scenes.node(details.parent, "LocalPlayerDetails");
+            Scenes.add<Image>(details, "PlayerImage");
+            foreach (string text in new string[] { "Name", "NickName", "Power", "Level", "Style" })
+            {
+                Scenes.add<Text>(details, text);
+            }
+            Scenes.node(details, "Type");
+            Scenes.node(details, "StarPanel");
             Transform opponent = Scenes.node(set_order.playing_eleven_panel, "Content/OpponentLineup/Row1");
             Scenes.node(opponent, "StarPlayerCard");
             Scenes.add<Button>(opponent, "LocalPlayerCard").gameObject.AddComponent<LocalPlayerCardController>();
@@ -90,8 +115,9 @@ public class SetOrderTests
             // The opponent bowls the 1st and the 3rd of the 20 overs.
             foreach (string name in new string[] { "Kiran", "Ravi" })
             {
-                server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[],\"batting_order\":[],\"bowling_order\":[],"
-                    + "\"opponent_players_data\":[{\"id\":\"o1\",\"name\":\"" + name + "\",\"type\":\"LOCAL\",\"classification\":\"BOWLER\"}],"
+                server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[{\"id\":\"p1\",\"name\":\"Rohit\",\"type\":\"STAR\",\"classification\":\"BATSMAN\"},"
+                    + "{\"id\":\"p2\",\"name\":\"Dhoni\",\"type\":\"STAR\",\"classification\":\"BATSMAN\"}],\"batting_order\":[\"p1\"],\"bowling_order\":[],"
+                    + "\"opponent_players_data\":[{\"id\":\"o1\",\"name\":\"" + name + "\",\"type\":\"LOCAL\",\"classification\":\"BOWLER\",\"batting_style\":\"RHB\"}],"
                     + "\"opponent_batting_order\":[\"o1\"],\"opponent_bowling_order\":[\"o1\",\"o2\",\"o1\"" + string.Concat(Enumerable.Repeat(",\"o2\"", 17)) + "]}";
                 game_manager.gotoSetOrder("m1", "PRIMARY", false);
                 Assert.True(Host.RunUntil(() => opponent.Find("LocalPlayerCard/PlayerName").GetComponent<Text>().text == name, 60 * 5));
@@ -102,6 +128,13 @@ public class SetOrderTests
             Assert.Equal("Ravi", row.Find("Name").GetComponent<Text>().text);
             Assert.Equal("1", row.Find("Overs/1/No").GetComponent<Text>().text);
             Assert.Equal("3", row.Find("Overs/2/No").GetComponent<Text>().text);
+
+            // The bench card tapped (swapping in for the card picked on open), then the eleven shown
+            // again as on coming back from the batting order: each card shows its own player again.
+            bench.GetComponent<Button>().onClick.Invoke();
+            set_order.OnCompletionOfBattingOrder(set_order.batting_order);
+            Assert.Equal("Rohit", top.Find("Details/Name").GetComponent<Text>().text);
+            Assert.Equal("Dhoni", bench.Find("Details/Name").GetComponent<Text>().text);
         }
     }
 }
