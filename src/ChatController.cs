@@ -211,7 +211,7 @@ public class ChatController : BaseController
         transform.Find("Send").GetComponent<Button>().onClick.AddListener(() =>
       {
 
-          string message = transform.Find("InputField/Text").GetComponent<Text>().text;
+          string message = transform.Find("InputField").GetComponent<InputField>().text;
           Debug.Log(message);
           server.sendData(message, room_name);
       });

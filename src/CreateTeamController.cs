@@ -323,9 +323,8 @@ public class CreateTeamController : BaseController
         transform.Find("Next").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("Next").GetComponent<Button>().onClick.AddListener(delegate
         {
-            team_name = transform.Find("TeamName/Text").GetComponent<Text>().text;
-            // The text read is the visible label, so the placeholder wording counts as empty;
-            // names of one to three characters are also refused.
+            team_name = transform.Find("TeamName").GetComponent<InputField>().text;
+            // The placeholder wording is refused, and so are names of one to three characters.
             if (team_name == "Enter Your Name" || team_name.Length <= 3)
             {
                 GameManager.instance.showToast("Enter a valid team name");

@@ -155,25 +155,25 @@ public class ProfilePageController: BaseController {
         // Check can send two requests for one rename.
         transform.Find ("Content/TopPanel/UserName/InputField").GetComponent<InputField> ().onEndEdit.RemoveAllListeners ();
         transform.Find ("Content/TopPanel/UserName/InputField").GetComponent<InputField> ().onEndEdit.AddListener ((text) => {
-            // The length check reads the InputField's display Text child, not the InputField
-            // value, so it counts what is rendered; a name shorter than three characters is
-            // rejected and the profile is reloaded to restore the old name.
-            if (transform.Find ("Content/TopPanel/UserName/InputField/Text").GetComponent<Text> ().text.Length < 3) {
+            // The length check reads the InputField value, not the rendered display Text; a name
+            // shorter than three characters is rejected and the profile is reloaded to restore
+            // the old name.
+            if (text.Length < 3) {
                 GameManager.instance.showToast ("Username should be atleast 3 letters");
                 // Reloading re-runs renderProfilePageData, which hides the InputField and shows BG
                 // again, closing the edit mode.
                 StartCoroutine (getProfilePage ());
             } else {
-                StartCoroutine (changeProfileName (transform.Find ("Content/TopPanel/UserName/InputField/Text").GetComponent<Text> ().text));
+                StartCoroutine (changeProfileName (text));
             }
         });
         transform.Find ("Content/TopPanel/UserName/Check").GetComponent<Button> ().onClick.RemoveAllListeners ();
         transform.Find ("Content/TopPanel/UserName/Check").GetComponent<Button> ().onClick.AddListener (() => {
-            if (transform.Find ("Content/TopPanel/UserName/InputField/Text").GetComponent<Text> ().text.Length < 3) {
+            if (transform.Find ("Content/TopPanel/UserName/InputField").GetComponent<InputField> ().text.Length < 3) {
                 GameManager.instance.showToast ("Username should be atleast 3 letters");
                 StartCoroutine (getProfilePage ());
             } else {
-                StartCoroutine (changeProfileName (transform.Find ("Content/TopPanel/UserName/InputField/Text").GetComponent<Text> ().text));
+                StartCoroutine (changeProfileName (transform.Find ("Content/TopPanel/UserName/InputField").GetComponent<InputField> ().text));
             }
         });
     }

@@ -299,9 +299,9 @@ public class SignUpPageController : BaseController
         register_panel.Find("RegisterUser").GetComponent<Button>().onClick.RemoveAllListeners();
         register_panel.Find("RegisterUser").GetComponent<Button>().onClick.AddListener(() => {
             OnBoardingController.instance.startLoader();
-            email = email_input_field.Find("Text").GetComponent<Text>().text;
-          password = password_input_field.Find("Text").GetComponent<Text>().text;
-          user_name = user_input_field.Find("Text").GetComponent<Text>().text;
+            email = email_input_field.GetComponent<InputField>().text;
+          password = password_input_field.GetComponent<InputField>().text;
+          user_name = user_input_field.GetComponent<InputField>().text;
           CreateUserWithEmailAsync();
         });
 
@@ -426,7 +426,7 @@ public class SignUpPageController : BaseController
         transform.Find("PhoneNumberAuthentication/EnterNumber").GetComponent<Button>().onClick.AddListener(() => {
             // The typed digits always get a fixed +91 prefix, so the field should hold the number
             // without its country code.
-            phoneNumber = "+91"+phone_number_input_field.Find("Text").GetComponent<Text>().text;
+            phoneNumber = "+91"+phone_number_input_field.GetComponent<InputField>().text;
             VerifyPhoneNumber();
         });
 
@@ -435,7 +435,7 @@ public class SignUpPageController : BaseController
         transform.Find("PhoneNumberAuthentication/EnterOtp").GetComponent<Button>().onClick.AddListener(() => {
             // Uses the verification id stored by codeSent, so the OTP can only be checked after a
             // code has been sent.
-            receivedCode = otp_input_field.Find("Text").GetComponent<Text>().text;
+            receivedCode = otp_input_field.GetComponent<InputField>().text;
             VerifyReceivedPhoneCode();
         });
 
@@ -636,7 +636,7 @@ public class SignUpPageController : BaseController
         Transform team_name_input_field = transform.Find("CreateTeamPage/TeamName");
         transform.Find("CreateTeamPage/Next").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("CreateTeamPage/Next").GetComponent<Button>().onClick.AddListener(() => {
-            team_name = team_name_input_field.Find("Text").GetComponent<Text>().text;
+            team_name = team_name_input_field.GetComponent<InputField>().text;
 
             // Requires at least four characters: "Abc" is rejected and "Lions" is accepted.
             if (team_name.Length > 3) {

@@ -85,7 +85,7 @@ public class ChatTests
                 page.gameObject.SetActive(false);
                 page.gameObject.AddComponent<ChatController>();
                 Scenes.add<Button>(page, "Send");
-                Text input = Scenes.add<Text>(page, "InputField/Text");
+                InputField input = Scenes.add<InputField>(page, "InputField");
                 for (int i = 0; i < 4; i++)
                 {
                     Transform bubble = Scenes.node(page, "ChatBubbleContainer/ViewPort/Content/Bubble" + i);

@@ -60,7 +60,7 @@ public class ProfileTests
             Assert.Equal("540", page.Find("Content/BottomPanel/TeamPower").GetComponent<Text>().text);
             // "ab" is refused where it is typed, and the profile reloads.
             user_name.Find("Box").GetComponent<Button>().onClick.Invoke();
-            user_name.Find("InputField/Text").GetComponent<Text>().text = "ab";
+            user_name.Find("InputField").GetComponent<InputField>().text = "ab";
             user_name.Find("Check").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("Username should be atleast 3 letters", game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text);
             Assert.True(Host.RunUntil(() => !user_name.Find("InputField").gameObject.activeSelf, 600));
@@ -68,7 +68,7 @@ public class ProfileTests
 
             server.replies["users/profilePage/t1"] = "{\"user_name\":\"rohit\",\"team_name\":\"Mumbai Tigers\",\"city_name\":\"Mumbai\"}";
             user_name.Find("Box").GetComponent<Button>().onClick.Invoke();
-            user_name.Find("InputField/Text").GetComponent<Text>().text = "rohit";
+            user_name.Find("InputField").GetComponent<InputField>().text = "rohit";
             user_name.Find("Check").GetComponent<Button>().onClick.Invoke();
 
             Assert.True(Host.RunUntil(() => shown_name.text == "rohit", 600));

@@ -20,9 +20,9 @@ public class SignUpTests
             OnBoardingController on_boarding = Scenes.buildSplash();
             // The login panel's register form.
             Transform register_panel = on_boarding.login_transform;
-            foreach (string field in new string[] { "EmailId/Text", "Password/Text", "UserName/Text" })
+            foreach (string field in new string[] { "EmailId", "Password", "UserName" })
             {
-                Scenes.add<Text>(register_panel, field);
+                Scenes.add<InputField>(register_panel, field);
             }
             foreach (string button in new string[] { "FacebookLogin", "RegisterUser", "PhoneNumber", "GooglePlay", "GooglePlus", "Guest" })
             {
@@ -33,13 +33,13 @@ public class SignUpTests
 
             // No Play Games player: the page shows once the splash bar is full.
             Assert.True(Host.RunUntil(() => !on_boarding.splash_screen.gameObject.activeSelf, 60 * 20));
-            register_panel.Find("EmailId/Text").GetComponent<Text>().text = "asha-at-example";
-            register_panel.Find("Password/Text").GetComponent<Text>().text = "secret1";
-            register_panel.Find("UserName/Text").GetComponent<Text>().text = "Asha Rao";
+            register_panel.Find("EmailId").GetComponent<InputField>().text = "asha-at-example";
+            register_panel.Find("Password").GetComponent<InputField>().text = "secret1";
+            register_panel.Find("UserName").GetComponent<InputField>().text = "Asha Rao";
             register_panel.Find("RegisterUser").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => toast.text.Contains("The email address is badly formatted."), 600));
 
-            register_panel.Find("EmailId/Text").GetComponent<Text>().text = "asha@example.com";
+            register_panel.Find("EmailId").GetComponent<InputField>().text = "asha@example.com";
             register_panel.Find("RegisterUser").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 60 * 20));
 
