@@ -141,7 +141,7 @@ public partial class GameManager
     /// <summary>
     /// The versus animation of the two sides on a copy of the rivals_clash template (it fills
     /// itself in its Start), so each match shows its own; the copy goes once MatchScene loads, or
-    /// when the next clash opens (after a failed match request).
+    /// when its match request fails (closeRivalsClash).
     /// </summary>
     public void openRivalsClash(List<PlayerData> home_players, int home_ability, List<PlayerData> away_players, string away_team_name, int away_ability)
     {
@@ -155,6 +155,11 @@ public partial class GameManager
         rivals_clash_instance = rivals_clash_controller.gameObject;
         rivals_clash_instance.SetActive(true);
         rivals_clash_instance.GetComponent<Animator>().SetTrigger("entry");
+    }
+
+    public void closeRivalsClash()
+    {
+        Destroy(rivals_clash_instance);
     }
 
     /// <summary>
@@ -193,6 +198,7 @@ public partial class GameManager
         if (www.error != null)
         {
             showToast("Something went wrong, please check your Internet connection");
+            closeRivalsClash();
         }
         else
         {

@@ -611,11 +611,11 @@ public class QuickMatchController : BaseController
 
         if (www.error != null)
         {
-            // The error body is parsed as a response model to show its message. A body that is not
-            // in that shape will make this parse fail.
-            _ResponseDataModel response = _ResponseDataModel.createFromJSON(www.downloadHandler.text);
-            GameManager.instance.showToast(response.message);
+            // The error body is parsed as a response model to show its message. The loader is
+            // stopped first, so a body that is not in that shape cannot leave it up.
             GameManager.instance.stopLoader();
+            _ResponseDataModel response = _ResponseDataModel.createFromJSON(www.downloadHandler.text);
+            GameManager.instance.showToast(response != null ? response.message : "Something went wrong, please check your Internet connection");
         }
         else
         {
@@ -656,6 +656,8 @@ public class QuickMatchController : BaseController
         if (www.error != null)
         {
             GameManager.instance.showToast("Something went wrong, please check your Internet connection");
+            GameManager.instance.closeRivalsClash();
+            GameObject.Find("MapCanvas/OrthoScroll").GetComponent<OrthoMapController>().background_sound_source.UnPause();
         }
         else
         {

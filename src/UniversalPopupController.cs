@@ -209,9 +209,9 @@ public class UniversalPopupController : BaseController
         // the toast.
         if (www.error != null)
         {
-            _ResponseDataModel errorData = _ResponseDataModel.createFromJSON(www.downloadHandler.text);
-            GameManager.instance.showToast(errorData.message);
             GameManager.instance.stopLoader();
+            _ResponseDataModel errorData = _ResponseDataModel.createFromJSON(www.downloadHandler.text);
+            GameManager.instance.showToast(errorData != null ? errorData.message : "Something went wrong, please check your Internet connection");
         }
         else
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -127,10 +128,13 @@ public class QuickMatchPageTests
                 game_manager.gotoQuickMatchPage();
                 Assert.True(Host.RunUntil(() => second.Find("TeamName").GetComponent<Text>().text == "Bot Team 2", 600));
                 Assert.False(second.Find("Play").gameObject.activeSelf);
-                // The first Play's match request fails (404); the second is served.
+                // The first Play's match request fails (404) and its clash goes; the second is served.
                 first.Find("Play").GetComponent<Button>().onClick.Invoke();
-                Assert.True(Host.RunUntil(() => game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text
-                    == "Something went wrong, please check your Internet connection", 600));
+                Host.RunFrames(1);
+                Assert.NotNull(shownClash(game_manager));
+                Assert.True(Host.RunUntil(() => server.requests.Any(request => request.StartsWith("PUT matches/createQuickMatch/bot1")), 600));
+                Assert.True(Host.RunUntil(() => shownClash(game_manager) == null, 600));
+                Assert.Equal("Something went wrong, please check your Internet connection", game_manager.toast_panel.Find("Toast/Text").GetComponent<Text>().text);
                 server.replies["matches/createQuickMatch/bot1"] = "{\"match\":{\"id\":\"m1\"}}";
                 first.Find("Play").GetComponent<Button>().onClick.Invoke();
                 Host.RunFrames(1);
