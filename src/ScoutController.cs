@@ -140,6 +140,10 @@ public class ScoutController : BaseController
                 renderReliableCard(panel.GetChild(count++), player);
             }
         }
+        for (int i = count; i < panel.childCount; i++)
+        {
+            panel.GetChild(i).gameObject.SetActive(false);
+        }
         
         // Both branches focus the first fragment and highlight its card. An empty fragment list
         // throws at index 0.
