@@ -271,10 +271,11 @@ public class ShopController : IAPController
 
             KitData kit_data = KitData.createFromJSON(www.downloadHandler.text);
 
-            // The remaining-key counts handed to the animation are the cached counts minus one for
-            // both kits, whichever kit was opened. With 3 and 1 keys cached, it receives 2 and 0.
+            // The remaining-key counts handed to the animation are the cached counts, less the
+            // required keys for the kit that was opened with keys. Free opens use no keys.
             kit_animation.GetComponent<KitAnimationController>().setRewardData(kit_data.rewards, 
-                store_kit_data.kits[0].available_keys - 1,store_kit_data.kits[1].available_keys - 1);
+                store_kit_data.kits[0].available_keys - keysSpent(store_kit_data.kits[0], kit_type),
+                store_kit_data.kits[1].available_keys - keysSpent(store_kit_data.kits[1], kit_type));
 
             // Any kit type containing "BASIC" plays animation 1 and every other type plays
             // animation 2. Renaming kit types on the server changes which animation runs.
@@ -290,6 +291,15 @@ public class ShopController : IAPController
             }
 
         }
+    }
+
+    private int keysSpent(StoreKit kit, string kit_type)
+    {
+        if (kit.type == kit_type && !kit.is_free)
+        {
+            return kit.keys_required;
+        }
+        return 0;
     }
 
     private void OnDisable()
@@ -512,7 +522,8 @@ public class ShopController : IAPController
 			// Copied to a local on each pass so each button's lambda buys its own product, not the
 			// last one in the loop.
 			string hard_currency_pack_name = product.definition.id;
-            Debug.Log("store specified " + product.definition.storeSpecificId.Substring(28));
+            Debug.Log("store specified " + (product.definition.storeSpecificId.Length > 28
+                ? product.definition.storeSpecificId.Substring(28) : product.definition.storeSpecificId));
 
             // Store products are matched to server packages by sku against the product id, and
             // only the first match is used. Products with no matching package get no panel and do
