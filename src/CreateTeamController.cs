@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Firebase;
 using Firebase.Auth;
+using Firebase.Extensions;
 
 public class CreateTeamController : BaseController
 {
@@ -419,7 +420,7 @@ public class CreateTeamController : BaseController
         FirebaseAuth auth = FirebaseAuth.DefaultInstance;
         // This local auth hides the field, but both read DefaultInstance; sendTokenToServer later
         // uses the field's CurrentUser, which needs InitializeFirebase to have run.
-        auth.SignInAnonymouslyAsync().ContinueWith(HandleSignInWithUser);
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(HandleSignInWithUser);
 
     }
 
@@ -427,8 +428,6 @@ public class CreateTeamController : BaseController
     // Called when a sign-in without fetching profile data completes.
     void HandleSignInWithUser(Task<FirebaseUser> task)
     {
-        // A failed or canceled sign-in returns here without stopping the loader started by the
-        // Next button.
         if (LogTaskCompletion(task, "Sign-in"))
         {
             FirebaseUser user = task.Result;
@@ -455,12 +454,14 @@ public class CreateTeamController : BaseController
             firebaseTracker("signup", "play_service_cancel");
 
             DebugLog(operation + " canceled.");
+            GameManager.instance.stopLoader();
         }
         else if (task.IsFaulted)
         {
             firebaseTracker("signup", "play_service_fault");
 
             DebugLog(operation + " encounted an error.");
+            GameManager.instance.stopLoader();
             foreach (Exception exception in task.Exception.Flatten().InnerExceptions)
             {
                 string authErrorCode = "";
@@ -487,7 +488,7 @@ public class CreateTeamController : BaseController
     {
         // Forces a token refresh so the server gets a fresh ID token; the coroutine yields once
         // and does not wait for the task.
-        auth.CurrentUser.TokenAsync(true).ContinueWith(
+        auth.CurrentUser.TokenAsync(true).ContinueWithOnMainThread(
           task =>
           {
               if (task.IsCanceled)

@@ -12,6 +12,7 @@ using Firebase.Analytics;
 using System;
 using System.Threading.Tasks;
 using Firebase.Auth;
+using Firebase.Extensions;
 
 using System.IO;
 using Facebook.Unity;
@@ -142,11 +143,13 @@ public class SignUpPageController : BaseController
         {
             addTracker("SIGNUP", "GOOGLE_PLAY_SERVICES", "CANCELLED");
             DebugLog(operation + " canceled.");
+            OnBoardingController.instance.stopLoader();
         }
         else if (task.IsFaulted)
         {
             addTracker("SIGNUP", "GOOGLE_PLAY_SERVICES", "FAULTED");
             DebugLog(operation + " encounted an error.");
+            OnBoardingController.instance.stopLoader();
             // Each inner exception is shown to the player as a separate toast.
             foreach (Exception exception in task.Exception.Flatten().InnerExceptions)
             {
@@ -370,7 +373,7 @@ public class SignUpPageController : BaseController
 
     void anonymusSignup() 
     {
-        Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(HandleSignInWithUser);
+        Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWithOnMainThread(HandleSignInWithUser);
     }
 
     public IEnumerator googlePlaySignInProceed(bool success)
@@ -462,11 +465,11 @@ public class SignUpPageController : BaseController
         credential = PhoneAuthProvider.GetInstance(auth).GetCredential(phoneAuthVerificationId, receivedCode);
         if (signInAndFetchProfile)
         {
-            auth.SignInAndRetrieveDataWithCredentialAsync(credential).ContinueWith(HandleSignInWithSignInResult);
+            auth.SignInAndRetrieveDataWithCredentialAsync(credential).ContinueWithOnMainThread(HandleSignInWithSignInResult);
         }
         else
         {
-            auth.SignInWithCredentialAsync(credential).ContinueWith(HandleSignInWithUser);
+            auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(HandleSignInWithUser);
         }
     }
 
@@ -482,11 +485,11 @@ public class SignUpPageController : BaseController
 
                 if (signInAndFetchProfile)
                 {
-                    auth.SignInAndRetrieveDataWithCredentialAsync(cred).ContinueWith(HandleSignInWithSignInResult);
+                    auth.SignInAndRetrieveDataWithCredentialAsync(cred).ContinueWithOnMainThread(HandleSignInWithSignInResult);
                 }
                 else
                 {
-                    auth.SignInWithCredentialAsync(cred).ContinueWith(HandleSignInWithUser);
+                    auth.SignInWithCredentialAsync(cred).ContinueWithOnMainThread(HandleSignInWithUser);
                 }
             },
             verificationFailed: (error) =>
@@ -541,7 +544,7 @@ public class SignUpPageController : BaseController
     IEnumerator sendTokenToServer()
     {
         // Forces a token refresh so the server receives a fresh ID token.
-        auth.CurrentUser.TokenAsync(true).ContinueWith(task => {
+        auth.CurrentUser.TokenAsync(true).ContinueWithOnMainThread(task => {
             if (task.IsCanceled) {
                 addTracker("SIGNUP", "SERVER_TOKEN", "CANCELLED");
                 OnBoardingController.instance.stopLoader();  
@@ -711,7 +714,7 @@ public class SignUpPageController : BaseController
         // On success the new user's ID token goes to the server like any other sign-in. The
         // returned task still holds the creation result.
         return auth.CreateUserWithEmailAndPasswordAsync(email, password)
-              .ContinueWith((task) => {
+              .ContinueWithOnMainThread((task) => {
                   if (LogTaskCompletion(task, "User Creation")) {
                       StartCoroutine(sendTokenToServer());
                   }
@@ -723,7 +726,7 @@ public class SignUpPageController : BaseController
     {
         // Uses the default auth instance, the same one sendTokenToServer reads CurrentUser from.
         Firebase.Auth.FirebaseAuth.DefaultInstance.SignInWithCredentialAsync(firebaseResult)
-          .ContinueWith((task) => {
+          .ContinueWithOnMainThread((task) => {
             if (LogTaskCompletion(task, "User Creation")) {
                   if (email == "") {
                       email = task.Result.Email;

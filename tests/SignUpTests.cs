@@ -38,6 +38,7 @@ public class SignUpTests
             register_panel.Find("UserName").GetComponent<InputField>().text = "Asha Rao";
             register_panel.Find("RegisterUser").GetComponent<Button>().onClick.Invoke();
             Assert.True(Host.RunUntil(() => toast.text.Contains("The email address is badly formatted."), 600));
+            Assert.False(on_boarding.loader_instance.gameObject.activeSelf);
 
             register_panel.Find("EmailId").GetComponent<InputField>().text = "asha@example.com";
             register_panel.Find("RegisterUser").GetComponent<Button>().onClick.Invoke();
