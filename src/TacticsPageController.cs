@@ -98,11 +98,13 @@ public class TacticsPageController : MonoBehaviour
 			strikeFarmingToggle();
 		});
 
+		transform.Find("Header/PressurePanel/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
 		transform.Find("Header/PressurePanel/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate(float val)
 		{
 			pressurePanelSlider(GetComponent<TacticsPageController>().transform.Find("Header/PressurePanel/Slider").GetComponent<Slider>().value);
 		});
 
+		transform.Find("Players/Batsman1/PlayerAggPanel/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
 		transform.Find("Players/Batsman1/PlayerAggPanel/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate(float val)
 		{
 			// This reads the slider's own value rather than the callback argument. The trailing 1
@@ -110,6 +112,7 @@ public class TacticsPageController : MonoBehaviour
 			handlePlayerPanelSlider(match, GetComponent<TacticsPageController>().transform.Find("Players/Batsman1/PlayerAggPanel/Slider").GetComponent<Slider>().value, GetComponent<TacticsPageController>().transform.Find("Players/Batsman1/PlayerAggPanel/Slider/Handle Slide Area/Handle"), 1);
 		});
 
+		transform.Find("Players/Batsman2/PlayerAggPanel/Slider").GetComponent<Slider>().onValueChanged.RemoveAllListeners();
 		transform.Find("Players/Batsman2/PlayerAggPanel/Slider").GetComponent<Slider>().onValueChanged.AddListener(delegate(float val)
 		{
 			handlePlayerPanelSlider(match, GetComponent<TacticsPageController>().transform.Find("Players/Batsman2/PlayerAggPanel/Slider").GetComponent<Slider>().value, GetComponent<TacticsPageController>().transform.Find("Players/Batsman2/PlayerAggPanel/Slider/Handle Slide Area/Handle"), 2);
@@ -293,6 +296,8 @@ public class TacticsPageController : MonoBehaviour
 					// The recursive call lands in one of the single-slot branches because exactly
 					// one flag is now false.
 					renderCurrentBatsman(match);
+					// The second call checks the other slot again, in case both were dismissed.
+					renderCurrentBatsman(match);
 				}
 			}
 		}
@@ -345,6 +350,8 @@ public class TacticsPageController : MonoBehaviour
 		transform.Find("Players/Batsman1/PlayerAggPanel/ConfText").gameObject.SetActive(true);
 		transform.Find("Players/Batsman1/PlayerAggPanel/SettleCircle").gameObject.SetActive(true);
 		transform.Find("Players/Batsman1/PlayerAggPanel/SettleText").gameObject.SetActive(true);
+		transform.Find("Players/Batsman1/PlayerAggPanel/SFToggle").gameObject.SetActive(true);
+		transform.Find("Players/Batsman1/PlayerAggPanel/SFText").gameObject.SetActive(true);
 
 		Transform next_player_card = transform.Find("NextPlayers/Container/Scroll View/Viewport/Content");
 
@@ -685,9 +692,10 @@ public class TacticsPageController : MonoBehaviour
 			match.returnPlayerByID(match.getCurrentlyBowlingPlayersMatchBowlingRecords().player_id), match.getCurrentlyBowlingPlayersMatchBowlingRecords(),
 			match.getCurrentInnings().number == 1, match.getCurrentInnings().total_balls, 0, getCurrentRunRate(match), getRequiredRunRate(match), val) / 10000f;
 
-			// The shown name on the star card decides which record receives the aggression level.
-			// A match writes batsman1's record, and anything else writes batsman2's.
-			if (batsman1.name == transform.Find("Players/Batsman" + i + "/PlayerAttribPanel/StarPlayerCard/Name").GetComponent<Text>().text)
+			// The shown name on the star card (as the card writes it), or an inactive star card,
+			// decides which record receives the aggression level. A match or an inactive star card
+			// writes batsman1's record, and anything else writes batsman2's.
+			if (!transform.Find("Players/Batsman" + i + "/PlayerAttribPanel/StarPlayerCard").gameObject.activeSelf || AppHelper.truncatePlayerName(batsman1.name, 12).ToUpper() == transform.Find("Players/Batsman" + i + "/PlayerAttribPanel/StarPlayerCard/Name").GetComponent<Text>().text)
 			{
 				foreach (MatchBattingRecord card in match_client.GetComponent<MatchClient>().match_data.match.getCurrentlyBattingPlayersMatchBattingRecords())
 				{
