@@ -195,14 +195,15 @@ public class TrainingCenterController : BaseController {
 			
 			Transform player_row = null;
 			// Existing rows are reused first. Extra rows are cloned from child 0, so the content
-			// must always keep at least one row. Surplus rows from a longer earlier list stay as
-			// they are.
+			// must always keep at least one row. Surplus rows from a longer earlier list are
+			// hidden.
 			if(count<scroll_content.childCount){
 				player_row = scroll_content.GetChild(count);
 			} else {
 				player_row = Instantiate(scroll_content.GetChild(0).transform,scroll_content.GetChild(0).transform.position,Quaternion.identity);
 				player_row.SetParent(scroll_content,false);
 			}
+			player_row.gameObject.SetActive(true);
 			
 			// Add throws if two players share an id, so players_data must hold unique ids. The map
 			// is rebuilt on every render.
@@ -229,6 +230,9 @@ public class TrainingCenterController : BaseController {
 				
 			count++;
 			
+		}
+		for(int i = count; i < scroll_content.childCount; i++){
+			scroll_content.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 	
@@ -515,7 +519,9 @@ public class TrainingCenterController : BaseController {
         DateTime altered_date = new DateTime(now.Year, now.Month, now.Day, 20, 0, 0);
 		if(time_required != -1)
         {
-            if (now.AddSeconds(time_required).Hour >= 20)
+            DateTime end_time = now.AddSeconds(time_required);
+            altered_date = new DateTime(end_time.Year, end_time.Month, end_time.Day, 20, 0, 0);
+            if (end_time.Hour >= 20)
             {
                 altered_date = altered_date.AddDays(1);
             }

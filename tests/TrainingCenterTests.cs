@@ -101,6 +101,14 @@ public class TrainingCenterTests
             training.Find("Body/ViewPort/Content").GetChild(1).GetComponent<Button>().onClick.Invoke();
 
             Assert.Equal("Only One player can be trained at a time", CityPageTests.text(game_manager.toast_panel, "Toast/Text"));
+
+            // Closed and reopened with one idle player left, the second row from before is hidden.
+            server.replies["users/trainingCenter"] = "{\"is_in_idle_state\":true,\"players_data\":[{\"id\":\"p1\",\"name\":\"Virat Kohli\"}],\"slots\":[]}";
+            training.Find("Close").GetComponent<Button>().onClick.Invoke();
+            building.onClick.Invoke();
+            Assert.True(Host.RunUntil(() => panel.gameObject.activeSelf, 600));
+
+            Assert.False(panel.Find("Body/ViewPort/Content").GetChild(1).gameObject.activeSelf);
         }
     }
 }
