@@ -15,6 +15,7 @@ public class TweenController : BaseController {
     [HideInInspector]
     public Transform end_position_prefab;
     Vector3 ip;
+    int active_moves;
     /// <summary>
     /// Reparents the given card under the popup canvas's TopPanel so it draws above the page, and
     /// shows the overlay Panel until the animation ends.
@@ -30,7 +31,10 @@ public class TweenController : BaseController {
     }
     IEnumerator PositionChange(){
         float timer = 0f;
+        Transform card = initial_position_prefab;
+        active_moves++;
         Vector3 initial_position = ip = initial_position_prefab.GetComponent<RectTransform>().anchoredPosition;
+        Vector3 pos = initial_position;
         Vector3 end_position = end_position_prefab.GetComponent<RectTransform>().localPosition;
         // Only y of the target is used, forced to -1000, so the card always travels the same
         // distance whatever the target's height.
@@ -41,16 +45,26 @@ public class TweenController : BaseController {
             timer+=Time.deltaTime;
             // With curve value 1 the y becomes start + 1000; e.g. start 200 ends at 1200, moving
             // upward off the target side.
-            ip.y = initial_position.y-end_position.y*move_ability.Evaluate(timer/anim_time);
+            pos.y = initial_position.y-end_position.y*move_ability.Evaluate(timer/anim_time);
             // Subtracts a curve-weighted half scale; at curve value 1 a card of scale 1 ends at
             // 0.5 in x and y while z drops to 0.
-            initial_position_prefab.GetComponent<RectTransform>().localScale = initial_scale-final_scale*scale_ability.Evaluate(timer/anim_time);
-            initial_position_prefab.GetComponent<RectTransform>().anchoredPosition = ip;
+            card.GetComponent<RectTransform>().localScale = initial_scale-final_scale*scale_ability.Evaluate(timer/anim_time);
+            card.GetComponent<RectTransform>().anchoredPosition = pos;
             yield return null;
         }
         // Hides the card and overlay only after the loop, so the last frame may overshoot
         // anim_time slightly before hiding.
-        initial_position_prefab.gameObject.SetActive(false);
-        popup_canvas_tc.GetChild(0).Find("Panel").gameObject.SetActive(false);
+        card.gameObject.SetActive(false);
+        active_moves--;
+        if(active_moves <= 0){
+            active_moves = 0;
+            popup_canvas_tc.GetChild(0).Find("Panel").gameObject.SetActive(false);
+        }
+    }
+    /// <summary>
+    /// Disabling stops the moves under way, so none of them is counted any more.
+    /// </summary>
+    void OnDisable(){
+        active_moves = 0;
     }
 }
