@@ -10,17 +10,24 @@ public class UILandscapeHelper : BaseController {
 	public List<Vector2> xyOffset = new List<Vector2>();
 
 	private float oldSize = 1.0f;
+	private bool oldSizeSet = false;
 
 	void Start () {
-		if(resizeWhat.Count > 1)
+		if(resizeWhat.Count > 1 && !this.oldSizeSet)
 		{
 			this.oldSize = resizeWhat[0].localScale.x;
+			this.oldSizeSet = true;
 		}
 		this.resize();
 	}
 
 	void OnEnable()
 	{
+		if(resizeWhat.Count > 1 && !this.oldSizeSet)
+		{
+			this.oldSize = resizeWhat[0].localScale.x;
+			this.oldSizeSet = true;
+		}
 		this.resize();
 	}
 
