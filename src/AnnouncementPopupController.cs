@@ -61,6 +61,10 @@ public class AnnouncementPopupController : BaseController
       if(announcement_data.rewards != null){
         transform.Find("BG/Content/Rewards").gameObject.SetActive(true);
         Transform Rewards = transform.Find("BG/Content/Rewards");
+        // The popup is reused, so the cards of an earlier announcement are turned off first.
+        foreach(Transform old_card in Rewards){
+          old_card.gameObject.SetActive(false);
+        }
         List<Transform> active_cards = new List<Transform>();
         // There is only one card per key kind, so several rewards of the same kind overwrite each
         // other and the last one wins; active_cards may then hold the same card twice.

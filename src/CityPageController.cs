@@ -107,6 +107,11 @@ public class CityPageController : BaseController
     /// </summary>
     void renderRewards(Transform cards, RewardData rewards)
     {
+        // The page is reused, so the cards of an earlier render are turned off first.
+        foreach (Transform card in cards)
+        {
+            card.gameObject.SetActive(false);
+        }
         foreach (KitKeysRewardData key_rewards in rewards.kit_keys)
         {
             string key_card = key_rewards.id == "ELITE_SPONSOR" ? "KeyCard2" : "KeyCard1";

@@ -179,7 +179,14 @@ public class WorldTourController : BaseController
         Transform card_panel = panel.Find("Cards");
         // A fresh list each render, in the order rewards are added: keys, choke cards, training
         // cards, fragments, hard currency, soft currency. Slots turned on by an earlier render are
-        // not turned off here.
+        // turned off first.
+        if (cards_list != null)
+        {
+            foreach (Transform old_card in cards_list)
+            {
+                if (old_card != null) old_card.gameObject.SetActive(false);
+            }
+        }
         cards_list = new List<Transform>();
         foreach (KitKeysRewardData v in opp_team.rewards.kit_keys)
         {
