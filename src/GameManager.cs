@@ -12,7 +12,8 @@ using Newtonsoft.Json.Linq;
 /// scene loads. The MainScene objects it reaches (canvases, popups, pages) are children of its own
 /// object, so they stay with it while MatchScene is shown.
 /// This file: the singleton, MainScene's start, the auth token, the user and dashboard data and the
-/// scene loads. The other parts are in GameManager.2.cs to GameManager.6.cs.
+/// scene loads. The other parts are GameManager.Navigation.cs, .LoadersToastsAndPopups.cs,
+/// .Tutorial.cs, .ArtAndSound.cs and .FadesAndMatchStart.cs.
 /// </summary>
 public partial class GameManager : BaseController
 {
