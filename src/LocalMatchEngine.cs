@@ -429,11 +429,11 @@ public class LocalMatchEngine : MonoBehaviour
             // 45 percent to the third band, 15 to the fourth, 3 to the fifth, and the remaining 37
             // to the second. Example: prob_w 800 and prob_4_6 1600 leave 7600, split 3420, 1140
             // and 228, with 2812 left over.
-            float nums = 10000 - (prob_w + prob_4_6);
-            float zero_run_chance = (45 * nums) / 100;
-            float single_run_chance = (15 * nums) / 100;  
-            float double_run_chance = (3 * nums) / 100;
-            float wicket_chance = nums - (zero_run_chance + single_run_chance + double_run_chance);
+            float remaining_chance = 10000 - (prob_w + prob_4_6);
+            float one_run_chance = (45 * remaining_chance) / 100;
+            float two_run_chance = (15 * remaining_chance) / 100;  
+            float three_run_chance = (3 * remaining_chance) / 100;
+            float dot_ball_chance = remaining_chance - (one_run_chance + two_run_chance + three_run_chance);
 
             // The draw covers 0 to 10000 inclusive, so its range is one wider than the bands.
             float select_value = (float)rr.Next(0,10001);    //randomize
@@ -449,23 +449,23 @@ public class LocalMatchEngine : MonoBehaviour
                 // not as seven runs.
                 run_selected = 7;    //wicket
             }
-            else if(select_value < prob_w + wicket_chance)
+            else if(select_value < prob_w + dot_ball_chance)
             {
                 run_selected = 0;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance)
             {
                 run_selected = 1;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance)
             {
                 run_selected = 2;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance + double_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance + three_run_chance)
             {
                 run_selected = 3;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance + double_run_chance + prob_4_6)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance + three_run_chance + prob_4_6)
             {
                 // Next(0,101) returns 0 to 100, and 66 of those 101 values are at or below 65, so
                 // about 65 percent of boundaries are fours.
