@@ -491,7 +491,7 @@ public partial class MatchUIController : ActiveAbilityController
 
 					toss_panel.gameObject.SetActive(false);
 					hideOrShowPlayArea(1, false);
-					hideMatchPanel(true);
+					showMatchPanel(true);
 				});
             });
         } else {
@@ -500,7 +500,7 @@ public partial class MatchUIController : ActiveAbilityController
             updateHeaderAndPlayerCardsLeague();
             toss_panel.gameObject.SetActive(false);
             hideOrShowPlayArea(1, false);
-            hideMatchPanel(true);
+            showMatchPanel(true);
         }
     }
 

@@ -247,7 +247,7 @@ public partial class MatchUIController: ActiveAbilityController
             transform.Find("TeamDetails/Team2/TeamName").GetComponent<Text>().text = "";
             
             // Show the match panels
-            hideMatchPanel(true);
+            showMatchPanel(true);
             
             //show team tactics window
 

@@ -657,7 +657,7 @@ public partial class MatchUIController : ActiveAbilityController
 			}
 			else
 			{
-				hideMatchPanel(false);
+				showMatchPanel(false);
 				match_background.Stop();
 				victory_loss_panel.gameObject.SetActive(false);
 				switch (match_client_helper.ftue_match_step)
@@ -694,7 +694,7 @@ public partial class MatchUIController : ActiveAbilityController
 			}
 			else
 			{
-				hideMatchPanel(false);
+				showMatchPanel(false);
 				match_background.Stop();
 				victory_loss_panel.gameObject.SetActive(false);
 				switch (match_client_helper.ftue_match_step)

@@ -153,7 +153,7 @@ public partial class MatchUIController : ActiveAbilityController
 		toss_panel.Find("SimulationPage/FirstInnings/Continue").gameObject.SetActive(false);
 		transform.Find("TeamDetails/Team1/TeamName").GetComponent<Text>().text = "";
 		transform.Find("TeamDetails/Team2/TeamName").GetComponent<Text>().text = "";
-		hideMatchPanel(true);
+		showMatchPanel(true);
 		callTacticsPage(match);
 		// Tweening the panel to its own current position changes nothing on screen and only serves
 		// as a 3 second delay before the fade starts.
@@ -218,7 +218,7 @@ public partial class MatchUIController : ActiveAbilityController
 			toss_panel.Find("SimulationPage/FirstInnings/Continue").gameObject.SetActive(false);
 			transform.Find("TeamDetails/Team1/TeamName").GetComponent<Text>().text = "";
 			transform.Find("TeamDetails/Team2/TeamName").GetComponent<Text>().text = "";
-			hideMatchPanel(true);
+			showMatchPanel(true);
 			callTacticsPage(match);
 			// Event generation restarts only when the toss panel is still active. If it is already
 			// hidden, this click starts nothing.
@@ -317,7 +317,7 @@ public partial class MatchUIController : ActiveAbilityController
 		toss_panel.Find("Choice/Heads/Bowl").GetComponent<Button>().interactable = false;
 		toss_panel.Find("Choice/Tails/Bat").GetComponent<Button>().interactable = false;
 		toss_panel.Find("Choice/Tails/Bowl").GetComponent<Button>().interactable = false;
-		hideMatchPanel(false);
+		showMatchPanel(false);
 		toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "IT'S TIME FOR THE TOSS";
 		setTeamLogosForToss();
 		toss_panel.Find("SimulationPage/Teams/Team1").DOMove(toss_panel.Find("SimulationPage/Teams/Team1OriginalPosition").position, 0.75f);
@@ -433,7 +433,7 @@ public partial class MatchUIController : ActiveAbilityController
 	/// and the Tactics, WarningMessage, Stadium and 2xAnimation children are never touched, so they
 	/// keep whatever state they already had.
 	/// </summary>
-	void hideMatchPanel(bool hide)
+	void showMatchPanel(bool show)
 	{
 		foreach (Transform child in transform)
 		{
@@ -441,7 +441,7 @@ public partial class MatchUIController : ActiveAbilityController
 			// this toggle without any error.
 			if(cards_panel.name != child.name && child.name != "Tactics" &&  child.name != "WarningMessage" &&  child.name != "Stadium" && child.name != "2xAnimation")
 			{
-				child.gameObject.SetActive(hide);
+				child.gameObject.SetActive(show);
 			}
 		}
 	}

@@ -228,7 +228,7 @@ public partial class MatchUIController : ActiveAbilityController {
 
     public void getTossResult(bool make_toss_happen = true) {
         firebaseTracker("quick_match", "toss_started");
-        hideMatchPanel(false);
+        showMatchPanel(false);
         // This is always true, so the coin selection is never randomised here.
         bool coin_random_value = true;
         toss_panel.Find("SimulationPage/TossResult/Text").GetComponent<Text>().text = "IT'S TIME FOR THE TOSS";
