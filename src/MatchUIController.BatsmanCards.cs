@@ -20,7 +20,7 @@ public partial class MatchUIController : ActiveAbilityController
         hidePassiveAbilities("Opponent");
 
         //Set the on strike batsman number. 1 if it is batsman 1 else 2
-        on_strike_batsman_number = setOnStrikeBatsmanNumber( onStrikeBatsmanRecordForRendering );
+        on_strike_batsman_number = getOnStrikeBatsmanNumber( onStrikeBatsmanRecordForRendering );
 
         // Mirrors the batsman graphic when the on-strike batsman bats left-handed, so it follows
         // the striker rather than either slot.

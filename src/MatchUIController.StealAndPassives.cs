@@ -49,7 +49,7 @@ public partial class MatchUIController : ActiveAbilityController
     /// Any record whose player_id is not batsman1's is treated as batsman 2, including a null or
     /// unknown id.
     /// </summary>
-    int setOnStrikeBatsmanNumber(MatchBattingRecord onStrikeBatsmanRecordForRendering)
+    int getOnStrikeBatsmanNumber(MatchBattingRecord onStrikeBatsmanRecordForRendering)
     {
         if (onStrikeBatsmanRecordForRendering.player_id == batsman1.id)
         {
