@@ -175,9 +175,9 @@ public partial class MatchUIController : ActiveAbilityController
 
     void renderBowlerCard(Match match)
     {
-        // team_bowling is true when the home team is batting. The bowler then belongs to the
+        // is_user_batting is true when the home team is batting. The bowler then belongs to the
         // opponent and is drawn on the Opponent card, read-only, with no meter or controls.
-        bool team_bowling = match.getCurrentInnings().batting_team_id == match.home_team_id;
+        bool is_user_batting = match.getCurrentInnings().batting_team_id == match.home_team_id;
         MatchBowlingRecord current_bowler_record = match.getCurrentlyBowlingPlayersMatchBowlingRecords();
 
         current_bowler_data = match.returnPlayerByID(current_bowler_record.player_id);
@@ -188,7 +188,7 @@ public partial class MatchUIController : ActiveAbilityController
         hidePassiveAbilities("Home");
         hidePassiveAbilities("Opponent");
 
-        if (team_bowling)
+        if (is_user_batting)
         {
             setPlayerCard(match, "Opponent", "Home", true);
 
