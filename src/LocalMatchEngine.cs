@@ -82,7 +82,7 @@ public class LocalMatchEngine : MonoBehaviour
         return val;
     }
 
-    public void calculatePressure()    //done
+    public void calculatePressure()
     {
         batting_pressure_boost = 0f;
         bowling_pressure_boost = 0f;
@@ -140,7 +140,7 @@ public class LocalMatchEngine : MonoBehaviour
         setTraitBoosts();
     }
 
-    public void setTraitBoosts()   //done for bowler and batsman
+    public void setTraitBoosts()
     {
         batting_trait_boost = getBattingTraitValue();
         bowling_trait_boost = getBowlingTraitValue();
@@ -239,7 +239,7 @@ public class LocalMatchEngine : MonoBehaviour
         return bowlingBoostvalue;
     }
 
-    public void rpsBoost()   //done
+    public void rpsBoost()
     {
         // Persona match-ups count only when both players are STAR. Each persona beats exactly one
         // other, in a cycle of four, so at most one of the two checks below can pass.
@@ -316,7 +316,7 @@ public class LocalMatchEngine : MonoBehaviour
         accumulateAllBoosts();
     }
 
-    private void accumulateAllBoosts()  //done (bat - 2 bowl - 1)
+    private void accumulateAllBoosts()
     {
         // All boosts are added as percentages before being applied, so they combine additively
         // rather than one after another.

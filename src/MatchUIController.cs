@@ -285,7 +285,7 @@ public partial class MatchUIController : ActiveAbilityController {
 
     void tossInstruction() {
         // The fades run as a chain, so each header text change only happens once the previous
-        // fade-out has finished, about 1 second each. The fade to 1 on line 284 acts as a
+        // fade-out has finished, about 1 second each. The second fade to 1 in a row acts as a
         // one-second hold.
         toss_panel.Find("Choice/Header/Text").GetComponent<CanvasGroup>().DOFade(1f, 1f).OnComplete(() => {
             toss_panel.Find("Choice/Header/Text").GetComponent<CanvasGroup>().DOFade(0, 1f).OnComplete(() => {
