@@ -119,33 +119,33 @@ public partial class MatchUIController : ActiveAbilityController
 			if (val >= 5)
 			{
 				changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.85, 5f);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.9);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 1.85f, 5f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.9f);
 			}
 			else if (val >= 4)
 			{
 				changeAggressionText("aggressive", "ed9230", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.4, (float)2.5);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.7);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 1.4f, 2.5f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.7f);
 			}
 			else if (val >= 3)
 			{
 				changeAggressionText("neutral", "d0ed30", aggressionBox);
 				// Neutral and the defensive levels fall back to the default flat aggression of 0.
 				setAggressionForMatchRecord(player, batsman_or_bowler, 1f);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.5);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.5f);
 			}
 			else if (val >= 2)
 			{
 				changeAggressionText("defensive", "66ed30", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)0.85);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.3);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 0.85f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.3f);
 			}
 			else if (val >= 1)
 			{
 				changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)0.4);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.1);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 0.4f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.1f);
 			}
 
 			// Tracking fires only when the slider value differs from the last one stored for that
@@ -190,37 +190,37 @@ public partial class MatchUIController : ActiveAbilityController
 				// that setAggressionForMatchRecord writes, so a record only matches if it was set
 				// through those values; any other level leaves the slider and engine value
 				// unchanged.
-				if (new_batsman.aggression_level == (float)1.85)
+				if (new_batsman.aggression_level == 1.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 5;
 					changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.9);
-					setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.85, 5f);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.9f);
+					setAggressionForMatchRecord(player, batsman_or_bowler, 1.85f, 5f);
 				}
-				else if (new_batsman.aggression_level == (float)1.4)
+				else if (new_batsman.aggression_level == 1.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 4;
 					changeAggressionText("aggressive", "ed9230", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.7);
-					setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.4, (float)2.5);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.7f);
+					setAggressionForMatchRecord(player, batsman_or_bowler, 1.4f, 2.5f);
 				}
 				else if (new_batsman.aggression_level == 1f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 3;
 					changeAggressionText("neutral", "d0ed30", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.5);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.5f);
 				}
-				else if (new_batsman.aggression_level == (float)0.85)
+				else if (new_batsman.aggression_level == 0.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 2;
 					changeAggressionText("defensive", "66ed30", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.3);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.3f);
 				}
-				else if (new_batsman.aggression_level == (float)0.4)
+				else if (new_batsman.aggression_level == 0.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 1;
 					changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.1);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.1f);
 				}
 			}
 			else
@@ -234,36 +234,36 @@ public partial class MatchUIController : ActiveAbilityController
 						break;
 					}
 				}
-				if (new_bowler.aggression_level == (float)1.85)
+				if (new_bowler.aggression_level == 1.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 5;
 					changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
 					// The bowler has one shared engine value, unlike the two batsman slots.
-					match_client_helper.bowler_aggression = (float)0.9;
+					match_client_helper.bowler_aggression = 0.9f;
 				}
-				else if (new_bowler.aggression_level == (float)1.4)
+				else if (new_bowler.aggression_level == 1.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 4;
 					changeAggressionText("aggressive", "ed9230", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.7;
+					match_client_helper.bowler_aggression = 0.7f;
 				}
 				else if (new_bowler.aggression_level == 1f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 3;
 					changeAggressionText("neutral", "d0ed30", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.5;
+					match_client_helper.bowler_aggression = 0.5f;
 				}
-				else if (new_bowler.aggression_level == (float)0.85)
+				else if (new_bowler.aggression_level == 0.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 2;
 					changeAggressionText("defensive", "66ed30", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.3;
+					match_client_helper.bowler_aggression = 0.3f;
 				}
-				else if (new_bowler.aggression_level == (float)0.4)
+				else if (new_bowler.aggression_level == 0.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 1;
 					changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.1;
+					match_client_helper.bowler_aggression = 0.1f;
 				}
 			}
 		}
