@@ -59,7 +59,7 @@ public partial class MatchUIController : ActiveAbilityController
                 StartCoroutine(play_area.GetComponent<PlayAreaController>().refreshBowler(match_event, match, on_strike_batsman_number));
                 // While the innings goes on, the user picks the next batsman after a wicket, or the
                 // next bowler at the end of an over. Events wait until the pick is made.
-                if (innings.total_balls < MAX_BALLS && innings.total_wickets < 10 && innings.total_runs <= match.first_innings.total_runs)
+                if (innings.total_balls < MAX_BALLS && innings.total_wickets < LocalMatchServer.MAX_WICKETS && innings.total_runs <= match.first_innings.total_runs)
                 {
                     bool user_batting = innings.batting_team_id == GameManager.instance.current_user_data.team_id;
                     Action select_next_player = null;

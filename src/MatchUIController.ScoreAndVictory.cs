@@ -551,7 +551,7 @@ public partial class MatchUIController : ActiveAbilityController
 						});
 						// The winning margin in wickets is 10 minus the wickets lost in the second
 						// innings.
-						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 						break;
 
 					case 2:
@@ -564,7 +564,7 @@ public partial class MatchUIController : ActiveAbilityController
 							firebaseTracker("victory_pop", returnFirebaseParameterVictoryPopup("win", "yes", match_client_helper.ftue_match_step));
 							firework_particles.gameObject.SetActive(true);
 						});
-						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 
 						TutorialData tutorial = new TutorialData();
 						tutorial.message = "Fantastic! We've got <color=#C35323>Scout points</color>" +
@@ -601,7 +601,7 @@ public partial class MatchUIController : ActiveAbilityController
 							}
 							else
 							{
-								victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+								victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 							}
 						}
 						else
@@ -616,7 +616,7 @@ public partial class MatchUIController : ActiveAbilityController
 							// successfully, so the margin is in wickets.
 							if (match_client_helper.match_data.match.first_innings.batting_team_id == GameManager.instance.current_user_data.team_id)
 							{
-								victory_loss_panel.Find("Result").GetComponent<Text>().text = "OPPONENT WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+								victory_loss_panel.Find("Result").GetComponent<Text>().text = "OPPONENT WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 							}
 							else
 							{
