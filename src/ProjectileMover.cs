@@ -11,7 +11,7 @@ public class ProjectileMover : MonoBehaviour
     public GameObject flash;
     #endregion
 
-    #region Monobehavior Callbacks
+    #region MonoBehaviour Callbacks
     void Start()
     {
         if (flash != null)

@@ -8,7 +8,7 @@ public class Rotator : MonoBehaviour
     public float z;
     #endregion
 
-    #region Monobehavior Callbacks
+    #region MonoBehaviour Callbacks
     void OnEnable()
     {
         // Degrees are added about 60 times a second, so y = 1 turns roughly 60° per second.

@@ -6,7 +6,7 @@ public class ToggleName : MonoBehaviour
     public GameObject[] nameEffectText;
     #endregion
 
-    #region Monobehavior Callbacks
+    #region MonoBehaviour Callbacks
     private void Start()
     {
         UpdateNameState();
