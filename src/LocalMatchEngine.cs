@@ -43,7 +43,7 @@ public class LocalMatchEngine : MonoBehaviour
     bool user_needs_to_lose = false;
     bool is_card_active = false;
     List<MatchCard> match_cards;
-    int val;
+    int ball_result;
 
     /*
     * This function takes the arguments and returns the runs scored in a specefic condition
@@ -79,7 +79,7 @@ public class LocalMatchEngine : MonoBehaviour
         this.user_needs_to_lose = user_needs_to_lose;
         calculatePressure();
 
-        return val;
+        return ball_result;
     }
 
     public void calculatePressure()
@@ -326,7 +326,7 @@ public class LocalMatchEngine : MonoBehaviour
         applySkillLevelBoost(bowler,total_bowling_boost,returnStyleOfBatOrBall(batsman,false));
         // The over number is the ball number divided by 6 using whole-number division. Example:
         // ball 13 is over 2.
-        val = (getRunsForCurrentBall(ball_number/6));
+        ball_result = (getRunsForCurrentBall(ball_number/6));
         applySkillLevelBoost(batsman,-100f * total_batting_boost / (100 + total_batting_boost),returnStyleOfBatOrBall(bowler,true));
         applySkillLevelBoost(bowler,-100f * total_bowling_boost / (100 + total_bowling_boost),returnStyleOfBatOrBall(batsman,false));
         applySkillLevelBoost(batsman,-100f * batting_pressure_boost / (100 + batting_pressure_boost),returnStyleOfBatOrBall(bowler,true));
