@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Firebase;
 using Firebase.Auth;
+using Firebase.Extensions;
 
 public class CreateTeamController : BaseController
 {
@@ -323,9 +324,8 @@ public class CreateTeamController : BaseController
         transform.Find("Next").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("Next").GetComponent<Button>().onClick.AddListener(delegate
         {
-            team_name = transform.Find("TeamName/Text").GetComponent<Text>().text;
-            // The text read is the visible label, so the placeholder wording counts as empty;
-            // names of one to three characters are also refused.
+            team_name = transform.Find("TeamName").GetComponent<InputField>().text;
+            // The placeholder wording is refused, and so are names of one to three characters.
             if (team_name == "Enter Your Name" || team_name.Length <= 3)
             {
                 GameManager.instance.showToast("Enter a valid team name");
@@ -420,7 +420,7 @@ public class CreateTeamController : BaseController
         FirebaseAuth auth = FirebaseAuth.DefaultInstance;
         // This local auth hides the field, but both read DefaultInstance; sendTokenToServer later
         // uses the field's CurrentUser, which needs InitializeFirebase to have run.
-        auth.SignInAnonymouslyAsync().ContinueWith(HandleSignInWithUser);
+        auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(HandleSignInWithUser);
 
     }
 
@@ -428,8 +428,6 @@ public class CreateTeamController : BaseController
     // Called when a sign-in without fetching profile data completes.
     void HandleSignInWithUser(Task<FirebaseUser> task)
     {
-        // A failed or canceled sign-in returns here without stopping the loader started by the
-        // Next button.
         if (LogTaskCompletion(task, "Sign-in"))
         {
             FirebaseUser user = task.Result;
@@ -456,12 +454,14 @@ public class CreateTeamController : BaseController
             firebaseTracker("signup", "play_service_cancel");
 
             DebugLog(operation + " canceled.");
+            GameManager.instance.stopLoader();
         }
         else if (task.IsFaulted)
         {
             firebaseTracker("signup", "play_service_fault");
 
             DebugLog(operation + " encounted an error.");
+            GameManager.instance.stopLoader();
             foreach (Exception exception in task.Exception.Flatten().InnerExceptions)
             {
                 string authErrorCode = "";
@@ -488,7 +488,7 @@ public class CreateTeamController : BaseController
     {
         // Forces a token refresh so the server gets a fresh ID token; the coroutine yields once
         // and does not wait for the task.
-        auth.CurrentUser.TokenAsync(true).ContinueWith(
+        auth.CurrentUser.TokenAsync(true).ContinueWithOnMainThread(
           task =>
           {
               if (task.IsCanceled)

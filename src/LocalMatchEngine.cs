@@ -33,6 +33,8 @@ public class LocalMatchEngine : MonoBehaviour
     float bowling_card_boost;
     float total_batting_boost;
     float total_bowling_boost;
+    float batting_pressure_boost;
+    float bowling_pressure_boost;
     float prob_w;
     float prob_4_6;
     float aggression;
@@ -41,7 +43,7 @@ public class LocalMatchEngine : MonoBehaviour
     bool user_needs_to_lose = false;
     bool is_card_active = false;
     List<MatchCard> match_cards;
-    int val;
+    int ball_result;
 
     /*
     * This function takes the arguments and returns the runs scored in a specefic condition
@@ -77,11 +79,13 @@ public class LocalMatchEngine : MonoBehaviour
         this.user_needs_to_lose = user_needs_to_lose;
         calculatePressure();
 
-        return val;
+        return ball_result;
     }
 
-    public void calculatePressure()    //done
+    public void calculatePressure()
     {
+        batting_pressure_boost = 0f;
+        bowling_pressure_boost = 0f;
         if(!is_first_innings)
         {
             // In a chase, pressure is the current run rate minus the required rate. Negative means
@@ -94,6 +98,7 @@ public class LocalMatchEngine : MonoBehaviour
                 // 5 percent.
                 if(batsman.player_abilities.batting.pressure_threshold < Mathf.Floor(current_match_pressure))  //curr - req
                 {   
+                    batting_pressure_boost = PRESSURE_DEBUFF;
                     applySkillLevelBoost(batsman,PRESSURE_DEBUFF,returnStyleOfBatOrBall(bowler,true));
                 }
             }
@@ -103,6 +108,7 @@ public class LocalMatchEngine : MonoBehaviour
                 // batsman's handedness.
                 if(bowler.player_abilities.bowling.pressure_threshold < Mathf.Floor(current_match_pressure))  //curr - req
                 {   
+                    bowling_pressure_boost = PRESSURE_DEBUFF;
                     applySkillLevelBoost(bowler,PRESSURE_DEBUFF,returnStyleOfBatOrBall(batsman,false));
                 }
             }
@@ -134,7 +140,7 @@ public class LocalMatchEngine : MonoBehaviour
         setTraitBoosts();
     }
 
-    public void setTraitBoosts()   //done for bowler and batsman
+    public void setTraitBoosts()
     {
         batting_trait_boost = getBattingTraitValue();
         bowling_trait_boost = getBowlingTraitValue();
@@ -233,10 +239,14 @@ public class LocalMatchEngine : MonoBehaviour
         return bowlingBoostvalue;
     }
 
-    public void rpsBoost()   //done
+    public void rpsBoost()
     {
         // Persona match-ups count only when both players are STAR. Each persona beats exactly one
         // other, in a cycle of four, so at most one of the two checks below can pass.
+        batsman_rps_boost = 0f;
+        bowling_rps_boost = 0f;
+        batting_card_boost = 0f;
+        bowling_card_boost = 0f;
         if(batsman.type == "STAR" && bowler.type == "STAR")
         {
             if(checkForRPSBoost(batsman, bowler))   //bat - rps boost 10%       ball - rps boost -5%
@@ -306,7 +316,7 @@ public class LocalMatchEngine : MonoBehaviour
         accumulateAllBoosts();
     }
 
-    private void accumulateAllBoosts()  //done (bat - 2 bowl - 1)
+    private void accumulateAllBoosts()
     {
         // All boosts are added as percentages before being applied, so they combine additively
         // rather than one after another.
@@ -316,7 +326,11 @@ public class LocalMatchEngine : MonoBehaviour
         applySkillLevelBoost(bowler,total_bowling_boost,returnStyleOfBatOrBall(batsman,false));
         // The over number is the ball number divided by 6 using whole-number division. Example:
         // ball 13 is over 2.
-        val = (getRunsForCurrentBall(ball_number/6));
+        ball_result = (getRunsForCurrentBall(ball_number/6));
+        applySkillLevelBoost(batsman,-100f * total_batting_boost / (100 + total_batting_boost),returnStyleOfBatOrBall(bowler,true));
+        applySkillLevelBoost(bowler,-100f * total_bowling_boost / (100 + total_bowling_boost),returnStyleOfBatOrBall(batsman,false));
+        applySkillLevelBoost(batsman,-100f * batting_pressure_boost / (100 + batting_pressure_boost),returnStyleOfBatOrBall(bowler,true));
+        applySkillLevelBoost(bowler,-100f * bowling_pressure_boost / (100 + bowling_pressure_boost),returnStyleOfBatOrBall(batsman,false));
     }
     public int getRunsForCurrentBall(int current_over )
     {
@@ -415,11 +429,11 @@ public class LocalMatchEngine : MonoBehaviour
             // 45 percent to the third band, 15 to the fourth, 3 to the fifth, and the remaining 37
             // to the second. Example: prob_w 800 and prob_4_6 1600 leave 7600, split 3420, 1140
             // and 228, with 2812 left over.
-            float nums = 10000 - (prob_w + prob_4_6);
-            float zero_run_chance = (45 * nums) / 100;
-            float single_run_chance = (15 * nums) / 100;  
-            float double_run_chance = (3 * nums) / 100;
-            float wicket_chance = nums - (zero_run_chance + single_run_chance + double_run_chance);
+            float remaining_chance = 10000 - (prob_w + prob_4_6);
+            float one_run_chance = (45 * remaining_chance) / 100;
+            float two_run_chance = (15 * remaining_chance) / 100;  
+            float three_run_chance = (3 * remaining_chance) / 100;
+            float dot_ball_chance = remaining_chance - (one_run_chance + two_run_chance + three_run_chance);
 
             // The draw covers 0 to 10000 inclusive, so its range is one wider than the bands.
             float select_value = (float)rr.Next(0,10001);    //randomize
@@ -435,23 +449,23 @@ public class LocalMatchEngine : MonoBehaviour
                 // not as seven runs.
                 run_selected = 7;    //wicket
             }
-            else if(select_value < prob_w + wicket_chance)
+            else if(select_value < prob_w + dot_ball_chance)
             {
                 run_selected = 0;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance)
             {
                 run_selected = 1;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance)
             {
                 run_selected = 2;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance + double_run_chance)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance + three_run_chance)
             {
                 run_selected = 3;
             }
-            else if(select_value < prob_w + wicket_chance + zero_run_chance + single_run_chance + double_run_chance + prob_4_6)
+            else if(select_value < prob_w + dot_ball_chance + one_run_chance + two_run_chance + three_run_chance + prob_4_6)
             {
                 // Next(0,101) returns 0 to 100, and 66 of those 101 values are at or below 65, so
                 // about 65 percent of boundaries are fours.
@@ -1069,8 +1083,8 @@ public class LocalMatchEngine : MonoBehaviour
     {
         if(boost_value != 0)
         {
-            // Any classification other than BATSMAN is treated as a bowler.
-            if(player.classification == "BATSMAN")
+            // A boost against a bowling style changes batting values; one against a batting hand changes bowling values.
+            if(against != "LHB" && against != "RHB")
             {
                 if( against == "SEAM")
                 {

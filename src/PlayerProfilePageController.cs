@@ -529,6 +529,7 @@ public class PlayerProfilePageController : BaseController
                     StartCoroutine(fillSkillBar(bottom_panel.Find("Right/Bar/Fill"), (float)player_profile_page_data.player.current_training_progress / (float)player_profile_page_data.higher_abilities[0].req_points, (((float)card_data.points - (float)(player_profile_page_data.higher_abilities[0].req_points - player_profile_page_data.player.current_training_progress))) / (float)player_profile_page_data.higher_abilities[1].req_points, () => {
 
                         StartCoroutine(playerAnimation(card_data._id));
+                        StartCoroutine(trainPlayer(card_data._id));
                     
                     
                         Transform ability = Instantiate(AbilityAnimationText);
@@ -1052,9 +1053,12 @@ public class PlayerProfilePageController : BaseController
             count += 1;
         }
         // After the loop, count is one past the last card, so count-1 is the last filled slot,
-        // whose Forward arrow is hidden. With no required cards this looks for "Card0".
+        // whose Forward arrow is hidden. With no required cards there is no slot to hide.
         card_name = "Card"+(count-1);
-        card_container.Find(card_name + "/Forward").gameObject.SetActive(false);
+        if (count > 1)
+        {
+            card_container.Find(card_name + "/Forward").gameObject.SetActive(false);
+        }
 
         choke_card_popup.Find("Close").GetComponent<Button>().onClick.RemoveAllListeners();
         choke_card_popup.Find("Close").GetComponent<Button>().onClick.AddListener(() =>

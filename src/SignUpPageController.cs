@@ -12,6 +12,7 @@ using Firebase.Analytics;
 using System;
 using System.Threading.Tasks;
 using Firebase.Auth;
+using Firebase.Extensions;
 
 using System.IO;
 using Facebook.Unity;
@@ -142,11 +143,13 @@ public class SignUpPageController : BaseController
         {
             addTracker("SIGNUP", "GOOGLE_PLAY_SERVICES", "CANCELLED");
             DebugLog(operation + " canceled.");
+            OnBoardingController.instance.stopLoader();
         }
         else if (task.IsFaulted)
         {
             addTracker("SIGNUP", "GOOGLE_PLAY_SERVICES", "FAULTED");
             DebugLog(operation + " encounted an error.");
+            OnBoardingController.instance.stopLoader();
             // Each inner exception is shown to the player as a separate toast.
             foreach (Exception exception in task.Exception.Flatten().InnerExceptions)
             {
@@ -299,9 +302,9 @@ public class SignUpPageController : BaseController
         register_panel.Find("RegisterUser").GetComponent<Button>().onClick.RemoveAllListeners();
         register_panel.Find("RegisterUser").GetComponent<Button>().onClick.AddListener(() => {
             OnBoardingController.instance.startLoader();
-            email = email_input_field.Find("Text").GetComponent<Text>().text;
-          password = password_input_field.Find("Text").GetComponent<Text>().text;
-          user_name = user_input_field.Find("Text").GetComponent<Text>().text;
+            email = email_input_field.GetComponent<InputField>().text;
+          password = password_input_field.GetComponent<InputField>().text;
+          user_name = user_input_field.GetComponent<InputField>().text;
           CreateUserWithEmailAsync();
         });
 
@@ -370,7 +373,7 @@ public class SignUpPageController : BaseController
 
     void anonymusSignup() 
     {
-        Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(HandleSignInWithUser);
+        Firebase.Auth.FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWithOnMainThread(HandleSignInWithUser);
     }
 
     public IEnumerator googlePlaySignInProceed(bool success)
@@ -426,7 +429,7 @@ public class SignUpPageController : BaseController
         transform.Find("PhoneNumberAuthentication/EnterNumber").GetComponent<Button>().onClick.AddListener(() => {
             // The typed digits always get a fixed +91 prefix, so the field should hold the number
             // without its country code.
-            phoneNumber = "+91"+phone_number_input_field.Find("Text").GetComponent<Text>().text;
+            phoneNumber = "+91"+phone_number_input_field.GetComponent<InputField>().text;
             VerifyPhoneNumber();
         });
 
@@ -435,7 +438,7 @@ public class SignUpPageController : BaseController
         transform.Find("PhoneNumberAuthentication/EnterOtp").GetComponent<Button>().onClick.AddListener(() => {
             // Uses the verification id stored by codeSent, so the OTP can only be checked after a
             // code has been sent.
-            receivedCode = otp_input_field.Find("Text").GetComponent<Text>().text;
+            receivedCode = otp_input_field.GetComponent<InputField>().text;
             VerifyReceivedPhoneCode();
         });
 
@@ -462,11 +465,11 @@ public class SignUpPageController : BaseController
         credential = PhoneAuthProvider.GetInstance(auth).GetCredential(phoneAuthVerificationId, receivedCode);
         if (signInAndFetchProfile)
         {
-            auth.SignInAndRetrieveDataWithCredentialAsync(credential).ContinueWith(HandleSignInWithSignInResult);
+            auth.SignInAndRetrieveDataWithCredentialAsync(credential).ContinueWithOnMainThread(HandleSignInWithSignInResult);
         }
         else
         {
-            auth.SignInWithCredentialAsync(credential).ContinueWith(HandleSignInWithUser);
+            auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(HandleSignInWithUser);
         }
     }
 
@@ -482,11 +485,11 @@ public class SignUpPageController : BaseController
 
                 if (signInAndFetchProfile)
                 {
-                    auth.SignInAndRetrieveDataWithCredentialAsync(cred).ContinueWith(HandleSignInWithSignInResult);
+                    auth.SignInAndRetrieveDataWithCredentialAsync(cred).ContinueWithOnMainThread(HandleSignInWithSignInResult);
                 }
                 else
                 {
-                    auth.SignInWithCredentialAsync(cred).ContinueWith(HandleSignInWithUser);
+                    auth.SignInWithCredentialAsync(cred).ContinueWithOnMainThread(HandleSignInWithUser);
                 }
             },
             verificationFailed: (error) =>
@@ -541,7 +544,7 @@ public class SignUpPageController : BaseController
     IEnumerator sendTokenToServer()
     {
         // Forces a token refresh so the server receives a fresh ID token.
-        auth.CurrentUser.TokenAsync(true).ContinueWith(task => {
+        auth.CurrentUser.TokenAsync(true).ContinueWithOnMainThread(task => {
             if (task.IsCanceled) {
                 addTracker("SIGNUP", "SERVER_TOKEN", "CANCELLED");
                 OnBoardingController.instance.stopLoader();  
@@ -636,7 +639,7 @@ public class SignUpPageController : BaseController
         Transform team_name_input_field = transform.Find("CreateTeamPage/TeamName");
         transform.Find("CreateTeamPage/Next").GetComponent<Button>().onClick.RemoveAllListeners();
         transform.Find("CreateTeamPage/Next").GetComponent<Button>().onClick.AddListener(() => {
-            team_name = team_name_input_field.Find("Text").GetComponent<Text>().text;
+            team_name = team_name_input_field.GetComponent<InputField>().text;
 
             // Requires at least four characters: "Abc" is rejected and "Lions" is accepted.
             if (team_name.Length > 3) {
@@ -711,7 +714,7 @@ public class SignUpPageController : BaseController
         // On success the new user's ID token goes to the server like any other sign-in. The
         // returned task still holds the creation result.
         return auth.CreateUserWithEmailAndPasswordAsync(email, password)
-              .ContinueWith((task) => {
+              .ContinueWithOnMainThread((task) => {
                   if (LogTaskCompletion(task, "User Creation")) {
                       StartCoroutine(sendTokenToServer());
                   }
@@ -723,7 +726,7 @@ public class SignUpPageController : BaseController
     {
         // Uses the default auth instance, the same one sendTokenToServer reads CurrentUser from.
         Firebase.Auth.FirebaseAuth.DefaultInstance.SignInWithCredentialAsync(firebaseResult)
-          .ContinueWith((task) => {
+          .ContinueWithOnMainThread((task) => {
             if (LogTaskCompletion(task, "User Creation")) {
                   if (email == "") {
                       email = task.Result.Email;

@@ -85,7 +85,7 @@ public class ChatTests
                 page.gameObject.SetActive(false);
                 page.gameObject.AddComponent<ChatController>();
                 Scenes.add<Button>(page, "Send");
-                Text input = Scenes.add<Text>(page, "InputField/Text");
+                InputField input = Scenes.add<InputField>(page, "InputField");
                 for (int i = 0; i < 4; i++)
                 {
                     Transform bubble = Scenes.node(page, "ChatBubbleContainer/ViewPort/Content/Bubble" + i);
@@ -111,6 +111,16 @@ public class ChatTests
                 room.WebSocketServices["/mumbai"].Sessions.Broadcast("{\"_id\":\"m9\",\"user\":{\"id\":\"u2\"},\"message\":{\"value\":\"Good luck\"}}");
                 Assert.True(runUntil(() => bubbles(page).Length == 4));
                 Assert.Equal(new[] { "own:Morning all", "other:Ready for the derby?", "own:Toss at six", "other:Good luck" }, bubbles(page));
+                // Hidden and shown again, the page keeps its one socket and draws the history once.
+                page.gameObject.SetActive(false);
+                page.gameObject.SetActive(true);
+                Assert.True(runUntil(() => bubbles(page).Last() == "other:Ready for the derby?"));
+                room.WebSocketServices["/mumbai"].Sessions.Broadcast("{\"_id\":\"m10\",\"user\":{\"id\":\"u2\"},\"message\":{\"value\":\"Full house\"}}");
+                Assert.True(runUntil(() => bubbles(page).Last() == "other:Full house"));
+                foreach (string text in new[] { "own:Morning all", "other:Ready for the derby?", "other:Full house" })
+                {
+                    Assert.Single(bubbles(page), text);
+                }
             }
         }
         finally

@@ -119,33 +119,33 @@ public partial class MatchUIController : ActiveAbilityController
 			if (val >= 5)
 			{
 				changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.85, 5f);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.9);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 1.85f, 5f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.9f);
 			}
 			else if (val >= 4)
 			{
 				changeAggressionText("aggressive", "ed9230", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.4, (float)2.5);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.7);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 1.4f, 2.5f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.7f);
 			}
 			else if (val >= 3)
 			{
 				changeAggressionText("neutral", "d0ed30", aggressionBox);
 				// Neutral and the defensive levels fall back to the default flat aggression of 0.
 				setAggressionForMatchRecord(player, batsman_or_bowler, 1f);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.5);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.5f);
 			}
 			else if (val >= 2)
 			{
 				changeAggressionText("defensive", "66ed30", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)0.85);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.3);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 0.85f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.3f);
 			}
 			else if (val >= 1)
 			{
 				changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-				setAggressionForMatchRecord(player, batsman_or_bowler, (float)0.4);
-				setAggressionValueOfBatsmanForMatchEngine(player_number, (float)0.1);
+				setAggressionForMatchRecord(player, batsman_or_bowler, 0.4f);
+				setAggressionValueOfBatsmanForMatchEngine(player_number, 0.1f);
 			}
 
 			// Tracking fires only when the slider value differs from the last one stored for that
@@ -190,37 +190,37 @@ public partial class MatchUIController : ActiveAbilityController
 				// that setAggressionForMatchRecord writes, so a record only matches if it was set
 				// through those values; any other level leaves the slider and engine value
 				// unchanged.
-				if (new_batsman.aggression_level == (float)1.85)
+				if (new_batsman.aggression_level == 1.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 5;
 					changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.9);
-					setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.85, 5f);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.9f);
+					setAggressionForMatchRecord(player, batsman_or_bowler, 1.85f, 5f);
 				}
-				else if (new_batsman.aggression_level == (float)1.4)
+				else if (new_batsman.aggression_level == 1.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 4;
 					changeAggressionText("aggressive", "ed9230", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.7);
-					setAggressionForMatchRecord(player, batsman_or_bowler, (float)1.4, (float)2.5);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.7f);
+					setAggressionForMatchRecord(player, batsman_or_bowler, 1.4f, 2.5f);
 				}
 				else if (new_batsman.aggression_level == 1f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 3;
 					changeAggressionText("neutral", "d0ed30", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.5);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.5f);
 				}
-				else if (new_batsman.aggression_level == (float)0.85)
+				else if (new_batsman.aggression_level == 0.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 2;
 					changeAggressionText("defensive", "66ed30", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.3);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.3f);
 				}
-				else if (new_batsman.aggression_level == (float)0.4)
+				else if (new_batsman.aggression_level == 0.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 1;
 					changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-					setAggressionValueOfBatsmanForMatchEngine(player_number_, (float)0.1);
+					setAggressionValueOfBatsmanForMatchEngine(player_number_, 0.1f);
 				}
 			}
 			else
@@ -234,36 +234,36 @@ public partial class MatchUIController : ActiveAbilityController
 						break;
 					}
 				}
-				if (new_bowler.aggression_level == (float)1.85)
+				if (new_bowler.aggression_level == 1.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 5;
 					changeAggressionText("ultra aggressive", "ed6130", aggressionBox);
 					// The bowler has one shared engine value, unlike the two batsman slots.
-					match_client_helper.bowler_aggression = (float)0.9;
+					match_client_helper.bowler_aggression = 0.9f;
 				}
-				else if (new_bowler.aggression_level == (float)1.4)
+				else if (new_bowler.aggression_level == 1.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 4;
 					changeAggressionText("aggressive", "ed9230", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.7;
+					match_client_helper.bowler_aggression = 0.7f;
 				}
 				else if (new_bowler.aggression_level == 1f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 3;
 					changeAggressionText("neutral", "d0ed30", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.5;
+					match_client_helper.bowler_aggression = 0.5f;
 				}
-				else if (new_bowler.aggression_level == (float)0.85)
+				else if (new_bowler.aggression_level == 0.85f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 2;
 					changeAggressionText("defensive", "66ed30", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.3;
+					match_client_helper.bowler_aggression = 0.3f;
 				}
-				else if (new_bowler.aggression_level == (float)0.4)
+				else if (new_bowler.aggression_level == 0.4f)
 				{
 					aggressionBox.GetComponent<Slider>().value = 1;
 					changeAggressionText("ultra defensive", "30ed8d", aggressionBox);
-					match_client_helper.bowler_aggression = (float)0.1;
+					match_client_helper.bowler_aggression = 0.1f;
 				}
 			}
 		}
@@ -440,7 +440,7 @@ public partial class MatchUIController : ActiveAbilityController
 				if (runs == 4)
 				{
 					overs.Find("Ball" + (balls % 6) + "/Fill").gameObject.SetActive(true);
-					setBallScoreAndColor((balls % 6).ToString(), runs.ToString(), "0077fc", "white");
+					setBallScoreAndColor((balls % 6).ToString(), runs.ToString(), "0077fc", "FFFFFF");
 				}
 				else if (runs == 6)
 				{
@@ -455,7 +455,7 @@ public partial class MatchUIController : ActiveAbilityController
 			else
 			{
 				overs.Find("Ball" + (balls % 6) + "/Fill").gameObject.SetActive(true);
-				setBallScoreAndColor((balls % 6).ToString(), "W", "FF0000", "white");
+				setBallScoreAndColor((balls % 6).ToString(), "W", "FF0000", "FFFFFF");
 			}
 			// The two flags tell the header whether this was a mid-over ball or the ball that
 			// closed the over.
@@ -480,7 +480,7 @@ public partial class MatchUIController : ActiveAbilityController
 				if (runs == 4)
 				{
 					overs.Find("Ball6/Fill").gameObject.SetActive(true);
-					setBallScoreAndColor("6", runs.ToString(), "0077fc", "white");
+					setBallScoreAndColor("6", runs.ToString(), "0077fc", "FFFFFF");
 				}
 				else if (runs == 6)
 				{
@@ -495,7 +495,7 @@ public partial class MatchUIController : ActiveAbilityController
 			else
 			{
 				overs.Find("Ball6/Fill").gameObject.SetActive(true);
-				setBallScoreAndColor("6", "W", "FF0000", "white");
+				setBallScoreAndColor("6", "W", "FF0000", "FFFFFF");
 			}
 			updateHeaderAndPlayerCards(match, false, true);
 		}
@@ -551,7 +551,7 @@ public partial class MatchUIController : ActiveAbilityController
 						});
 						// The winning margin in wickets is 10 minus the wickets lost in the second
 						// innings.
-						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 						break;
 
 					case 2:
@@ -564,7 +564,7 @@ public partial class MatchUIController : ActiveAbilityController
 							firebaseTracker("victory_pop", returnFirebaseParameterVictoryPopup("win", "yes", match_client_helper.ftue_match_step));
 							firework_particles.gameObject.SetActive(true);
 						});
-						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+						victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 
 						TutorialData tutorial = new TutorialData();
 						tutorial.message = "Fantastic! We've got <color=#C35323>Scout points</color>" +
@@ -601,7 +601,7 @@ public partial class MatchUIController : ActiveAbilityController
 							}
 							else
 							{
-								victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+								victory_loss_panel.Find("Result").GetComponent<Text>().text = "<color=#C35323>CONGRATULATIONS!</color>\nYOU WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 							}
 						}
 						else
@@ -616,7 +616,7 @@ public partial class MatchUIController : ActiveAbilityController
 							// successfully, so the margin is in wickets.
 							if (match_client_helper.match_data.match.first_innings.batting_team_id == GameManager.instance.current_user_data.team_id)
 							{
-								victory_loss_panel.Find("Result").GetComponent<Text>().text = "OPPONENT WON BY " + (10 - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
+								victory_loss_panel.Find("Result").GetComponent<Text>().text = "OPPONENT WON BY " + (LocalMatchServer.MAX_WICKETS - match_client_helper.match_data.match.second_innings.total_wickets) + " WICKETS";
 							}
 							else
 							{
@@ -657,7 +657,7 @@ public partial class MatchUIController : ActiveAbilityController
 			}
 			else
 			{
-				hideMatchPanel(false);
+				showMatchPanel(false);
 				match_background.Stop();
 				victory_loss_panel.gameObject.SetActive(false);
 				switch (match_client_helper.ftue_match_step)
@@ -694,7 +694,7 @@ public partial class MatchUIController : ActiveAbilityController
 			}
 			else
 			{
-				hideMatchPanel(false);
+				showMatchPanel(false);
 				match_background.Stop();
 				victory_loss_panel.gameObject.SetActive(false);
 				switch (match_client_helper.ftue_match_step)
