@@ -13,16 +13,12 @@ public class UILandscapeHelper : BaseController {
 	private bool oldSizeSet = false;
 
 	void Start () {
-		if(resizeWhat.Count > 1 && !this.oldSizeSet)
-		{
-			this.oldSize = resizeWhat[0].localScale.x;
-			this.oldSizeSet = true;
-		}
 		this.resize();
 	}
 
 	void OnEnable()
 	{
+		// OnEnable runs before Start, so the original scale is recorded here, once.
 		if(resizeWhat.Count > 1 && !this.oldSizeSet)
 		{
 			this.oldSize = resizeWhat[0].localScale.x;
