@@ -1,6 +1,7 @@
 using Firebase;
 using Firebase.Auth;
 using Firebase.Analytics;
+using Firebase.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
@@ -170,7 +171,7 @@ public class BackGroundTasks : BaseController
     }
 
     void anonymusSignup(){
-      FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(HandleSignInWithUser);
+      FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWithOnMainThread(HandleSignInWithUser);
     }
 
     void HandleSignInWithUser(Task<FirebaseUser> task)
@@ -228,7 +229,7 @@ public class BackGroundTasks : BaseController
     IEnumerator sendTokenToServer(){
       // Forces a fresh token, then caches it under the same key doFirebaseTask checks, so later
       // calls skip sign-in.
-      auth.CurrentUser.TokenAsync(true).ContinueWith(task => {
+      auth.CurrentUser.TokenAsync(true).ContinueWithOnMainThread(task => {
       if (task.IsCanceled)
         {
             GameManager.instance.stopLoader();

@@ -510,8 +510,7 @@ public class CreateTeamController : BaseController
               }
 
               string idToken = task.Result;
-              // StartCoroutine is called from the continuation, which may not be on the main
-              // thread.
+              // The continuation runs on the main thread, so StartCoroutine is safe here.
               StartCoroutine(registerUser(idToken));
           });
         yield return null;
