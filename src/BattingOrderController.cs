@@ -303,8 +303,8 @@ public class BattingOrderController : BaseController
 
   /// <summary>
   /// Stars below star_number are shown, those below potential_star are shown faded, and the rest
-  /// are hidden. For example, 2 and 4 give two shown, two faded and the rest hidden. Shown stars do
-  /// not have their colour reset here.
+  /// are hidden. For example, 2 and 4 give two shown, two faded and the rest hidden. Shown stars get
+  /// their full colour back.
   /// </summary>
   void renderStars(Transform star_panel, int star_number, int potential_star)
   {
@@ -313,6 +313,7 @@ public class BattingOrderController : BaseController
     {
       if(star_index < star_number)
       {
+        star_panel.GetChild(star_index).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF");
         star_panel.GetChild(star_index).gameObject.SetActive(true);
       }
       else if(star_index < potential_star)

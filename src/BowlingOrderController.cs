@@ -228,10 +228,9 @@ public class BowlingOrderController : BaseController
         var i = 0;
         foreach (Transform child in star_panel) {
             if(i<star_number){
+                star_panel.GetChild(i).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF");
                 star_panel.GetChild(i).gameObject.SetActive(true);
             }else if(i<potential_star){
-                // Faded stars are coloured but earned stars keep their existing colour, so a star
-                // faded once stays faded on a later render.
                 star_panel.GetChild(i).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF65");
                 star_panel.GetChild(i).gameObject.SetActive(true);
             }else{

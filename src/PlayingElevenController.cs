@@ -499,12 +499,11 @@ public class PlayingElevenController : BaseController
         {
             if( index < star_number )
             {
+                star_panel.GetChild(index).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF");
                 star_panel.GetChild(index).gameObject.SetActive(true);
             }
             else if (index < potential_star)
             {
-                // Earned stars never get their color reset here, so a slot once faded stays faded
-                // on later renders.
                 star_panel.GetChild(index).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF65");
                 star_panel.GetChild(index).gameObject.SetActive(true);
             }

@@ -568,8 +568,7 @@ public class StarPlayerCardController : BaseController
         {
             if (count < star_number)
             {
-                // Earned stars keep whatever colour a previous render left, including the faded
-                // tint.
+                star_panel.GetChild(count).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF");
                 star_panel.GetChild(count).gameObject.SetActive(true);
             }
             else if (count < potential_star)

@@ -318,6 +318,7 @@ public class TrainingCenterController : BaseController {
         {
             if (star_index < star_number)
             {
+                star_panel.GetChild(star_index).GetComponent<Image>().color = GameManager.instance.hexToColor("#FFFFFF");
                 star_panel.GetChild(star_index).gameObject.SetActive(true);
             }
             else if (star_index < potential_star)

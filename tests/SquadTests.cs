@@ -10,8 +10,8 @@ using Xunit;
 public class SquadTests
 {
     const string PLAYERS = "{\"players_data\":["
-        + "{\"id\":\"s1\",\"name\":\"Virat Kohli\",\"type\":\"STAR\",\"classification\":\"BATSMAN\",\"batting_style\":\"RHB\",\"strength\":88},"
-        + "{\"id\":\"s2\",\"name\":\"Jasprit Bumrah\",\"type\":\"STAR\",\"classification\":\"BOWLER\",\"bowling_style\":\"Fast\",\"strength\":91},"
+        + "{\"id\":\"s1\",\"name\":\"Virat Kohli\",\"type\":\"STAR\",\"classification\":\"BATSMAN\",\"batting_style\":\"RHB\",\"strength\":88,\"current_star\":3,\"star\":3},"
+        + "{\"id\":\"s2\",\"name\":\"Jasprit Bumrah\",\"type\":\"STAR\",\"classification\":\"BOWLER\",\"bowling_style\":\"Fast\",\"strength\":91,\"current_star\":1,\"star\":3},"
         + "{\"id\":\"l1\",\"name\":\"Ravi Teja\",\"type\":\"LOCAL\",\"classification\":\"BATSMAN\",\"batting_style\":\"LHB\",\"strength\":40},"
         + "{\"id\":\"l2\",\"name\":\"Amit Rao\",\"type\":\"LOCAL\",\"classification\":\"BOWLER\",\"bowling_style\":\"Spin\",\"strength\":35}],"
         + "\"locked_star_players_data\":[]}";
@@ -70,7 +70,10 @@ public class SquadTests
         card.Find("InnerPanel/PlayerImageMask/PlayerImage").gameObject.AddComponent<Animator>();
         Scenes.node(card, "Type/Icon");
         Scenes.add<Image>(card, "InnerPanel/PlayerImageMask2/StarBg");
-        Scenes.node(card, "InnerPanel/StarPanel");
+        for (int i = 1; i <= 3; i++)
+        {
+            Scenes.add<Image>(card, "InnerPanel/StarPanel/Star" + i);
+        }
         Scenes.node(card, "InnerPanel/StarBarMask/StarBar");
         return card;
     }
@@ -175,6 +178,12 @@ public class SquadTests
             Assert.Equal("91", CityPageTests.text(stars.GetChild(0), "Ability"));
             Assert.Equal("FAST", CityPageTests.text(stars.GetChild(0), "Style/Text"));
             Assert.Equal("VIRAT KOHLI", CityPageTests.text(stars.GetChild(1), "Name"));
+            // Kohli's card is copied from Bumrah's, whose last two stars are faded: his three are earned.
+            Assert.Equal(0.4f, stars.GetChild(0).Find("InnerPanel/StarPanel/Star2").GetComponent<Image>().color.a, 2);
+            foreach (Transform star in stars.GetChild(1).Find("InnerPanel/StarPanel"))
+            {
+                Assert.Equal(1f, star.GetComponent<Image>().color.a);
+            }
             Transform locals = page.Find("Body/ViewPort/Content/Locals");
             Assert.Equal("Ravi Teja", CityPageTests.text(locals.GetChild(0), "Name"));
             Assert.Equal("40", CityPageTests.text(locals.GetChild(0), "Ability"));
