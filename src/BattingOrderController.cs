@@ -102,7 +102,7 @@ public class BattingOrderController : BaseController
       player_panel.Find("StarPlayerCard").GetComponent<StarPlayerCardController>().is_in_batting_order = true;
       player_panel.Find("StarPlayerCard").GetComponent<StarPlayerCardController>().renderStarPlayerBattingOrderStrip(player);
       player_panel.Find("StarPlayerCard").GetComponent<StarPlayerCardController>().onRowClickListener = (player_id) => {
-        onPlayerSelectDeselect(player_panel, player_id, 1);
+        onPlayerSelectDeselect(player_panel, player_id, 0);
       };
       player_panel.Find("StarPlayerCard/Info").GetComponent<Button>().onClick.AddListener(()=>{
         renderSelectedPlayer(player);
@@ -114,7 +114,7 @@ public class BattingOrderController : BaseController
       player_panel.Find("LocalPlayerCard").gameObject.SetActive(true);
       player_panel.Find("LocalPlayerCard").GetComponent<LocalPlayerCardController>().renderLocalPlayerBattingOrderStrip(player);
       player_panel.Find("LocalPlayerCard").GetComponent<LocalPlayerCardController>().onRowClickListener = (player_id) => {
-        onPlayerSelectDeselect(player_panel, player_id, 0);
+        onPlayerSelectDeselect(player_panel, player_id, 1);
       };
 
       player_panel.Find("LocalPlayerCard/Info").GetComponent<Button>().onClick.AddListener(()=>{
