@@ -688,24 +688,20 @@ public class FTUESimulationScript : BaseController
             score_manager.switchStrike(score_manager.on_strike_batting_record, score_manager.off_strike_batting_record);
         }
 
-        // Boundary counts and the big boundary sprite change only when the ball before was not
-        // also a 4 or a 6, so back-to-back boundaries are not counted here.
-        if (previous_ball != 6 && previous_ball != 4)
+        // Every boundary is counted and sets the big boundary sprite, back-to-back ones too.
+        if (run_on_this_ball == 4 || run_on_this_ball == 6)
         {
-            if (run_on_this_ball == 4 || run_on_this_ball == 6)
+            if (run_on_this_ball == 4)
             {
-                if (run_on_this_ball == 4)
-                {
-                    score_manager.bowling_record.fours_conceded++;
-                    bg_scoreboard.Find("Run/OneRun").GetComponent<Image>().sprite = four;
-                    score_manager.on_strike_batting_record.fours++;
-                }
-                else
-                {
-                    score_manager.bowling_record.sixes_conceded++;
-                    bg_scoreboard.Find("Run/OneRun").GetComponent<Image>().sprite = six;
-                    score_manager.on_strike_batting_record.sixes++;
-                }
+                score_manager.bowling_record.fours_conceded++;
+                bg_scoreboard.Find("Run/OneRun").GetComponent<Image>().sprite = four;
+                score_manager.on_strike_batting_record.fours++;
+            }
+            else
+            {
+                score_manager.bowling_record.sixes_conceded++;
+                bg_scoreboard.Find("Run/OneRun").GetComponent<Image>().sprite = six;
+                score_manager.on_strike_batting_record.sixes++;
             }
         }
 
@@ -815,9 +811,8 @@ public class FTUESimulationScript : BaseController
     {
         score_manager.match_data.match.second_innings.total_runs = score_manager.second_innings_current_runs;
         score_manager.match_data.match.second_innings.total_wickets = score_manager.second_innings_wickets;
-        // This tests this component's own balls_remainning field, not the score manager's count
-        // that each ball decrements.
-        if (balls_remainning == 0)
+        // The score manager's count is the one each ball decrements.
+        if (score_manager.balls_remainning == 0)
         {
             score_manager.showScoreAndShit(score_manager.match_data.match.second_innings.batting_score_card, score_manager.match_data.match.second_innings.bowling_score_card);
             score_manager.current_innings.total_runs = score_manager.second_innings_current_runs;

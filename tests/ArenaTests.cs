@@ -121,7 +121,16 @@ public class ArenaTests
             {
                 server.replies["matches/endQuickMatch"] = "{\"status\":\"success\"}";
                 chase.gameObject.SetActive(true);
-                Assert.True(Host.RunUntil(() => server.bodies.ContainsKey("matches/endQuickMatch"), 60 * 60));
+                // Each ball's runs, read off the total between frames (a ball takes several).
+                int runs_so_far = 0, fours = 0, sixes = 0;
+                Assert.True(Host.RunUntil(() =>
+                {
+                    int ball_runs = score_manager.second_innings_current_runs - runs_so_far;
+                    runs_so_far = score_manager.second_innings_current_runs;
+                    fours += ball_runs == 4 ? 1 : 0;
+                    sixes += ball_runs == 6 ? 1 : 0;
+                    return server.bodies.ContainsKey("matches/endQuickMatch");
+                }, 60 * 60));
                 Host.RunFrames(120);
 
                 int balls = innings.bowling_score_card.Sum(record => record.balls_bowled);
@@ -129,6 +138,10 @@ public class ArenaTests
                 int wickets = innings.bowling_score_card.Sum(record => record.wickets);
                 bool won = runs > score_manager.first_innings_total;
                 Assert.Equal(runs, innings.bowling_score_card.Sum(record => record.runs_conceded));
+                Assert.Equal(fours, innings.batting_score_card.Sum(record => record.fours));
+                Assert.Equal(fours, innings.bowling_score_card.Sum(record => record.fours_conceded));
+                Assert.Equal(sixes, innings.batting_score_card.Sum(record => record.sixes));
+                Assert.Equal(sixes, innings.bowling_score_card.Sum(record => record.sixes_conceded));
                 Assert.InRange(balls, 1, 120);
                 Assert.InRange(wickets, 0, 10);
                 Assert.True(won || balls == 120 || wickets == 10);
