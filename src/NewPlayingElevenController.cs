@@ -573,9 +573,9 @@ public class NewPlayingElevenController: BaseController
 
             selected_player_panel.Find("Add").gameObject.SetActive(false);
 
-            // Nothing more needs to happen once the bench card finishes closing.
+            // The bench slot becomes free for a later deselect only once its card has closed.
             System.Action nextCard = () => { 
-
+                empty_substitute_player_transforms.Add(selected_player_panel);
             };
 
            // The bench card shrinks and is hidden over time, while the lineup card is filled at
@@ -586,9 +586,6 @@ public class NewPlayingElevenController: BaseController
              renderCard(empty_selected_player_transforms[0], players_data_map[player_id], true);
 
                 empty_selected_player_transforms.RemoveAt(0);
-
-                // The bench slot just emptied becomes free for a later deselect.
-                empty_substitute_player_transforms.Add(selected_player_panel);
 
 
         }
@@ -782,8 +779,9 @@ public class NewPlayingElevenController: BaseController
         }
 
 
+        // The vacated lineup slot becomes free for the next selection once its card has closed.
         System.Action nextCard = () => {
-
+            empty_selected_player_transforms.Add(deselected_player_panel);
         };
 
 
@@ -800,9 +798,6 @@ public class NewPlayingElevenController: BaseController
                 empty_substitute_player_transforms.RemoveAt(0);
 
             }
-
-            // The vacated lineup slot becomes free for the next selection.
-            empty_selected_player_transforms.Add(deselected_player_panel);
 
         // Removing a star flashes the total red.
         renderTeamStars(true);
