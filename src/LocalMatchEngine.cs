@@ -93,10 +93,10 @@ public class LocalMatchEngine : MonoBehaviour
             current_match_pressure = current_run_rate - req_run_rate;   //current run rate - req run rate
             if(current_match_pressure < 0) //affects batsman
             {
-                // Example: current 6 and required 8.5 give -2.5, floored to -3. A threshold of -4
-                // is below that, so the batsman's abilities against this bowler's style are cut by
+                // Example: current 6 and required 9.5 give -3.5, floored to -4. A threshold of -3
+                // is above that, so the batsman's abilities against this bowler's style are cut by
                 // 5 percent.
-                if(batsman.player_abilities.batting.pressure_threshold < Mathf.Floor(current_match_pressure))  //curr - req
+                if(batsman.player_abilities.batting.pressure_threshold > Mathf.Floor(current_match_pressure))  //curr - req
                 {   
                     batting_pressure_boost = PRESSURE_DEBUFF;
                     applySkillLevelBoost(batsman,PRESSURE_DEBUFF,returnStyleOfBatOrBall(bowler,true));

@@ -275,6 +275,23 @@ public class MatchTests
     }
 
     [Fact]
+    public void AChaseFarBehindTheRateWeakensTheBatsmanWhosePressureThresholdItPasses()
+    {
+        // 2 an over against 12 required: a pressure of -10, past a threshold of -3 but within one of -20.
+        Match match = buildMatch();
+        PlayerData batsman = match.home_team_players[0];
+        float[] wicket_chances = new float[2];
+        int[] thresholds = { -3, -20 };
+        for (int i = 0; i < 2; i++)
+        {
+            batsman.player_abilities.batting.pressure_threshold = thresholds[i];
+            wicket_chances[i] = new LocalMatchEngine().getWicketProbability(batsman, new MatchBattingRecord(), match.away_team_players[8],
+                new MatchBowlingRecord(), false, 60, 0, 2, 12);
+        }
+        Assert.True(wicket_chances[0] > wicket_chances[1]);
+    }
+
+    [Fact]
     public void ATutorialMatchPlaysItsScriptedFirstInnings()
     {
         try
