@@ -874,11 +874,11 @@ public class TacticsPageController : MonoBehaviour
 			// The bowler view uses five stats, so the sixth slot's name and value are blanked.
 			player_stats.Find("SS6/Name").GetComponent<Text>().text = "";
 
-			player_stats.Find("SS1/Stat").GetComponent<Text>().text = player.player_abilities.batting.attack_vs_fast_bowlers.ToString();
-			player_stats.Find("SS2/Stat").GetComponent<Text>().text = player.player_abilities.batting.attack_vs_spin_bowlers.ToString();
-			player_stats.Find("SS3/Stat").GetComponent<Text>().text = player.player_abilities.batting.defence_vs_fast_bowlers.ToString();
-			player_stats.Find("SS4/Stat").GetComponent<Text>().text = player.player_abilities.batting.defence_vs_spin_bowlers.ToString();
-			player_stats.Find("SS5/Stat").GetComponent<Text>().text = player.player_abilities.batting.running_between_wickets.ToString();
+			player_stats.Find("SS1/Stat").GetComponent<Text>().text = player.player_abilities.bowling.attack_vs_rhb.ToString();
+			player_stats.Find("SS2/Stat").GetComponent<Text>().text = player.player_abilities.bowling.attack_vs_lhb.ToString();
+			player_stats.Find("SS3/Stat").GetComponent<Text>().text = player.player_abilities.bowling.defence_vs_rhb.ToString();
+			player_stats.Find("SS4/Stat").GetComponent<Text>().text = player.player_abilities.bowling.defence_vs_lhb.ToString();
+			player_stats.Find("SS5/Stat").GetComponent<Text>().text = player.player_abilities.bowling.pressure_threshold.ToString();
 			player_stats.Find("SS6/Stat").GetComponent<Text>().text = "";
 		}
 	}
