@@ -480,8 +480,8 @@ public class SetOrderController : BaseController
 
             int n = 0, j =0, c = 0;
             // Iterates over a copy, so the list itself can be written by index inside the loop. In
-            // a slot whose bowler left the eleven, a newly added player is written in, and once
-            // none are left an empty id is written.
+            // a slot whose bowler left the eleven, a newly added player is written in, four slots
+            // each in turn, and once none are left an empty id is written.
             foreach(string bowler in set_order_data.bowling_order.ToList()){
                 if (!final_players_list.Contains(bowler))
                 {
@@ -491,6 +491,7 @@ public class SetOrderController : BaseController
                         c++;
                         if(c > 3){
                             j++;
+                            c = 0;
                         }
                     }
                     set_order_data.bowling_order[n] = new_bowler;

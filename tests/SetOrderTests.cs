@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Coffee.UIExtensions;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -78,10 +79,15 @@ public class SetOrderTests
             set_order.playing_eleven_panel = Scenes.add<PlayingElevenController>(page, "Container/PlayingEleven").transform;
             Scenes.add<HorizontalLayoutGroup>(set_order.playing_eleven_panel, "Content");
             Scenes.node(set_order.playing_eleven_panel, "Content/Extras");
-            // One card in the eleven, one on the bench, and the details of the picked player.
+            // The eleven's slots (3 top, 4 mid, 4 bottom), one bench card, and the details of the picked player.
             Transform top = Scenes.node(set_order.playing_eleven_panel, "Content/SelectedPlayers/TopPanel/Card");
             Transform bench = Scenes.node(set_order.playing_eleven_panel, "Content/Extras/Players/ViewPort/Content/Card");
-            foreach (Transform card in new Transform[] { top, bench })
+            List<Transform> cards = new List<Transform> { top, bench };
+            for (int i = 1; i < 11; i++)
+            {
+                cards.Add(Scenes.node(set_order.playing_eleven_panel, "Content/SelectedPlayers/" + (i < 3 ? "TopPanel" : i < 7 ? "MidPanel" : "BottomPanel") + "/Card" + i));
+            }
+            foreach (Transform card in cards)
             {
                 card.gameObject.AddComponent<Button>();
                 card.gameObject.AddComponent<StarPlayerCardController>();
@@ -135,6 +141,26 @@ public class SetOrderTests
             set_order.OnCompletionOfBattingOrder(set_order.batting_order);
             Assert.Equal("Rohit", top.Find("Details/Name").GetComponent<Text>().text);
             Assert.Equal("Dhoni", bench.Find("Details/Name").GetComponent<Text>().text);
+
+            // A full eleven whose bowlers s7 and s8 hold four overs each; both are swapped for the
+            // bench stars n1 and n2 and the lineup is saved: each takes all four overs of his man.
+            string stars = string.Concat(Enumerable.Range(1, 11).Select(i => "{\"id\":\"s" + i + "\",\"name\":\"S" + i + "\",\"type\":\"STAR\",\"classification\":\""
+                + (i < 7 ? "BATSMAN" : "BOWLER") + "\"},"));
+            server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[" + stars + "{\"id\":\"n1\",\"name\":\"N1\",\"type\":\"STAR\",\"classification\":\"BOWLER\"},"
+                + "{\"id\":\"n2\",\"name\":\"N2\",\"type\":\"STAR\",\"classification\":\"BOWLER\"}],\"batting_order\":[" + string.Join(",", Enumerable.Range(1, 11).Select(i => "\"s" + i + "\""))
+                + "],\"bowling_order\":[" + string.Join(",", Enumerable.Range(0, 20).Select(over => "\"s" + (7 + over / 4) + "\"")) + "],\"opponent_players_data\":[],\"opponent_batting_order\":[],\"opponent_bowling_order\":[]}";
+            game_manager.gotoSetOrder("m1", "PRIMARY", false);
+            Assert.True(Host.RunUntil(() => top.Find("Details/Name").GetComponent<Text>().text == "S1", 60 * 5));
+            Transform bench_cards = bench.parent;
+            foreach (string[] swap in new[] { new[] { "MidPanel/Card6", "Card" }, new[] { "BottomPanel/Card7", "Card(Clone)" } })
+            {
+                set_order.playing_eleven_panel.Find("Content/SelectedPlayers/" + swap[0]).GetComponent<Button>().onClick.Invoke();
+                bench_cards.Find(swap[1]).GetComponent<Button>().onClick.Invoke();
+            }
+            page.Find("Footer/Next").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Host.RunUntil(() => server.bodies.ContainsKey("matches/lineup"), 60 * 5));
+            JToken bowling = JObject.Parse(server.bodies["matches/lineup"])["match_order_object"]["bowling_players"];
+            Assert.Equal(new[] { "n1", "n1", "n1", "n1", "n2", "n2", "n2", "n2", "s9" }, bowling.Take(9).Select(over => (string)over));
         }
     }
 }
