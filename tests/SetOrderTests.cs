@@ -145,9 +145,9 @@ public class SetOrderTests
             // A full eleven whose bowlers s7 and s8 hold four overs each; both are swapped for the
             // bench stars n1 and n2 and the lineup is saved: each takes all four overs of his man.
             string stars = string.Concat(Enumerable.Range(1, 11).Select(i => "{\"id\":\"s" + i + "\",\"name\":\"S" + i + "\",\"type\":\"STAR\",\"classification\":\""
-                + (i < 7 ? "BATSMAN" : "BOWLER") + "\"},"));
-            server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[" + stars + "{\"id\":\"n1\",\"name\":\"N1\",\"type\":\"STAR\",\"classification\":\"BOWLER\"},"
-                + "{\"id\":\"n2\",\"name\":\"N2\",\"type\":\"STAR\",\"classification\":\"BOWLER\"}],\"batting_order\":[" + string.Join(",", Enumerable.Range(1, 11).Select(i => "\"s" + i + "\""))
+                + (i < 7 ? "BATSMAN" : "BOWLER") + "\",\"batting_style\":\"RHB\"},"));
+            server.replies["matches/lineup/PRIMARY"] = "{\"players_data\":[" + stars + "{\"id\":\"n1\",\"name\":\"N1\",\"type\":\"STAR\",\"classification\":\"BOWLER\",\"batting_style\":\"RHB\"},"
+                + "{\"id\":\"n2\",\"name\":\"N2\",\"type\":\"STAR\",\"classification\":\"BOWLER\",\"batting_style\":\"RHB\"}],\"batting_order\":[" + string.Join(",", Enumerable.Range(1, 11).Select(i => "\"s" + i + "\""))
                 + "],\"bowling_order\":[" + string.Join(",", Enumerable.Range(0, 20).Select(over => "\"s" + (7 + over / 4) + "\"")) + "],\"opponent_players_data\":[],\"opponent_batting_order\":[],\"opponent_bowling_order\":[]}";
             game_manager.gotoSetOrder("m1", "PRIMARY", false);
             Assert.True(Host.RunUntil(() => top.Find("Details/Name").GetComponent<Text>().text == "S1", 60 * 5));
@@ -161,6 +161,39 @@ public class SetOrderTests
             Assert.True(Host.RunUntil(() => server.bodies.ContainsKey("matches/lineup"), 60 * 5));
             JToken bowling = JObject.Parse(server.bodies["matches/lineup"])["match_order_object"]["bowling_players"];
             Assert.Equal(new[] { "n1", "n1", "n1", "n1", "n2", "n2", "n2", "n2", "s9" }, bowling.Take(9).Select(over => (string)over));
+
+            // The batting order tab, a row for each of the eleven (its star card first, then its
+            // local card): a tapped star row marks its star card as selected.
+            BattingOrderController batting = set_order.batting_order_panel.gameObject.AddComponent<BattingOrderController>();
+            batting.content = Scenes.node(set_order.batting_order_panel, "LeftPanel/BattingOrderPanel/ViewPort/Content");
+            batting.footer = Scenes.node(set_order.batting_order_panel, "Footer");
+            Scenes.add<Button>(batting.footer, "Save");
+            Scenes.add<Text>(set_order.header, "Text");
+            set_order.back_button.gameObject.AddComponent<Button>();
+            game_manager.ui_camera = new GameObject("UICamera").transform;
+            game_manager.ui_camera.gameObject.AddComponent<UIElementDragger2>();
+            for (int i = 0; i < 11; i++)
+            {
+                Transform batting_row = Scenes.node(batting.content, "Row" + i);
+                Scenes.add<StarPlayerCardController>(batting_row, "StarPlayerCard");
+                Scenes.add<Image>(batting_row, "StarPlayerCard/Player/Image");
+                Scenes.add<LocalPlayerCardController>(batting_row, "LocalPlayerCard");
+                foreach (string card in new string[] { "StarPlayerCard", "LocalPlayerCard" })
+                {
+                    Scenes.add<Button>(batting_row, card);
+                    Scenes.add<Button>(batting_row, card + "/Info");
+                    Scenes.node(batting_row, card + "/Selected/Bg").parent.gameObject.SetActive(false);
+                    foreach (string text in new string[] { "PlayerName", "Type", "Ability" })
+                    {
+                        Scenes.add<Text>(batting_row, card + "/" + text);
+                    }
+                }
+                Scenes.add<Text>(batting_row, "Position/Text");
+            }
+            page.Find("Tabs/BattingOrder").GetComponent<Button>().onClick.Invoke();
+            Transform star_row = batting.content.GetChild(2);
+            star_row.Find("StarPlayerCard").GetComponent<Button>().onClick.Invoke();
+            Assert.True(star_row.Find("StarPlayerCard/Selected").gameObject.activeSelf);
         }
     }
 }
