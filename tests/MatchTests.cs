@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// A local match as MatchScene plays it: MatchClient started the way MatchUIController starts it
@@ -289,6 +290,60 @@ public class MatchTests
                 new MatchBowlingRecord(), false, 60, 0, 2, 12);
         }
         Assert.True(wicket_chances[0] > wicket_chances[1]);
+    }
+
+    [Fact]
+    public void WhileTheHomeSideBowlsTheTacticsPageShowsTheBowlersBowlingAbilities()
+    {
+        Host.Reset();
+        Match match = buildMatch();
+        match.first_innings.batting_team_id = AWAY;
+        match.first_innings.bowling_score_card.Add(new MatchBowlingRecord { player_id = "h7", currently_bowling = true });
+        match.home_team_players[7].player_abilities.bowling = new BowlingAbilitiesData
+        {
+            attack_vs_rhb = 5100, attack_vs_lhb = 5200, defence_vs_rhb = 5300, defence_vs_lhb = 5400, pressure_threshold = -2
+        };
+        // The tactics page's parts that the bowler's view fills.
+        Transform page = new GameObject("TacticsPanel").transform;
+        TacticsPageController tactics = page.gameObject.AddComponent<TacticsPageController>();
+        Scenes.add<Button>(page, "Header/OkayButton");
+        Scenes.add<Slider>(page, "Header/PressurePanel/Slider");
+        Scenes.add<LayoutElement>(page, "Players");
+        Scenes.add<LayoutElement>(page, "NextPlayers");
+        Scenes.add<Text>(page, "NextPlayers/Heading");
+        Scenes.node(page, "NextPlayers/Bowler");
+        Scenes.node(page, "NextPlayers/Container/Scroll View/Viewport/Content");
+        foreach (string batsman in new string[] { "Players/Batsman1", "Players/Batsman2" })
+        {
+            Scenes.add<Slider>(page, batsman + "/PlayerAggPanel/Slider");
+            Scenes.add<Button>(page, batsman + "/PlayerAggPanel/SFToggle/Background/Button");
+        }
+        foreach (string part in new string[] { "SettleCircle", "ConfCircle", "ConfText", "SettleText", "SFText" })
+        {
+            Scenes.node(page, "Players/Batsman1/PlayerAggPanel/" + part);
+        }
+        Transform attributes = Scenes.node(page, "Players/Batsman1/PlayerAttribPanel");
+        SquadTests.starPlayerCard(attributes, "StarPlayerCard");
+        SquadTests.starPlayerCard(attributes, "LocalPlayerCard");
+        for (int i = 1; i <= 6; i++)
+        {
+            Scenes.add<Text>(attributes, "PlayerStats/StatsBox/SS" + i + "/Name");
+            Scenes.add<Text>(attributes, "PlayerStats/StatsBox/SS" + i + "/Stat");
+        }
+
+        GameManager.instance = new GameManager();
+        try
+        {
+            tactics.renderTacticsPanel(match);
+        }
+        finally
+        {
+            GameManager.instance = null;
+        }
+
+        Transform stats = attributes.Find("PlayerStats/StatsBox");
+        Assert.Equal(new[] { "ATK R 5100", "ATK L 5200", "DEF R 5300", "DEF L 5400", "PRE -2" }, Enumerable.Range(1, 5).Select(i =>
+            stats.Find("SS" + i + "/Name").GetComponent<Text>().text + " " + stats.Find("SS" + i + "/Stat").GetComponent<Text>().text));
     }
 
     [Fact]
