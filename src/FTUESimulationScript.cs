@@ -30,7 +30,6 @@ public class FTUESimulationScript : BaseController
 
     public MatchViewPage match_data;
     private int runs_on_previous_ball = -1;
-    private int previous_ball = -1;
     private string last_bowler_id = "";
     private int over_for_tracker = -1;
 
@@ -642,7 +641,6 @@ public class FTUESimulationScript : BaseController
                     , score_manager.balls_remainning + "", (score_manager.first_innings_total - score_manager.second_innings_current_runs + 1) + "", score_manager.bowling_record.runs_conceded + "/" + score_manager.bowling_record.wickets
                     , score_manager.on_strike_batting_record.runs_scored + "(" + score_manager.on_strike_batting_record.balls_faced + ")", score_manager.off_strike_batting_record.runs_scored + "(" + score_manager.off_strike_batting_record.balls_faced + ")", match_overs,false,score_manager.returnPlayerByID(score_manager.bowling_record.player_id).type == "STAR",
                     score_manager.returnPlayerByID(score_manager.on_strike_batting_record.player_id).type == "STAR", score_manager.returnPlayerByID(score_manager.off_strike_batting_record.player_id).type == "STAR");
-                previous_ball = run_on_this_ball;
             }
         }
 
